@@ -1,0 +1,45 @@
+using UnityEngine;
+using UnityEngine.UI;
+using I2.Loc;
+using UnityEngine.SceneManagement;
+using System.IO.Compression;
+using System.Diagnostics;
+using VRTK;
+using VRTK.UnityEventHelper;
+using SFB;
+using Debug = UnityEngine.Debug;
+using NovaSerializer;
+using static Debug_VR;
+
+public class S_ZENRILIO_FolderControl : MonoBehaviour
+{
+
+    public Text currentProject;
+    void Start()
+    {
+
+    }
+
+    void Update()
+    {
+        CurrentProjectName();
+    }
+
+    public void ProjectFolder()
+    {
+        // Opening a folder path with Process.Start shows it in the system file browser. Both
+        // folders live under Application.dataPath.
+        Process.Start(Application.dataPath + "/InstantVR_Projets/");
+    }
+
+    public void CurrentProjectName()
+    {
+    }
+
+    public void PhotoFolder()
+    {
+        Process.Start(Application.dataPath + "/InstantVR_Photos/");
+    }
+
+
+}

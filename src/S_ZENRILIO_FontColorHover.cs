@@ -1,0 +1,19 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.EventSystems;
+
+public class S_ZENRILIO_FontColorHover : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
+{
+    public Text theText;
+
+    public void OnPointerEnter(PointerEventData eventData)
+    {
+        var newCol = new Color32(21, 170, 227, 255);
+        theText.color = newCol;
+    }
+
+    public void OnPointerExit(PointerEventData eventData)
+    {
+        theText.color = Color.black;
+    }
+}

@@ -1,0 +1,56 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Parks grabbable objects under this zone while they are inside the trigger and hands them back to
+/// ObjectsContainer after they leave.
+/// </summary>
+public class S_ZENRILIO_PARENT_ZONE : MonoBehaviour
+{
+    public GameObject ObjectsContainer;
+    public bool go2 = false;
+
+    // Start is called before the first frame update
+    void Start()
+    {
+        go2 = true;
+        ObjectsContainer = GameObject.Find("ObjectsContainer");
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        
+    }
+
+    private void OnTriggerEnter(Collider other)
+    {
+        // Only objects carrying both a fixed-joint grab attach and an interactable component are
+        // reparented; anything else passing through is ignored.
+        if(other.gameObject.GetComponent<VRTK.GrabAttachMechanics.VRTK_FixedJointGrabAttach>() != null && other.gameObject.GetComponent<VRTK.VRTK_InteractableObject>() != null)
+        {
+            // worldPositionStays is false, so the local transform is kept and the object's world
+            // pose changes to match this zone's transform.
+            other.transform.SetParent(this.transform, false);
+            
+            Debug.Log("Object " + other.name + " entered the collider");
+        }
+    }
+
+    private void OnTriggerExit(Collider other)
+    {
+        // Runs for every collider that exits, not only those parented on enter, so any exiting
+        // object ends up under ObjectsContainer.
+        StartCoroutine(parentToObjectsContainer(other.gameObject));
+    }
+
+    IEnumerator parentToObjectsContainer(GameObject go)
+    {
+        // The object stays under the zone for two seconds after leaving, and re-entering during
+        // that time does not cancel the pending reparent.
+        yield return new WaitForSeconds(2);
+        go.transform.SetParent(ObjectsContainer.transform);
+        Debug.Log("Unparenting object " + go.name);
+    }
+}

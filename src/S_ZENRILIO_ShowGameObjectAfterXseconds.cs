@@ -1,0 +1,28 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class S_ZENRILIO_ShowGameObjectAfterXseconds : MonoBehaviour
+{
+    public GameObject target;
+    public float delay;
+
+    // Start is called before the first frame update
+    void Start()
+    {
+        StartCoroutine(ExampleCoroutine());
+    }
+
+    IEnumerator ExampleCoroutine()
+    {
+        // Hidden at start so the object appears only after the delay in seconds.
+        target.SetActive(false);
+
+        yield return new WaitForSeconds(delay);
+        target.SetActive(true);
+
+
+    }
+
+
+}
