@@ -57,10 +57,10 @@ public class S_ZENRILIO_IVR_STATICS : MonoBehaviour
         // Repeated calls are harmless: once "$date" is replaced, later passes find nothing to
         // replace.
         _DEFAULT_PHOTO_MAIL_SUBJECT = _DEFAULT_PHOTO_MAIL_SUBJECT.Replace("$date", dateTime.ToString("dd/MM/yyyy"));
-        _DEFAULT_PHOTO_MAIL_BODY = _DEFAULT_PHOTO_MAIL_BODY.Replace("$date", dateTime.ToString("dd/MM/yyyy"));
         // Unescape runs on every tick, so a body whose text still has backslash sequences after
         // one pass is unescaped again.
         _DEFAULT_PHOTO_MAIL_BODY = System.Text.RegularExpressions.Regex.Unescape(_DEFAULT_PHOTO_MAIL_BODY);
+        _DEFAULT_PHOTO_MAIL_BODY = _DEFAULT_PHOTO_MAIL_BODY.Replace("$date", dateTime.ToString("dd/MM/yyyy"));
 
 
 

@@ -1,0 +1,110 @@
+// Stand-in for UnityEngine physics: colliders hold their values and Physics.Raycast tests rays against the bounds of enabled colliders.
+using System.Linq;
+
+namespace UnityEngine
+{
+    public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
+    public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
+    public enum RigidbodyConstraints { None = 0, FreezeAll = 126 }
+    public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic, ContinuousSpeculative }
+
+    public class Collider : Component
+    {
+        public bool enabled { get; set; } = true;
+        public bool isTrigger { get; set; }
+        public PhysicMaterial sharedMaterial { get; set; }
+        public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
+        protected virtual Bounds LocalBounds
+        {
+            get { var mf = GetComponent<MeshFilter>(); return mf != null && mf.sharedMesh != null ? mf.sharedMesh.bounds : new Bounds(Vector3.zero, Vector3.one); }
+        }
+        public Bounds bounds { get { return Renderer.TransformBounds(transform, LocalBounds); } }
+        public Vector3 ClosestPoint(Vector3 position) { return bounds.ClosestPoint(position); }
+    }
+    public class BoxCollider : Collider
+    {
+        public Vector3 center { get; set; } = Vector3.zero;
+        public Vector3 size { get; set; } = Vector3.one;
+        protected override Bounds LocalBounds { get { return new Bounds(center, size); } }
+    }
+    public class SphereCollider : Collider
+    {
+        public Vector3 center { get; set; } = Vector3.zero;
+        public float radius { get; set; } = 0.5f;
+        protected override Bounds LocalBounds { get { return new Bounds(center, Vector3.one * radius * 2f); } }
+    }
+    public class CapsuleCollider : Collider
+    {
+        public Vector3 center { get; set; } = Vector3.zero;
+        public float radius { get; set; } = 0.5f;
+        public float height { get; set; } = 2f;
+        protected override Bounds LocalBounds { get { return new Bounds(center, new Vector3(radius * 2f, height, radius * 2f)); } }
+    }
+    public class MeshCollider : Collider
+    {
+        public Mesh sharedMesh { get; set; }
+        public bool convex { get; set; }
+        protected override Bounds LocalBounds
+        {
+            get { var m = sharedMesh ?? GetComponent<MeshFilter>()?.sharedMesh; return m != null ? m.bounds : new Bounds(Vector3.zero, Vector3.zero); }
+        }
+    }
+    public class PhysicMaterial : Object { }
+
+    public class Rigidbody : Component
+    {
+        public bool isKinematic { get; set; }
+        public bool useGravity { get; set; } = true;
+        public bool detectCollisions { get; set; } = true;
+        public Vector3 velocity { get; set; }
+        public Vector3 angularVelocity { get; set; }
+        public float mass { get; set; } = 1f;
+        public float drag { get; set; }
+        public float angularDrag { get; set; } = 0.05f;
+        public RigidbodyConstraints constraints { get; set; }
+        public CollisionDetectionMode collisionDetectionMode { get; set; }
+        public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
+        public void AddForce(Vector3 force, ForceMode mode) { if (mode == ForceMode.VelocityChange) velocity += force; else velocity += force * Time.fixedDeltaTime / mass; }
+        public void MovePosition(Vector3 position) { transform.position = position; }
+        public void MoveRotation(Quaternion rotation) { transform.rotation = rotation; }
+    }
+
+    public struct RaycastHit
+    {
+        public Vector3 point { get; set; }
+        public Vector3 normal { get; set; }
+        public float distance { get; set; }
+        public Collider collider { get; set; }
+        public Transform transform { get { return collider != null ? collider.transform : null; } }
+        public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
+    }
+
+    public static class Physics
+    {
+        public static Vector3 gravity { get; set; } = new Vector3(0, -9.81f, 0);
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray.origin, ray.direction, out hitInfo, float.PositiveInfinity, -1); }
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, -1); }
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) { return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask); }
+        public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity) { return Raycast(ray.origin, ray.direction, out _, maxDistance, -1); }
+        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity) { return Raycast(origin, direction, out _, maxDistance, -1); }
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) { return Raycast(origin, direction, out hitInfo, float.PositiveInfinity, -1); }
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance) { return Raycast(origin, direction, out hitInfo, maxDistance, -1); }
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
+        {
+            var all = RaycastAll(new Ray(origin, direction), maxDistance, layerMask);
+            hitInfo = all.Length > 0 ? all[0] : default;
+            return all.Length > 0;
+        }
+        /// <summary>Every enabled collider whose world bounds the ray crosses within the distance, nearest first.</summary>
+        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = -1)
+        {
+            return Object.FindObjectsOfType<Collider>()
+                .Where(c => c.enabled && (layerMask & (1 << c.gameObject.layer)) != 0)
+                .Select(c => { float d; bool hit = c.bounds.IntersectRay(ray, out d); return (c, hit, d); })
+                .Where(x => x.hit && x.d <= maxDistance)
+                .OrderBy(x => x.d)
+                .Select(x => new RaycastHit { collider = x.c, distance = x.d, point = ray.GetPoint(x.d), normal = -ray.direction })
+                .ToArray();
+        }
+    }
+}

@@ -1,0 +1,37 @@
+using UnityEngine;
+using Xunit;
+
+public class QuitTests
+{
+    [Fact]
+    public void V31_quit_button_shows_message_then_quit_scene_quits()
+    {
+        Engine.Fresh("viewer");
+        var quit = Engine.Find<S_ZENRILIO_QUIT_FUNCTION>("Menu");
+        quit.startQuit();
+        Assert.True(quit.quitMessage.activeSelf);
+        PlayerLoop.Advance(0.4f);
+        Assert.False(PlayerLoop.QuitRequested);
+        PlayerLoop.Advance(0.3f);
+        Assert.True(PlayerLoop.QuitRequested);
+        Assert.NotNull(GameObject.Find("Quit"));
+    }
+
+    [Fact]
+    public void V31_scene_buttons_load_by_name_and_by_index()
+    {
+        Engine.Fresh("viewer");
+        Engine.Find<S_ZENDARIX_BASIC_FUNCTIONS>("Menu").changeScene("quit_scene");
+        PlayerLoop.Advance(0.1f);
+        Assert.True(PlayerLoop.QuitRequested);
+
+        Engine.Fresh("viewer");
+        Engine.Find<MainMenu>("Menu").LoadScene(1);
+        PlayerLoop.Advance(0.1f);
+        Assert.True(PlayerLoop.QuitRequested);
+
+        Engine.Fresh("viewer");
+        Engine.Find<S_ZENDARIX_BASIC_FUNCTIONS>("Menu").QuitApplication();
+        Assert.True(PlayerLoop.QuitRequested);
+    }
+}
