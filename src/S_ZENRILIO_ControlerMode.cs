@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using I2.Loc;
 using UnityEngine.SceneManagement;
 using System.IO.Compression;
-using HistogramAsset;
 
 /// <summary>
 /// Cycles between teleport, photo and neutral modes, highlighting the selected icon in cyan and

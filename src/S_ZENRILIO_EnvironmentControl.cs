@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using I2.Loc;
 using UnityEngine.SceneManagement;
 using System.IO.Compression;
-using HistogramAsset;
 
 public class S_ZENRILIO_EnvironmentControl : MonoBehaviour
 {

@@ -7,10 +7,8 @@ using System.IO.Compression;
 using GLTF;
 using GLTF.Schema;
 using GLTF.Extensions;
-using NovaSerializer;
 using VRTK;
 using VRTK.UnityEventHelper;
-using M9.Vrml;
 
 public class S_ZENRILIO_FORCE_ROTATION_0 : MonoBehaviour {
     public GameObject objToFollow;

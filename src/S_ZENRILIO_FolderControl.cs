@@ -8,8 +8,6 @@ using VRTK;
 using VRTK.UnityEventHelper;
 using SFB;
 using Debug = UnityEngine.Debug;
-using NovaSerializer;
-using static Debug_VR;
 
 public class S_ZENRILIO_FolderControl : MonoBehaviour
 {

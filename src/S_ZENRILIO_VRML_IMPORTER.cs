@@ -3,7 +3,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Linq;
-using VRMLAccess;
 using VRMLImporter.Core;
 using PygmyMonkey.FileBrowser;
 using VRTK;
