@@ -10,7 +10,6 @@ using SimpleSQL;
 using System.Linq;
 using UnityEngine.EventSystems;
 using UnityEngine.XR;
-using RuntimeGizmos;
 
 public class S_ZENRILIO_AB_MANAGER : MonoBehaviour
 {
