@@ -22,7 +22,7 @@ namespace UnityEngine
         /// <summary>Where the Resources folder is; the output folder by default.</summary>
         public static string Folder = Path.Combine(AppContext.BaseDirectory, "Resources");
 
-        internal static void Reset() { Loaded.Clear(); cache.Clear(); }
+        internal static void Reset() { Loaded.Clear(); cache.Clear(); AssetBundle.ResetAll(); }
 
         public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
         public static Object Load(string path) { return Load(path, typeof(Object)); }
