@@ -57,12 +57,12 @@ namespace UnityEngine
         public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
         public void Compress(bool highQuality) { }
 
-        /// <summary>Reads the pixels of the active render target: here always blank.</summary>
+        /// <summary>Reads the pixels of the active render target (blank, or what was blitted into it).</summary>
         public void ReadPixels(Rect source, int destX, int destY) { ReadPixels(source, destX, destY, true); }
         public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)
         {
             for (int y = 0; y < (int)source.height; y++)
-                for (int x = 0; x < (int)source.width; x++) SetPixel(destX + x, destY + y, Color.black);
+                for (int x = 0; x < (int)source.width; x++) SetPixel(destX + x, destY + y, RenderTexture.ReadActive((int)source.x + x, (int)source.y + y));
         }
 
         /// <summary>Decodes a PNG or JPG; the rows are stored bottom first, as Unity does.</summary>
