@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using System;
 using System.IO;
-using SFB;
 using UnityEngine.Networking;
 using TMPro;
 using UnityEngine.UI;

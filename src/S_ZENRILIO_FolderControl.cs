@@ -6,7 +6,6 @@ using System.IO.Compression;
 using System.Diagnostics;
 using VRTK;
 using VRTK.UnityEventHelper;
-using SFB;
 using Debug = UnityEngine.Debug;
 
 public class S_ZENRILIO_FolderControl : MonoBehaviour

@@ -7,7 +7,6 @@ using System.IO;
 using UnityEngine.SceneManagement;
 using System.Net;
 using System;
-using NativeFileBrowser;
 
 /// <summary>
 /// Builds one full-screen Image per jpg in the backgroundImages folder and shows one at a time by
