@@ -11,7 +11,6 @@ using Vector4 = UnityEngine.Vector4;
 using Object = UnityEngine.Object;
 using Array = Graph3D.Vrml.Fields.Array;
 using Transform = Graph3D.Vrml.Nodes.Transform;
-using GLTFSerialization;
 using System.Collections.Generic;
 
 namespace Helpers
@@ -21,7 +20,7 @@ namespace Helpers
     /// </summary>
     public static class Helper
     {
-        public static Vector3 GetVector3(SFVec3f sFVec3F)
+        public static Vector3 GetVector3(this SFVec3f sFVec3F)
         {
             return new Vector3(sFVec3F.X,sFVec3F.Y,sFVec3F.Z);
         }
@@ -30,7 +29,7 @@ namespace Helpers
         /// Negates Z to go from VRML's right-handed frame to Unity's left-handed one: (1, 2, 3)
         /// becomes (1, 2, -3). Vertices and normals both go through this, so they stay consistent.
         /// </summary>
-        public static Vector3 GetVector3WithZReverse(SFVec3f sFVec3F)
+        public static Vector3 GetVector3WithZReverse(this SFVec3f sFVec3F)
         {
             return new Vector3(sFVec3F.X,sFVec3F.Y,-sFVec3F.Z);
         }
@@ -38,7 +37,7 @@ namespace Helpers
         /// <summary>
         /// Reads only the X, Y and Z components of the rotation.
         /// </summary>
-        public static Vector3 GetVector3WithZReverse(SFRotation sFVec3F)
+        public static Vector3 GetVector3WithZReverse(this SFRotation sFVec3F)
         {
             return new Vector3(sFVec3F.X,sFVec3F.Y,-sFVec3F.Z);
         }
@@ -57,7 +56,7 @@ namespace Helpers
         /// Opaque unless Transparency is above zero. Then the transparent shader is used and
         /// Transparency becomes the colour's alpha: 0.3 gives alpha 0.3.
         /// </summary>
-        public static Material GetMaterial(MaterialNode materialNode)
+        public static Material GetMaterial(this MaterialNode materialNode)
         {
             var material = new Material(Shader.Find(Config.SpecularMaterial));
             
@@ -74,7 +73,7 @@ namespace Helpers
             return material;
         }
         
-        public static List<Vector3> GetVerticesFromNode(CoordinateNode coordinateNode)
+        public static List<Vector3> GetVerticesFromNode(this CoordinateNode coordinateNode)
         {
             var vertexes = new List<Vector3>();
 
@@ -91,7 +90,7 @@ namespace Helpers
         /// Index -1 ends a face and is skipped, so the result holds one UV per listed index, in
         /// order. Returns an empty list when the node is null.
         /// </summary>
-        public static List<Vector2> GetUVsFromNode(TextureCoordinateNode texCoordNode, IEnumerable<SFInt32> texCoordIndexes)
+        public static List<Vector2> GetUVsFromNode(this TextureCoordinateNode texCoordNode, IEnumerable<SFInt32> texCoordIndexes)
         {
             var uvs = new List<Vector2>();
 
@@ -115,7 +114,7 @@ namespace Helpers
         /// <summary>
         /// Same indexing as GetUVsFromNode, with Z negated like the vertices.
         /// </summary>
-        public static List<Vector3>  GetNormalsNode(NormalNode normalNode, IEnumerable<SFInt32> normalIndex)
+        public static List<Vector3>  GetNormalsNode(this NormalNode normalNode, IEnumerable<SFInt32> normalIndex)
         {
             var normals = new List<Vector3>();
 
@@ -139,7 +138,7 @@ namespace Helpers
         /// <summary>
         /// Turns forward slashes into backslashes: "tex/a.png" becomes "tex\a.png".
         /// </summary>
-        public static string GetCorrectURL(SFString sFString)
+        public static string GetCorrectURL(this SFString sFString)
         {
             return sFString.Value.Replace(("/"),("\\"));
         }
@@ -147,7 +146,7 @@ namespace Helpers
         /// <summary>
         /// Without transparency the colour gets alpha 1.
         /// </summary>
-        public static Color GetColor(SFColor sFColor, float? transparency = null)
+        public static Color GetColor(this SFColor sFColor, float? transparency = null)
         {
             return transparency == null
                 ? new Color(sFColor.Red, sFColor.Green, sFColor.Blue)

@@ -252,10 +252,10 @@ namespace UnityEngine
     {
         Mesh shared;
         public Mesh sharedMesh { get { return shared; } set { shared = value; } }
-        /// <summary>As in Unity, reading mesh gives this filter its own copy of a shared mesh.</summary>
+        /// <summary>As in Unity, reading mesh gives this filter its own copy of a shared mesh, or a new empty mesh when it has none.</summary>
         public Mesh mesh
         {
-            get { if (shared != null && !ownsMesh) { var n = shared.name; shared = Instantiate(shared); shared.name = n + " Instance"; ownsMesh = true; } return shared; }
+            get { if (shared == null) { shared = new Mesh(); ownsMesh = true; } if (!ownsMesh) { var n = shared.name; shared = Instantiate(shared); shared.name = n + " Instance"; ownsMesh = true; } return shared; }
             set { shared = value; ownsMesh = true; }
         }
         bool ownsMesh;

@@ -128,6 +128,7 @@ namespace VRMLImporter.Core
                 }
             }
             _meshGenerator.GenerateBaseNode(groupNodes);
+            _lightGenerator.Generate(lightNodes);
             // Each import makes a new Root and leaves earlier ones in the scene. From here until
             // the next CreateHierarchy, AddObjectToRoot parents objects to the scene root.
             Root = null; _transformsRoot = null; _lightsRoot = null;

@@ -8,7 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
-using VRMLImporter.Helpers;
+using Helpers;
 using AppearanceNode = Graph3D.Vrml.Nodes.Appearance.AppearanceNode;
 
 namespace VRMLImporter.Core
