@@ -670,7 +670,7 @@ public class ZENRILIOLocalizationManager : MonoBehaviour
                     { "RAL 7011 Gris fer ", "RAL 7011 IJzergrijs " },
                     { "RAL 7012 Gris basalte ", "RAL 7012 Basaltgrijs " },
                     { "RAL 7013 Gris brun ", "RAL 7013 Bruingrijs " },
-                    { "RAL 7015 Gris ardoise ", "RAL 7015 Leiстваrz " },
+                    { "RAL 7015 Gris ardoise ", "RAL 7015 Leigrijs " },
                     { "RAL 7016 Gris anthracite ", "RAL 7016 Antracietgrijs " },
                     { "RAL 7021 Gris noir", "RAL 7021 Zwartgrijs" },
                     { "RAL 7022 Gris terre diombre ", "RAL 7022 Ombergrijs " },

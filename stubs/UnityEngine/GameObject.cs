@@ -210,6 +210,7 @@ namespace UnityEngine
             CreatingAssets = assets;
             clone.activeSelfValue = source.activeSelfValue;
             clone.tag = source.tag; clone.layer = source.layer;
+            if (source.transform is RectTransform) clone.AddComponent<RectTransform>();
             map[source] = clone;
             map[source.transform] = clone.transform;
             var st = source.transform; var ct = clone.transform;

@@ -14,6 +14,8 @@ public static class Engine
         PlayerLoop.Reset(root);
         // A new process: the settings object's "first instance" flag starts false.
         typeof(S_ZENRILIO_IVR_CFG).GetField("created", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+        S_ZENRILIO_IVR_CFG.cfg = new SharpConfig.Configuration();
+        I2.Loc.LocalizationManager.CurrentLanguage = "French";
         if (program != null) Scenes.Start(program);
         return root;
     }
