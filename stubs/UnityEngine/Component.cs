@@ -59,7 +59,7 @@ namespace UnityEngine
         {
             for (; t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(Object); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (IsStandIn(t) ? !f.IsLiteral : Serialized(f)) yield return f;
+                    if (IsStandIn(t) ? !f.IsLiteral && !f.IsNotSerialized : Serialized(f)) yield return f;
         }
         static bool IsSerializableClass(Type t)
         {

@@ -77,6 +77,8 @@ namespace UnityEngine
         {
             if (type == typeof(Transform)) return null;
             if (type == typeof(RectTransform)) return ToRectTransform();
+            foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
+                foreach (var t in r.types) if (t != null && GetComponent(t) == null) AddComponent(t);
             var c = (Component)Activator.CreateInstance(type, true);
             AddExisting(c, true);
             return c;
