@@ -15,6 +15,7 @@ public static partial class Scenes
         else
         {
             SceneManager.RegisterScene("Instant-VR", Viewer);
+            SceneManager.RegisterScene("Instant-VR_screensaver", ScreensaverScene);
             SceneManager.RegisterScene("quit_scene", QuitScene);
         }
         SceneManager.LoadScene(0);
@@ -61,6 +62,7 @@ public static partial class Scenes
         Add<S_ZENDARIX_BASIC_FUNCTIONS>(menu);
         Add<MainMenu>(menu);
         ViewerUi(Make("Canvas"));
+        ViewerDisplay(GameObject.Find("Canvas").transform);
     }
 
     public static void QuitScene()

@@ -26,7 +26,7 @@ public class QuitTests
         Assert.True(PlayerLoop.QuitRequested);
 
         Engine.Fresh("viewer");
-        Engine.Find<MainMenu>("Menu").LoadScene(1);
+        Engine.Find<MainMenu>("Menu").LoadScene(2);
         PlayerLoop.Advance(0.1f);
         Assert.True(PlayerLoop.QuitRequested);
 

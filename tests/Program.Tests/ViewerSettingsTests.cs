@@ -40,7 +40,8 @@ public class ViewerSettingsTests
     public void V1_mail_texts_get_the_date_and_offline_counter_lives_in_player_prefs()
     {
         Engine.Fresh("viewer");
-        PlayerLoop.Advance(1.2f);
+        // The quality level saved at 1 s copies the config's "$date" texts back; the next pass at 1.5 s replaces them again.
+        PlayerLoop.Advance(1.6f);
         string today = DateTime.Now.ToString("dd/MM/yyyy");
         Assert.Equal("Photos de votre visite virtuelle du " + today, S_ZENRILIO_IVR_STATICS._DEFAULT_PHOTO_MAIL_SUBJECT);
         Assert.Contains("Suite à votre visite virtuelle " + today + ", veuillez", S_ZENRILIO_IVR_STATICS._DEFAULT_PHOTO_MAIL_BODY);
