@@ -62,11 +62,21 @@ public class HostClicks : MonoBehaviour
         string arg = open < 0 ? null : call.Substring(open + 1, call.LastIndexOf(')') - open - 1);
         var target = Resources.FindObjectsOfTypeAll<Component>().FirstOrDefault(c => c.GetType().Name == type && Path(c.transform) == objectPath);
         if (target == null) { Debug.LogError("Host: no " + type + " on " + objectPath); return; }
+        // Parameters left out take their default (a click's event data, a use without a controller); a GameObject
+        // argument is the object at that path.
         var mi = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-            .First(m => m.Name == method && m.GetParameters().Length == (arg == null ? 0 : 1));
+            .Where(m => m.Name == method && m.GetParameters().Length >= (arg == null ? 0 : 1)).OrderBy(m => m.GetParameters().Length).First();
         Debug.Log("Host: " + call);
-        object[] values = arg == null ? null : new[] { Convert.ChangeType(arg, mi.GetParameters()[0].ParameterType, CultureInfo.InvariantCulture) };
-        mi.Invoke(target, values);
+        object[] values = mi.GetParameters().Select((p, i) => i == 0 && arg != null ? Arg(arg, p.ParameterType)
+            : p.HasDefaultValue ? p.DefaultValue : p.ParameterType.IsValueType ? Activator.CreateInstance(p.ParameterType) : null).ToArray();
+        object result = mi.Invoke(target, values);
+        if (mi.ReturnType != typeof(void)) Debug.Log("Host: " + call + " = " + result);
+    }
+
+    static object Arg(string arg, Type type)
+    {
+        if (type == typeof(GameObject)) return Resources.FindObjectsOfTypeAll<GameObject>().First(g => Path(g.transform) == arg);
+        return Convert.ChangeType(arg, type, CultureInfo.InvariantCulture);
     }
 
     static string Path(Transform t) { return t.parent == null ? t.name : Path(t.parent) + "/" + t.name; }

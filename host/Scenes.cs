@@ -17,6 +17,8 @@ public static partial class Scenes
             SceneManager.RegisterScene("Instant-VR", Viewer);
             SceneManager.RegisterScene("Instant-VR_screensaver", ScreensaverScene);
             SceneManager.RegisterScene("quit_scene", QuitScene);
+            SceneManager.RegisterScene("Instant-VR_HeadsetCheck", HeadsetCheckScene);
+            SceneManager.RegisterScene("Instant-VR_HeadsetInitialisation", HeadsetInitialisationScene);
         }
         SceneManager.LoadScene(0);
         PlayerLoop.Step(0f);
@@ -63,6 +65,7 @@ public static partial class Scenes
         Add<MainMenu>(menu);
         ViewerUi(Make("Canvas"));
         ViewerDisplay(GameObject.Find("Canvas").transform);
+        ViewerDoors(GameObject.Find("Canvas").transform);
     }
 
     public static void QuitScene()

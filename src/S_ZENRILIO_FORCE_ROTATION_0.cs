@@ -4,9 +4,6 @@ using UnityEngine.Networking;
 
 using System.IO.Compression;
 
-using GLTF;
-using GLTF.Schema;
-using GLTF.Extensions;
 using VRTK;
 using VRTK.UnityEventHelper;
 

@@ -6,11 +6,18 @@ namespace UnityEngine.XR
 
     public static class XRSettings
     {
-        public static bool enabled { get; set; }
+        static bool on;
+        /// <summary>XR turns on only with a loaded device.</summary>
+        public static bool enabled { get { return on; } set { on = value && loadedDeviceName != ""; } }
         public static string loadedDeviceName { get; set; } = "";
         public static bool isDeviceActive { get; set; }
         public static float eyeTextureResolutionScale { get; set; } = 1f;
-        public static void LoadDeviceByName(string deviceName) { loadedDeviceName = deviceName; }
+        /// <summary>The device loads only when a headset is present; otherwise none is loaded and a warning says so.</summary>
+        public static void LoadDeviceByName(string deviceName)
+        {
+            loadedDeviceName = XRDevice.isPresent ? deviceName : "";
+            if (loadedDeviceName == "") Debug.LogWarning("XR: " + deviceName + " could not start: no headset present");
+        }
     }
 
     public static class XRDevice
