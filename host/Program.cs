@@ -66,7 +66,8 @@ public class HostClicks : MonoBehaviour
             .First(m => m.Name == method && m.GetParameters().Length == (arg == null ? 0 : 1));
         Debug.Log("Host: " + call);
         object[] values = arg == null ? null : new[] { Convert.ChangeType(arg, mi.GetParameters()[0].ParameterType, CultureInfo.InvariantCulture) };
-        mi.Invoke(target, values);
+        object result = mi.Invoke(target, values);
+        if (mi.ReturnType != typeof(void)) Debug.Log("Host: " + call + " = " + result);
     }
 
     static string Path(Transform t) { return t.parent == null ? t.name : Path(t.parent) + "/" + t.name; }

@@ -3,6 +3,8 @@ using UnityEngine.UI;
 using System.Text.RegularExpressions;
 using System;
 using UnityEngine.SceneManagement;
+using S_ZENRILIO_DORRONOR_PHOTO_DISPLAY_AND_SEND = S_ZENRILIO_IVR_PHOTO_DISPLAY_AND_SEND;
+using S_ZENRILIO_DORRONOR_STATICS = S_ZENRILIO_IVR_STATICS;
 
 /// <summary>
 /// Sends the ticked photos by e-mail over SMTP. The send button is enabled only while no send is
