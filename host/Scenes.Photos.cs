@@ -48,6 +48,11 @@ public static partial class Scenes
             m.SmtpServer = smtp.Substring(0, colon); m.SmtpPort = int.Parse(smtp.Substring(colon + 1));
             m.EmailAddress = "photos@viewer.example"; m.Password = "viewer"; m.EnableSSL = false;
         });
+
+        var folders = Make("Folders", canvas.transform);
+        var control = Add<S_ZENRILIO_FolderControl>(folders, f => f.currentProject = Add<Text>(Make("CurrentProject", folders.transform)));
+        Add<Button>(Make("ProjectFolderButton", folders.transform)).onClick.AddListener(control.ProjectFolder);
+        Add<Button>(Make("PhotoFolderButton", folders.transform)).onClick.AddListener(control.PhotoFolder);
     }
 
     /// <summary>A photo camera object: its view camera, its screen and its confirmation screen.</summary>

@@ -77,6 +77,8 @@ namespace UnityEngine
         {
             if (type == typeof(Transform)) return null;
             if (type == typeof(RectTransform)) return ToRectTransform();
+            foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
+                foreach (var t in r.types) if (t != null && GetComponent(t) == null) AddComponent(t);
             var c = (Component)Activator.CreateInstance(type, true);
             AddExisting(c, true);
             return c;
@@ -210,6 +212,7 @@ namespace UnityEngine
             CreatingAssets = assets;
             clone.activeSelfValue = source.activeSelfValue;
             clone.tag = source.tag; clone.layer = source.layer;
+            if (source.transform is RectTransform) clone.AddComponent<RectTransform>();
             map[source] = clone;
             map[source.transform] = clone.transform;
             var st = source.transform; var ct = clone.transform;

@@ -62,6 +62,24 @@ public class PhotoMailTests
     }
 
     [Fact]
+    public void OpeningTheFoldersFailsHereAndIsLogged()
+    {
+        Engine.Fresh("viewer");
+        var errors = new List<string>();
+        Application.LogCallback log = (text, stack, type) => { if (type == LogType.Exception) errors.Add(text); };
+        Application.logMessageReceived += log;
+        try
+        {
+            GameObject.Find("PhotoCanvas/Folders/ProjectFolderButton").GetComponent<Button>().OnPointerClick(null);
+            GameObject.Find("PhotoCanvas/Folders/PhotoFolderButton").GetComponent<Button>().OnPointerClick(null);
+        }
+        finally { Application.logMessageReceived -= log; }
+        Assert.Equal(2, errors.Count);
+        Assert.Contains("InstantVR_Projets", errors[0]);
+        Assert.Contains("InstantVR_Photos", errors[1]);
+    }
+
+    [Fact]
     public void AnEmptyProjectFolderShowsNoPhoto()
     {
         Engine.Fresh("viewer");
