@@ -166,7 +166,10 @@ public class PhotoMailTests
 
     static void Tick(GameObject entry) { entry.transform.GetChild(0).GetComponent<Toggle>().isOn = true; }
 
-    /// <summary>The viewer with photos of the project listed and the mail panel opened once the settings are read.</summary>
+    /// <summary>
+    /// The viewer with photos of the project listed and the mail panel opened after the start-up (the settings saved at
+    /// 1 s and 3.5 s bring back "$date" until the next half-second refresh).
+    /// </summary>
     static (S_ZENRILIO_IVR_PHOTO_DISPLAY_AND_SEND, UTMailDORRONORPhoto) MailPanel(int photos)
     {
         Engine.Fresh("viewer");
@@ -175,7 +178,7 @@ public class PhotoMailTests
         for (int i = 0; i < photos; i++)
             File.WriteAllBytes(Path.Combine(PhotoFolder(), "screen_64x36_2024-05-0" + (i + 1) + "_10-00-00.jpg"), new Texture2D(64, 36).EncodeToJPG());
         var list = Engine.Find<S_ZENRILIO_IVR_PHOTO_DISPLAY_AND_SEND>("PhotoPanel");
-        PlayerLoop.Advance(1.1f);
+        PlayerLoop.Advance(4.2f);
         list.updateDisplay();
         Assert.True(PlayerLoop.StepUntil(() => list.photosUI.Length == photos && list.photosUI.All(p => p != null), 10f));
         var mail = Engine.Find<UTMailDORRONORPhoto>("MailPanel");
