@@ -11,6 +11,9 @@ public static partial class Scenes
     /// <summary>Registers the scenes of a program ("launcher" or "viewer") in build order and loads the first one.</summary>
     public static void Start(string program)
     {
+        // The user's home, with its desktop, lives under the root folder, so the settings' default import folder does too.
+        Environment.SetEnvironmentVariable("HOME", Application.Root);
+        System.IO.Directory.CreateDirectory(System.IO.Path.Combine(Application.Root, "Desktop"));
         if (program == "launcher") SceneManager.RegisterScene("launcher", Launcher);
         else
         {
