@@ -11,12 +11,16 @@ public static partial class Scenes
     /// <summary>Registers the scenes of a program ("launcher" or "viewer") in build order and loads the first one.</summary>
     public static void Start(string program)
     {
+        // The user's home, with its desktop, lives under the root folder, so the settings' default import folder does too.
+        Environment.SetEnvironmentVariable("HOME", Application.Root);
+        System.IO.Directory.CreateDirectory(System.IO.Path.Combine(Application.Root, "Desktop"));
         if (program == "launcher") SceneManager.RegisterScene("launcher", Launcher);
         else
         {
             SceneManager.RegisterScene("Instant-VR", Viewer);
             SceneManager.RegisterScene("Instant-VR_screensaver", ScreensaverScene);
             SceneManager.RegisterScene("quit_scene", QuitScene);
+            SceneManager.RegisterScene("screenshot_tools", ScreenshotTools);
             SceneManager.RegisterScene("Instant-VR_HeadsetCheck", HeadsetCheckScene);
             SceneManager.RegisterScene("Instant-VR_HeadsetInitialisation", HeadsetInitialisationScene);
         }
@@ -65,6 +69,7 @@ public static partial class Scenes
         Add<MainMenu>(menu);
         ViewerUi(Make("Canvas"));
         ViewerDisplay(GameObject.Find("Canvas").transform);
+        Photos();
         ViewerDoors(GameObject.Find("Canvas").transform);
     }
 
