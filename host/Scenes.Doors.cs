@@ -92,7 +92,7 @@ public static partial class Scenes
         var cameraRig = rig.transform.Find("CameraRig")?.gameObject ?? Make("CameraRig", rig.transform);
         var eye = cameraRig.transform.Find("Camera (eye)")?.gameObject ?? Make("Camera (eye)", cameraRig.transform);
         var playerPanel = Ui("PlayerPanel", c, 120f).transform;
-        var heightText = Label("HeightValue", playerPanel, "");
+        var heightText = Label("PlayerHeightValue", playerPanel, "");
         var height = cameraRig.GetComponent<S_ZENRILIO_PLAYER_HEIGHT_AJUSTEMENT>();
         if (rig.GetComponent<S_ZENRILIO_PERSISTANT_PLAYER>() == null)
         {
@@ -108,7 +108,7 @@ public static partial class Scenes
         var rotate = rig.GetComponent<S_ZENRILIO_ROTATE_PLAYER>();
         UiButton("RotateLeft", playerPanel, "<", () => rotate.rotatePlayer(-45f));
         UiButton("RotateRight", playerPanel, ">", () => rotate.rotatePlayer(45f));
-        var slider = UiSlider("HeightSlider", playerPanel, -50f, 50f, true);
+        var slider = UiSlider("PlayerHeightSlider", playerPanel, -50f, 50f, true);
         slider.onValueChanged.AddListener(v => height.updateHeight(slider.gameObject));
         // The player's light follows the eye's position and keeps its own rotation.
         var light = GameObject.Find("PlayerLight") ?? Make("PlayerLight");
