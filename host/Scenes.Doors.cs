@@ -116,5 +116,28 @@ public static partial class Scenes
 
         var menu = GameObject.Find("Menu").GetComponent<S_ZENDARIX_BASIC_FUNCTIONS>();
         UiButton("HeadsetCheckButton", c, "Vérifier le casque", () => menu.changeScene("Instant-VR_HeadsetCheck"));
+        ViewerFurniture();
+    }
+
+    /// <summary>The showroom's furniture: a sideboard opened and closed by its animation.</summary>
+    static void ViewerFurniture()
+    {
+        var showroom = Make("Showroom");
+        showroom.transform.position = new Vector3(0f, 0f, 2f);
+        GameObject Part(string name, Transform parent, Vector3 position, Vector3 size)
+        {
+            var go = Make(name, parent);
+            go.transform.localPosition = position;
+            Add<BoxCollider>(go, b => b.size = size);
+            Add<MeshRenderer>(go);
+            return go;
+        }
+        var sideboard = Part("Buffet", showroom.transform, new Vector3(-1.5f, 0f, 0f), new Vector3(1.2f, 0.8f, 0.5f));
+        var animation = Add<Animation>(sideboard);
+        var openClip = new AnimationClip { name = "Open", length = 1.5f };
+        var closeClip = new AnimationClip { name = "Close", length = 1.5f };
+        animation.AddClip(openClip, "Open");
+        animation.AddClip(closeClip, "Close");
+        Add<S_ZENRILIO_MEUBLE_ANIMATION>(sideboard, m => { m.animationParent = animation; m.openAnimationClip = openClip; m.closeAnimationClip = closeClip; });
     }
 }

@@ -18,6 +18,32 @@ public class DoorsPlayerTests
     static void Near(Vector3 expected, Vector3 actual) { Assert.True(Vector3.Distance(expected, actual) < 1e-3f, expected + " != " + actual); }
 
     [Fact]
+    public void V21_a_furniture_animation_settles_on_its_last_frame_once_past_98_percent_and_a_use_meanwhile_is_ignored()
+    {
+        Engine.Fresh("viewer");
+        var sideboard = Engine.Find<S_ZENRILIO_MEUBLE_ANIMATION>("Buffet");
+        var animation = sideboard.animationParent;
+        PlayerLoop.Step(0.02f);
+        sideboard.StartUsing(null);
+        PlayerLoop.Step(0.02f);
+        Assert.True(animation.IsPlaying("Open") && sideboard.IsMoving);
+        sideboard.StartUsing(null);
+        PlayerLoop.Step(1.2f);
+        Assert.True(animation.isPlaying);
+        PlayerLoop.Step(0.28f);
+        Assert.Equal(1f, animation["Open"].normalizedTime);
+        Assert.False(animation.isPlaying || sideboard.IsMoving);
+        PlayerLoop.Step(0.02f);
+        Assert.False(animation.isPlaying);
+
+        sideboard.StartUsing(null);
+        PlayerLoop.Step(0.02f);
+        Assert.True(animation.IsPlaying("Close"));
+        PlayerLoop.Step(1.49f);
+        Assert.Equal((1f, false), (animation["Close"].normalizedTime, animation.isPlaying));
+    }
+
+    [Fact]
     public void V23_the_player_turns_about_the_eyes_its_height_follows_the_slider_and_the_menu_and_light_follow_the_head()
     {
         Engine.Fresh("viewer");
