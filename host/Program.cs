@@ -65,7 +65,9 @@ public class HostClicks : MonoBehaviour
         var mi = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
             .First(m => m.Name == method && m.GetParameters().Length == (arg == null ? 0 : 1));
         Debug.Log("Host: " + call);
-        object[] values = arg == null ? null : new[] { Convert.ChangeType(arg, mi.GetParameters()[0].ParameterType, CultureInfo.InvariantCulture) };
+        // "()" on a method of one event-data parameter (Button.OnPointerClick()) passes null, as a plain click.
+        Type parameter = arg == null ? null : mi.GetParameters()[0].ParameterType;
+        object[] values = arg == null ? null : new[] { arg == "" && !typeof(IConvertible).IsAssignableFrom(parameter) ? null : Convert.ChangeType(arg, parameter, CultureInfo.InvariantCulture) };
         object result = mi.Invoke(target, values);
         if (mi.ReturnType != typeof(void)) Debug.Log("Host: " + call + " = " + result);
     }

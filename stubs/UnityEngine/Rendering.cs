@@ -13,7 +13,9 @@ namespace UnityEngine
 
     public sealed class Shader : Object
     {
-        public static Shader Find(string name) { return new Shader { name = name ?? "" }; }
+        /// <summary>The legacy built-ins are still found by their old names ("Specular", "Transparent/Cutout/Specular"),
+        /// and the shader found is named "Legacy Shaders/..." as Unity names them.</summary>
+        public static Shader Find(string name) { name = name ?? ""; return new Shader { name = name == "Specular" || name.StartsWith("Transparent/") ? "Legacy Shaders/" + name : name }; }
         public static int PropertyToID(string name) { return name.GetHashCode(); }
         public static void SetGlobalColor(string name, Color value) { }
         public static void SetGlobalFloat(string name, float value) { }
@@ -163,6 +165,7 @@ namespace UnityEngine
 
     public sealed class Mesh : Object
     {
+        internal MeshFilter owner;
         Vector3[] verts = new Vector3[0];
         readonly List<int[]> subMeshes = new List<int[]> { new int[0] };
         public Vector3[] vertices { get { return (Vector3[])verts.Clone(); } set { verts = (Vector3[])value.Clone(); } }
@@ -252,13 +255,13 @@ namespace UnityEngine
     {
         Mesh shared;
         public Mesh sharedMesh { get { return shared; } set { shared = value; } }
-        /// <summary>As in Unity, reading mesh gives this filter its own copy of a shared mesh, or a new empty mesh when it has none.</summary>
+        /// <summary>As in Unity, reading mesh gives this filter its own copy of a shared mesh, or a new empty mesh when it has none.
+        /// The mesh knows the filter it belongs to, so the filter of an instantiated copy makes its own copy too.</summary>
         public Mesh mesh
         {
-            get { if (shared == null) { shared = new Mesh(); ownsMesh = true; } if (!ownsMesh) { var n = shared.name; shared = Instantiate(shared); shared.name = n + " Instance"; ownsMesh = true; } return shared; }
-            set { shared = value; ownsMesh = true; }
+            get { if (shared == null) shared = new Mesh(); else if (shared.owner != this) { var n = shared.name; shared = Instantiate(shared); shared.name = n + " Instance"; } shared.owner = this; return shared; }
+            set { shared = value; if (value != null) value.owner = this; }
         }
-        bool ownsMesh;
     }
 
 

@@ -1,37 +1,21 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 using UnityEngine;
+using UnityEngine.Rendering;
+using UnityEngine.UI;
 using VRMLImporter.Core;
+using VRMLImporter.UI;
 using Xunit;
 
 public class VrmlTests
 {
-    /// <summary>Imports the text as callers do (Manager.Instance.TryParse, then wait for Parsing to drop) and returns "Root".</summary>
-    static GameObject Import(string text)
-    {
-        string dir = Path.Combine(Engine.Fresh(), "wrl");
-        Directory.CreateDirectory(dir);
-        File.WriteAllText(Path.Combine(dir, "project.wrl"), text);
-        new GameObject("VRML Manager").AddComponent<Manager>();
-        Manager.Instance.TryParse(Path.Combine(dir, "project.wrl"), dir);
-        Assert.True(Manager.Instance.Parsing);
-        Thread.Sleep(200);
-        // The end of the parse waits for the loop's thread: nothing is built until a frame runs.
-        Assert.Null(GameObject.Find("Root"));
-        Assert.True(PlayerLoop.StepUntil(() => !Manager.Instance.Parsing, 10f));
-        return GameObject.Find("Root");
-    }
+    /// <summary>Game seconds to wait for the parse, which runs on a worker in real time: about half a minute at most.</summary>
+    const float Patience = 600f;
 
-    static void Near(Vector3 expected, Vector3 actual)
-    {
-        Assert.True((expected - actual).magnitude < 1e-3f, "expected " + expected + ", got " + actual);
-    }
-
-    [Fact]
-    public void V8_wrl_with_transform_shapes_material_and_light_gives_a_tree()
-    {
-        var root = Import(@"#VRML V2.0 utf8
+    /// <summary>A Transform with two Shapes sharing a Material and a point list (DEF/USE), and a PointLight.</summary>
+    const string Kitchen = @"#VRML V2.0 utf8
 # two shapes sharing one appearance and one point list
 PointLight { location 1 2 3 color 1 0.5 0 intensity 0.8 radius 7 }
 DEF Cabinet Transform {
@@ -43,7 +27,160 @@ DEF Cabinet Transform {
     }
     Shape { appearance USE Wood geometry IndexedFaceSet { coord USE Pts coordIndex [ 0 1 2 -1 ] } }
   ]
-}");
+}";
+
+    /// <summary>Imports the text as callers do (Manager.Instance.TryParse, then wait for Parsing to drop) and returns "Root".</summary>
+    static GameObject Import(string text)
+    {
+        string dir = Path.Combine(Engine.Fresh(), "wrl");
+        Directory.CreateDirectory(dir);
+        File.WriteAllText(Path.Combine(dir, "project.wrl"), text);
+        new GameObject("VRML Manager").AddComponent<Manager>();
+        Manager.Instance.TryParse(Path.Combine(dir, "project.wrl"), dir);
+        Thread.Sleep(200);
+        // The end of the parse waits for the loop's thread: nothing is built until a frame runs (unless the worker was
+        // done before the importer awaited it).
+        if (Manager.Instance.Parsing) Assert.Null(GameObject.Find("Root"));
+        Assert.True(PlayerLoop.StepUntil(() => !Manager.Instance.Parsing, Patience));
+        return GameObject.Find("Root");
+    }
+
+    /// <summary>The viewer's scene, the text written as a .wrl in the root and its path given to the file dialog.</summary>
+    static S_ZENRILIO_VRML_IMPORTER Viewer(string fileName, string text)
+    {
+        string root = Engine.Fresh("viewer");
+        string path = Path.Combine(root, "Projets", fileName);
+        Directory.CreateDirectory(Path.GetDirectoryName(path));
+        File.WriteAllText(path, text);
+        Console.SetIn(new StringReader(path + "\n"));
+        PlayerLoop.Step(0.02f);
+        return Engine.Find<S_ZENRILIO_VRML_IMPORTER>("S_ZENRILIO_VRML_IMPORTER");
+    }
+
+    static void Near(Vector3 expected, Vector3 actual)
+    {
+        Assert.True((expected - actual).magnitude < 1e-3f, "expected " + expected + ", got " + actual);
+    }
+
+    [Fact]
+    public void V8_openVrml_imports_the_chosen_wrl_into_the_viewer()
+    {
+        var importer = Viewer("Cuisine.wrl", Kitchen);
+        importer.openVrml();
+        Assert.True(importer.isLoading);
+        Assert.False(importer.menuUI.activeSelf);
+        PlayerLoop.Advance(0.5f);
+        Assert.StartsWith("Chargement en cours. Merci de patienter ... ", importer.loadingTimeTxt.text);
+        Assert.True(PlayerLoop.StepUntil(() => importer.projectIsImported, Patience));
+
+        Assert.False(importer.isLoading);
+        Assert.Equal("Cuisine", S_ZENRILIO_IVR_STATICS._MAIN_PROJECT_NAME);
+        Assert.Equal("WinnerDesignVRML", S_ZENRILIO_IVR_STATICS._MAIN_PROJECT_TYPE);
+        var project = importer.loadedProject;
+        Assert.NotNull(project.transform.Find("Lights/PointLight").GetComponent<Light>());
+        var shape = project.transform.Find("Transforms/Cabinet").GetChild(0).gameObject;
+        // The legacy specular material becomes Standard, opaque, its smoothness 0.01 * 80^shininess.
+        var wood = shape.GetComponent<Renderer>().sharedMaterial;
+        Assert.Equal("Standard", wood.shader.name);
+        Assert.Equal(0f, wood.GetFloat("_Mode"));
+        Assert.Equal(0.01f * Mathf.Pow(80f, 0.5f), wood.GetFloat("_Glossiness"), 4);
+        Assert.Equal(ShadowCastingMode.On, shape.GetComponent<Renderer>().shadowCastingMode);
+        Assert.NotNull(shape.GetComponent<MeshCollider>());
+        Assert.NotNull(shape.GetComponent<S_ZENRILIO_ADD_TO_RUNTIME_NAVMESH>());
+        Assert.Null(GameObject.Find("Root_Inverted"));
+        // The player stands at the middle of the model's bounds (the root's origin included), under it the floor.
+        Near(new Vector3(1.5f, 0f, -1f), GameObject.Find("[VRTK_SDKManager]").transform.position);
+        Assert.NotNull(GameObject.Find("virtualFloor"));
+        Assert.Equal("Cuisine", Engine.Find<S_ZENRILIO_STATS>("S_ZENRILIO_STATS").currentProjectName);
+
+        importer.loadNewVrml();
+        PlayerLoop.Step(0.02f);
+        Assert.Null(GameObject.Find("Root"));
+        Assert.False(importer.projectLoaded);
+    }
+
+    [Fact]
+    public void InnoPlus_project_gets_an_inverted_copy_and_a_probe_on_each_mirror()
+    {
+        string cwd = Directory.GetCurrentDirectory();
+        var importer = Viewer("Salle de bain.wrl", @"#VRML V2.0 utf8
+Transform { children [
+  Shape { appearance Appearance { material Material { diffuseColor 0.956863 0.956863 1 shininess 1 } }
+    geometry IndexedFaceSet { coord Coordinate { point [ 0 0 0, 1.2 0 0, 1.2 0.8 0 ] } coordIndex [ 0 1 2 -1 ] } }
+  Shape { appearance Appearance { material Material { diffuseColor 0.5 0.5 0.5 transparency 0.5 } }
+    geometry IndexedFaceSet { coord Coordinate { point [ 0 0 1, 1 0 1, 1 1 1 ] } coordIndex [ 0 1 2 -1 ] } }
+] }");
+        // The accents clean-up moves the file through the fixed "C:/ZENRILIO_Temp/", here relative to the working folder.
+        Directory.SetCurrentDirectory(Path.GetDirectoryName(Application.dataPath));
+        try
+        {
+            importer.openVrmlInnoPlus();
+            Assert.True(PlayerLoop.StepUntil(() => importer.projectIsImported, Patience));
+            PlayerLoop.Step(0.02f);
+        }
+        finally
+        {
+            Directory.SetCurrentDirectory(cwd);
+        }
+        Assert.Equal("InnoPlusVRML", S_ZENRILIO_IVR_STATICS._MAIN_PROJECT_TYPE);
+        var shapes = importer.loadedProject.GetComponentsInChildren<MeshFilter>();
+        var mirror = shapes[0].gameObject;
+        Assert.Equal(1f, mirror.GetComponent<Renderer>().sharedMaterial.GetFloat("_Metallic"));
+        var probe = mirror.transform.Find("Mirror reflection probe").GetComponent<ReflectionProbe>();
+        Assert.NotNull(probe.GetComponent<S_ZENRILIO_MIRROR_REFLECTION_PROBE_MANAGER>());
+        Assert.Equal(ReflectionProbeRefreshMode.ViaScripting, probe.refreshMode);
+        // A cube twice the mirror's largest edge, at the centre of its bounds; the mirror keeps a collider of its own.
+        Near(new Vector3(2.4f, 2.4f, 2.4f), probe.size);
+        Near(new Vector3(0.6f, 0.4f, 0f), probe.transform.position);
+        Assert.Equal(2, mirror.GetComponents<MeshCollider>().Length);
+        Assert.Null(shapes[1].transform.Find("Mirror reflection probe"));
+        // A transparent part of fewer than 100 triangles: alpha 0.5 cut to a fifth, the standard shader in fade mode.
+        var glass = shapes[1].GetComponent<Renderer>().sharedMaterial;
+        Assert.Equal(3f, glass.GetFloat("_Mode"));
+        Assert.Equal(0.1f, glass.color.a, 4);
+
+        // The inverted copy: the same tree, each face turned the other way.
+        var inverted = GameObject.Find("Root_Inverted").GetComponentsInChildren<MeshFilter>();
+        Assert.Equal(shapes.Length, inverted.Length);
+        int[] face = shapes[0].sharedMesh.triangles, turned = inverted[0].mesh.triangles;
+        Assert.Equal(new[] { face[1], face[0], face[2] }, turned);
+    }
+
+    [Fact]
+    public void V33_file_list_shows_folders_and_wrl_files_goes_into_a_folder_and_imports_the_chosen_file()
+    {
+        // The host's home is the root folder: the list starts in the sample folder of its desktop.
+        OpenFile.importPath = "";
+        string samples = Path.Combine(Engine.Fresh("viewer"), "Desktop", "Samples VRML files");
+        Directory.CreateDirectory(Path.Combine(samples, "Projets"));
+        File.WriteAllText(Path.Combine(samples, "Cuisine.wrl"), Kitchen);
+        File.WriteAllText(Path.Combine(samples, "notes.txt"), "");
+        File.WriteAllText(Path.Combine(samples, "Projets", "Salle de bain.wrl"), Kitchen);
+        GameObject.Find("Canvas/VrmlFilesButton").GetComponent<Button>().OnPointerClick(null);
+        var content = GameObject.Find("Canvas/VrmlFileList/Files/Content").transform;
+        Assert.Equal(2, content.childCount);
+        Assert.Equal("Projets", content.GetChild(0).GetComponent<DirectoryButton>().DirectoryName.text);
+        Assert.Equal("Cuisine.wrl", content.GetChild(1).GetComponent<ImportItemButton>().FileName.text);
+
+        content.GetChild(0).GetComponent<DirectoryButton>().GoToDirectory();
+        PlayerLoop.Step(0.02f);
+        Assert.Equal(Path.Combine(samples, "Projets") + Path.DirectorySeparatorChar, OpenFile.importPath);
+        Assert.Equal(1, content.childCount);
+        var item = content.GetChild(0).GetComponent<ImportItemButton>();
+        Assert.Equal("Salle de bain.wrl", item.FileName.text);
+
+        item.ImportModel();
+        Assert.True(PlayerLoop.StepUntil(() => !Manager.Instance.Parsing, Patience));
+        Assert.Equal(2, GameObject.Find("Root").GetComponentsInChildren<MeshFilter>().Length);
+        // The result view shows a text without its curly braces.
+        OpenFile.Instance.ShowResult("{ Transform }");
+        Assert.Equal(" Transform ", GameObject.Find("Canvas/VrmlFileList/Results/Content").GetComponentInChildren<ResultField>().GetComponentInChildren<Text>().text);
+    }
+
+    [Fact]
+    public void Transform_with_shapes_material_and_light_gives_a_tree_that_shares_DEF_USE_nodes()
+    {
+        var root = Import(Kitchen);
         Assert.NotNull(root);
         var light = root.transform.Find("Lights/PointLight").GetComponent<Light>();
         Assert.Equal(LightType.Point, light.type);
@@ -65,6 +202,7 @@ DEF Cabinet Transform {
         var m1 = cabinet.GetChild(0).GetComponent<MeshRenderer>().sharedMaterial;
         Assert.Same(m1, cabinet.GetChild(1).GetComponent<MeshRenderer>().sharedMaterial);
         Assert.Equal("Wood", m1.name);
+        Assert.Equal("Legacy Shaders/Specular", m1.shader.name);
         Assert.Equal(new Color(0.6f, 0.4f, 0.2f), m1.color);
         Assert.Equal(0.5f, m1.GetFloat("_Shininess"));
     }
@@ -83,20 +221,38 @@ Transform { translation 1 0 2 rotation 0 1 0 1.5707963
     }
 
     [Fact]
-    public void Broken_file_takes_the_error_path_and_frees_the_importer()
+    public void Comments_end_at_the_line_end_and_a_hash_inside_a_string_is_text()
+    {
+        var root = Import(@"#VRML V2.0 utf8
+Anchor { description ""Porte #1"" # the anchor is named by its description
+  children Shape { geometry IndexedFaceSet {
+    coord Coordinate { point [ 0 0 0, # first point
+      1 0 0, 0 1 0 # Shape { } in a comment is nothing
+    ] } coordIndex [ 0 1 2 -1 ] } } }");
+        var anchor = root.transform.Find("Transforms/Porte #1");
+        Assert.Equal(1, anchor.childCount);
+        Assert.Equal(3, anchor.GetComponentInChildren<MeshFilter>().sharedMesh.vertexCount);
+    }
+
+    [Fact]
+    public void Broken_file_takes_the_error_path_shows_why_and_frees_the_importer()
     {
         var errors = new List<string>();
         Application.LogCallback log = (text, stack, type) => { if (type == LogType.Error) errors.Add(text); };
+        var importer = Viewer("Cassé.wrl", "#VRML V2.0 utf8\nTransform { children [ Shape { geometry IndexedFaceSet { coordIndex [ 0 1 2 -1 ] } ] }");
         Application.logMessageReceived += log;
         try
         {
-            Assert.Null(Import("#VRML V2.0 utf8\nTransform { children [ Shape { geometry IndexedFaceSet { coordIndex [ 0 1 2 -1 ] } ] }"));
+            importer.openVrml();
+            Assert.True(PlayerLoop.StepUntil(() => !Manager.Instance.Parsing, Patience));
         }
         finally
         {
             Application.logMessageReceived -= log;
         }
         Assert.Contains("Broken file", errors);
-        Assert.False(Manager.Instance.Parsing);
+        Assert.False(importer.isLoading);
+        Assert.StartsWith("Erreur lors du chargement du fichier.", importer.loadingTimeTxt.text);
+        Assert.Null(GameObject.Find("Root"));
     }
 }

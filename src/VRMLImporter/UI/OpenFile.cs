@@ -110,7 +110,7 @@ namespace VRMLImporter.UI
         private void GoToDirectory(string dir)
         {
             // Relies on the field ending with a backslash, so "C:\a\" plus "b" gives "C:\a\b\".
-            _pathField.text += dir + "\\";
+            _pathField.text += dir + Path.DirectorySeparatorChar;
             importPath = _pathField.text;
             UpdateDirectory();
         }
