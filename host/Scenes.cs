@@ -61,6 +61,7 @@ public static partial class Scenes
         Add<S_ZENDARIX_BASIC_FUNCTIONS>(menu);
         Add<MainMenu>(menu);
         ViewerUi(Make("Canvas"));
+        ViewerImport();
     }
 
     public static void QuitScene()

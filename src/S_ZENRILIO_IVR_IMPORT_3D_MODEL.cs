@@ -146,6 +146,13 @@ public class S_ZENRILIO_IVR_IMPORT_3D_MODEL : MonoBehaviour {
 			StartCoroutine (ImportSketchUp ());
 			Debug.Log ("Start import SketchUp");
 		}
+		if (importType == "WinnerDesignDAE") {
+			if (S_ZENRILIO_IVR_CFG.conversionMode == "3dsmax") {
+				convertWrlToDae ();
+			} else {
+				convertWrlToObj ();
+			}
+		}
 	}
 		
 	void Update () {
@@ -684,13 +691,13 @@ public class S_ZENRILIO_IVR_IMPORT_3D_MODEL : MonoBehaviour {
 						// the lookup can search both roots.
 						createInvertedModel ();
 
+						lookForFloorAndCeiling ();
+
 						parentModels ();
 
 						importedModelDateTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
 
 						addNavMeshScript ();
-
-						lookForFloorAndCeiling ();
 
 						// The Update loop shows progress while the asset bundle manager reports
 						// optimizingFromAb.
@@ -1036,6 +1043,9 @@ public class S_ZENRILIO_IVR_IMPORT_3D_MODEL : MonoBehaviour {
 							Debug.Log("The 3D model " + imported3DMFilePath +" has been successfully loaded");
 							S_ZENRILIO_PROJECT_STATS_DETAILS.GetComponent<S_ZENRILIO_PROJECT_STATS_DETAILS>().showProjectStatsDetailPanel();
 							Player.GetComponent<S_ZENRILIO_IVR_SET_PLAYER_CENTER> ().setPlayerCenter (importedModelOptimized);
+							if (S_ZENRILIO_IVR_CFG.readWinnerDesignMaterialsValuesInWrl == true) {
+								S_ZENRILIO_READ_MATERIAL_VALUES_FROM_WINNER_VRML_FILE.GetComponent<S_ZENRILIO_READ_MATERIAL_VALUES_FROM_WINNER_VRML_FILE> ().readAndApplyMaterialValues (imported3DMFilePath.Replace (".dae", ".wrl"));
+							}
 
 						}
 					});

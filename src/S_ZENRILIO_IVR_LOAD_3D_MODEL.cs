@@ -235,11 +235,11 @@ public class S_ZENRILIO_IVR_LOAD_3D_MODEL : MonoBehaviour
             menuUI.SetActive(false);
 
             var importedModel = Instantiate(Resources.Load("ImportedModel") as GameObject);
-            importedModel.GetComponent<S_ZENRILIO_IVR_IMPORT_3D_MODEL>().importScale = 0.328084f;
+            importedModel.GetComponent<S_ZENRILIO_IVR_IMPORT_3D_MODEL>().importScale = 0.3048f;
             importedModel.GetComponent<S_ZENRILIO_IVR_IMPORT_3D_MODEL>().imported3DMFilePath = filename;
-            importedModel.GetComponent<S_ZENRILIO_IVR_IMPORT_3D_MODEL>().importScale = 0.328084f;
+            importedModel.GetComponent<S_ZENRILIO_IVR_IMPORT_3D_MODEL>().importScale = 0.3048f;
             importedModel.GetComponent<S_ZENRILIO_IVR_IMPORT_3D_MODEL>().importType = "SketchUp";
-            importedModel.GetComponent<S_ZENRILIO_IVR_IMPORT_3D_MODEL>().importScale = 0.328084f;
+            importedModel.GetComponent<S_ZENRILIO_IVR_IMPORT_3D_MODEL>().importScale = 0.3048f;
             if (mainProjectIsLoaded == false)
             {
                 importedModel.GetComponent<S_ZENRILIO_IVR_IMPORT_3D_MODEL>().isMainProject = true;

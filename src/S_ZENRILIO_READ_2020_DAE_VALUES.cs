@@ -188,7 +188,7 @@ public class S_ZENRILIO_READ_2020_DAE_VALUES : MonoBehaviour
 
         float floatValue = 0;
         // A failed TryParse sets the out value to 0.
-        if (!float.TryParse(subString, out floatValue))
+        if (!float.TryParse(subString, System.Globalization.NumberStyles.Float, new System.Globalization.NumberFormatInfo { NumberDecimalSeparator = "," }, out floatValue))
         {
             Debug.Log("Attempted conversion of " + subString + " failed.");
         }
@@ -207,7 +207,7 @@ public class S_ZENRILIO_READ_2020_DAE_VALUES : MonoBehaviour
 
         float floatValue = 1;
         // A failed parse returns 0 here too, not the initial 1.
-        if (!float.TryParse(subString, out floatValue))
+        if (!float.TryParse(subString, System.Globalization.NumberStyles.Float, new System.Globalization.NumberFormatInfo { NumberDecimalSeparator = "," }, out floatValue))
         {
             Debug.Log("Attempted conversion of " + subString + " failed.");
         }
@@ -225,7 +225,7 @@ public class S_ZENRILIO_READ_2020_DAE_VALUES : MonoBehaviour
         subString = subString.Replace(".", ",");
 
         float floatValue = 1;
-        if (!float.TryParse(subString, out floatValue))
+        if (!float.TryParse(subString, System.Globalization.NumberStyles.Float, new System.Globalization.NumberFormatInfo { NumberDecimalSeparator = "," }, out floatValue))
         {
             Debug.Log("Attempted conversion of " + subString + " failed.");
         }

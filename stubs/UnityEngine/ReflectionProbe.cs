@@ -5,7 +5,7 @@ namespace UnityEngine.Rendering
     public enum ReflectionProbeRefreshMode { OnAwake = 0, EveryFrame = 1, ViaScripting = 2 }
     public enum ReflectionProbeTimeSlicingMode { AllFacesAtOnce = 0, IndividualFaces = 1, NoTimeSlicing = 2 }
     /// <summary>The values materials store in _SrcBlend/_DstBlend.</summary>
-    public enum BlendMode { Zero = 0, One = 1, OneMinusSrcAlpha = 10 }
+    public enum BlendMode { Zero = 0, One = 1, SrcAlpha = 5, OneMinusSrcAlpha = 10 }
     public enum RenderQueue { Geometry = 2000, Transparent = 3000 }
 }
 

@@ -40,6 +40,7 @@ namespace UnityEngine
             this.width = width; this.height = height; format = textureFormat;
             pixels = new Color32[Math.Max(0, width * height)];
         }
+        public Texture2D(int width, int height, Experimental.Rendering.GraphicsFormat format, Experimental.Rendering.TextureCreationFlags flags) : this(width, height, TextureFormat.DXT5, true) { }
         public static Texture2D whiteTexture { get { var t = new Texture2D(4, 4); t.SetPixels(Enumerable.Repeat(Color.white, 16).ToArray()); return t; } }
         public static Texture2D blackTexture { get { return new Texture2D(4, 4); } }
 
@@ -351,4 +352,10 @@ namespace UnityEngine
 namespace UnityEngine.Rendering
 {
     public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly }
+}
+
+namespace UnityEngine.Experimental.Rendering
+{
+    public enum GraphicsFormat { RGBA_DXT5_UNorm }
+    public enum TextureCreationFlags { None }
 }

@@ -69,4 +69,10 @@ namespace UnityEngine
         public override int GetHashCode() => HashCode.Combine(r, g, b, a);
         public override string ToString() => $"RGBA({r}, {g}, {b}, {a})";
     }
+
+    public static class ColorUtility
+    {
+        /// <summary>"RRGGBB" in upper-case hex, each channel rounded to a byte.</summary>
+        public static string ToHtmlStringRGB(Color color) { Color32 c = color; return c.r.ToString("X2") + c.g.ToString("X2") + c.b.ToString("X2"); }
+    }
 }

@@ -1,0 +1,271 @@
+using System;
+using System.IO;
+using System.Linq;
+using SimpleSQL;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>The import jobs from the menu of the host's viewer scene, on small model files made here; the file dialog
+/// reads its path from standard input.</summary>
+public class ImportTests
+{
+    const string Dae = @"<?xml version=""1.0""?>
+<COLLADA xmlns=""http://www.collada.org/2005/11/COLLADASchema"" version=""1.4.1"">
+ <library_effects>
+  <effect id=""Oak"">
+   <profile_COMMON><technique sid=""common""><phong><diffuse><color>0.6 0.4 0.2 1</color></diffuse>
+    <shininess>
+     <float sid=""shininess"">59.5</float>
+    </shininess>
+   </phong></technique>
+   <extra><technique profile=""2020"">
+    <scaleX>0.5</scaleX>
+    <scaleY>0.25</scaleY>
+   </technique></extra></profile_COMMON>
+  </effect>
+  <effect id=""Glass"">
+   <profile_COMMON><technique sid=""common""><phong><diffuse><color>0.8 0.9 1 1</color></diffuse>
+    <transparency><float>0.5</float></transparency></phong></technique></profile_COMMON>
+  </effect>
+ </library_effects>
+ <library_materials>
+  <material id=""Oak-material"" name=""Oak""><instance_effect url=""#Oak""/></material>
+  <material id=""Glass-material"" name=""Glass""><instance_effect url=""#Glass""/></material>
+ </library_materials>
+ <library_geometries>
+  <geometry id=""quad"" name=""quad""><mesh>
+   <source id=""pos""><float_array id=""pos-array"" count=""12"">0 0 0 100 0 0 100 80 0 0 80 0</float_array>
+    <technique_common><accessor source=""#pos-array"" count=""4"" stride=""3""/></technique_common></source>
+   <vertices id=""vtx""><input semantic=""POSITION"" source=""#pos""/></vertices>
+   <triangles material=""m"" count=""2""><input semantic=""VERTEX"" source=""#vtx"" offset=""0""/><p>0 1 2 0 2 3</p></triangles>
+  </mesh></geometry>
+ </library_geometries>
+ <library_visual_scenes><visual_scene id=""Scene"">
+  <node name=""Sol""><instance_geometry url=""#quad""><bind_material><technique_common>
+   <instance_material symbol=""m"" target=""#Oak-material""/></technique_common></bind_material></instance_geometry></node>
+  <node name=""Plafond""><translate>0 0 96</translate><instance_geometry url=""#quad""><bind_material><technique_common>
+   <instance_material symbol=""m"" target=""#Oak-material""/></technique_common></bind_material></instance_geometry></node>
+  <node name=""Vitre""><translate>0 0 40</translate><scale>0.2 0.2 0.2</scale><instance_geometry url=""#quad""><bind_material><technique_common>
+   <instance_material symbol=""m"" target=""#Glass-material""/></technique_common></bind_material></instance_geometry></node>
+ </visual_scene></library_visual_scenes>
+ <scene><instance_visual_scene url=""#Scene""/></scene>
+</COLLADA>";
+
+    /// <summary>A fresh viewer; the model files are written in ROOT/models.</summary>
+    static string Models(params (string name, string text)[] files)
+    {
+        string dir = Path.Combine(Engine.Fresh("viewer"), "models");
+        Directory.CreateDirectory(dir);
+        foreach (var f in files) File.WriteAllText(Path.Combine(dir, f.name), f.text);
+        PlayerLoop.Advance(0.1f);
+        return dir;
+    }
+
+    /// <summary>Clicks a handler of the import menu and answers the file dialog with the line.</summary>
+    static void Open(string handler, string dialogLine)
+    {
+        Console.SetIn(new StringReader(dialogLine + "\n"));
+        HostClicks.Click("Menu:S_ZENRILIO_IVR_LOAD_3D_MODEL." + handler);
+    }
+
+    static S_ZENRILIO_IVR_IMPORT_3D_MODEL Imported()
+    {
+        S_ZENRILIO_IVR_IMPORT_3D_MODEL model = null;
+        Assert.True(PlayerLoop.StepUntil(() => (model = UnityEngine.Object.FindObjectOfType<S_ZENRILIO_IVR_IMPORT_3D_MODEL>()) != null
+            && model.projectIsImported && !model.optimizing && !GameObject.Find("S_ZENRILIO_AB_MANAGER").GetComponent<S_ZENRILIO_AB_MANAGER>().optimizingFromAb, 20f));
+        PlayerLoop.Advance(0.2f);
+        return model;
+    }
+
+    static Material Mat(S_ZENRILIO_IVR_IMPORT_3D_MODEL model, string part)
+    {
+        return model.importedModelOptimized.transform.Find(part).GetComponent<Renderer>().sharedMaterial;
+    }
+
+    [Fact]
+    public void A_2020_Design_dae_is_imported_with_its_values_floor_player_centre_and_statistics()
+    {
+        string dir = Models(("Cuisine.dae", Dae));
+        Open("loadFrom2020DesignDAE", Path.Combine(dir, "Cuisine.dae"));
+        var model = Imported();
+
+        Assert.Equal("Cuisine", model.name);
+        Assert.False(GameObject.Find("Menu"));
+        Assert.False(GameObject.Find("Loading3DM"));
+        Assert.Same(model.transform, model.importedModelOptimized.transform.parent);
+        Assert.Equal("Cuisine_Optimized", model.importedModelOptimized.name);
+        Assert.False(model.importedModelOptimizedInverted.activeSelf);
+        Assert.NotNull(model.importedModelOptimizedInverted.transform.Find("Sol").GetComponent<ReverseNormalsScript>());
+        Assert.NotNull(model.importedModelOptimized.transform.Find("Sol").GetComponent<MeshCollider>());
+        Assert.Equal("Plafond", model.ceiling.name);
+        Assert.Equal("Sol", model.floor.name);
+
+        var oak = Mat(model, "Sol");
+        Assert.Equal(0.0595f, oak.GetFloat("_Glossiness"), 4);
+        Assert.Equal(new Vector2(0.5f, -0.25f), oak.mainTextureScale);
+        var glass = Mat(model, "Vitre");
+        Assert.Equal(0.101f, glass.color.a, 3);
+        Assert.Equal(3f, glass.GetFloat("_Mode"));
+
+        // 100 x 80 inches at 0.0254, turned Z-up to Y-up: the player stands at the floor's centre.
+        var player = GameObject.Find("[VRTK_SDKManager]").transform.position;
+        Assert.Equal(1.27f, player.x, 2);
+        Assert.Equal(1.016f, player.z, 2);
+        Assert.NotNull(GameObject.Find("virtualFloor"));
+        var row = Engine.Find<SimpleSQLManager>("S_ZENRILIO_STATS").Query<Projects_stats_list>("SELECT * FROM projects").Single();
+        Assert.Equal("Cuisine", row.projectName);
+        Assert.Equal("2020_Design", row.projectExtension);
+    }
+
+    const string Obj = "mtllib Cuisine.mtl\nv 0 0 0\nv 400 0 0\nv 400 0 300\nv 0 0 300\nv 0 250 0\nv 100 250 0\n"
+        + "g Sol\nusemtl m1USERBois\nf 1 4 3 2\ng Miroir\nusemtl MIRROR_Verre\nf 1 2 6 5\n";
+    const string Mtl = "newmtl m1USERBois\nKd 0.6 0.4 0.2\nNs 250.000\nnewmtl MIRROR_Verre\nKd 0.9 0.9 0.9\nd 0.8\n";
+
+    [Fact]
+    public void A_Priteza_obj_is_imported_with_its_mtl_values_and_user_textures()
+    {
+        string dir = Models(("Cuisine.obj", Obj), ("Cuisine.mtl", Mtl));
+        File.WriteAllBytes(Path.Combine(dir, "Cuisine_USERBois_254_508.jpg"), new Texture2D(4, 2).EncodeToJPG());
+        Open("loadFromPritezaPremium", Path.Combine(dir, "Cuisine.obj"));
+        var model = Imported();
+
+        Assert.Equal(new Vector3(0.01f, 0.01f, 0.01f), model.importedModelOptimized.transform.localScale);
+        var wood = Mat(model, "Sol");
+        Assert.Equal(0.25f, wood.GetFloat("_Glossiness"));
+        Assert.Equal(new Color(0.6f, 0.4f, 0.2f), wood.color);
+        // The mirror is also transparent: its alpha is halved for each renderer sharing it (the model and its inverted copy).
+        var mirror = Mat(model, "Miroir");
+        Assert.Equal(1f, mirror.GetFloat("_Metallic"));
+        Assert.Equal(3f, mirror.GetFloat("_Mode"));
+        Assert.Equal(0.2f, mirror.color.a, 3);
+        Assert.NotNull(model.importedModelOptimized.transform.Find("Miroir/Mirror reflection probe").GetComponent<ReflectionProbe>());
+        Assert.Equal(2f, GameObject.Find("[VRTK_SDKManager]").transform.position.x, 3);
+
+        // The textures of USER materials come from the folder of the file that the Fusion sample loader opened.
+        TriLib.Samples.S_ZENRILIO_IMPORT_FROM_2020_FUSION.loadedFilePath = Path.Combine(dir, "Cuisine.obj");
+        TriLib.Samples.S_ZENRILIO_IMPORT_FROM_2020_FUSION.loadedFileName = "Cuisine.obj";
+        S_ZENRILIO_UPDATE_USER_TEXTURES_FROM_HDD.goUpdate();
+        PlayerLoop.Advance(0.2f);
+        var floor = model.importedModelOptimized.transform.Find("Sol").GetComponent<Renderer>().material;
+        Assert.Equal(1024, floor.mainTexture.height);
+        Assert.Equal(new Vector2(0.1f, 0.05f), floor.mainTextureScale);
+        Assert.Equal(Color.white, floor.color);
+    }
+
+    const string Wrl = "#VRML V2.0 utf8\nShape { appearance Appearance { material DEF Matr1 Material {\nshininess 0.4\ntransparency 0.0\n} } }\n"
+        + "Shape { appearance Appearance { material DEF Matr2 Material {\nshininess 0.3\ntransparency 0.5\n} } }\n";
+
+    [Fact]
+    public void A_Winner_Design_wrl_converted_earlier_imports_its_dae_with_the_wrl_material_values()
+    {
+        string dir = Models(("Projet.wrl", Wrl), ("Projet_convertionscript.ms", "quitMAX #noPrompt\n"),
+            ("Projet.dae", Dae.Replace("Oak", "Matr1").Replace("Glass", "Matr2")));
+        Open("loadFromWinnerDesignDAE", Path.Combine(dir, "Projet.wrl"));
+        var model = Imported();
+
+        Assert.Equal(Path.Combine(dir, "Projet.dae"), model.imported3DMFilePath);
+        Assert.Equal("Projet_Optimized", model.importedModelOptimized.name);
+        var opaque = Mat(model, "Sol");
+        Assert.Equal(0f, opaque.GetFloat("_Mode"));
+        Assert.Equal(0.26f, opaque.GetFloat("_Glossiness"), 4);
+        var glass = Mat(model, "Vitre");
+        Assert.Equal("Legacy Shaders/Transparent/Specular", glass.shader.name);
+        Assert.Equal(0.3f, glass.GetFloat("_Shininess"), 4);
+    }
+
+    [Fact]
+    public void The_view_options_switch_ceiling_floor_inverted_model_and_doors_per_model()
+    {
+        string dir = Models(("Cuisine.dae", Dae.Replace("\"Vitre\"", "\"POUV1_Porte\"")));
+        Open("loadFrom2020DesignDAE", Path.Combine(dir, "Cuisine.dae"));
+        var model = Imported();
+
+        HostClicks.Click("UI/Canvas/Settings/Ceiling:S_ZENRILIO_SHOW_OR_HIDE_CEILING.toggleCeiling");
+        Assert.False(model.ceiling.activeSelf);
+        HostClicks.Click("UI/Canvas/Settings/Floor:S_ZENRILIO_SHOW_OR_HIDE_FLOOR.toggleFloor");
+        Assert.False(model.floor.activeSelf);
+        HostClicks.Click("S_ZENRILIO_SHOW_HIDE_INVERTED_MODEL:S_ZENRILIO_SHOW_HIDE_INVERTED_MODEL.toggleInvertedModelOn");
+        Assert.True(model.importedModelOptimizedInverted.activeSelf);
+
+        var doors = Engine.Find<S_ZENRILIO_FENDAZA_HIDE_DOORS>("S_ZENRILIO_FENDAZA_HIDE_DOORS");
+        Assert.True(doors.fendazaDoorsButtons.activeSelf);
+        HostClicks.Click("S_ZENRILIO_FENDAZA_HIDE_DOORS:S_ZENRILIO_FENDAZA_HIDE_DOORS.hideDoors");
+        Assert.False(model.importedModelOptimized.transform.Find("POUV1_Porte").gameObject.activeSelf);
+        Assert.True(doors.showDoorsButton.activeSelf);
+
+        // The loaded-model list: one entry a model, whose options show and switch that model's ceiling.
+        var list = Engine.Find<S_ZENRILIO_LOADED_3D_MODEL_UI>("LoadedM3D");
+        list.findImportedModels();
+        var entry = list.UIContainer.transform.GetChild(0);
+        Assert.Equal("Cuisine", entry.Find("imported3DModelName").GetComponent<Text>().text);
+        entry.GetComponent<S_ZENRILIO_LOADED_3D_MODEL_UI_FUNCTIONS>().openIndividualViewParameters();
+        var options = Engine.Find<S_ZENRILIO_IVR_LOADED_3D_MODEL_UI_INDIVIDUAL_OPTIONS>("individualViewOptions");
+        Assert.True(options.WindowUI.activeSelf);
+        Assert.Equal("Affichage pour le projet : Cuisine", options.currentLoaded3DModelReferenceNameText.text);
+        Assert.False(options.ceilingToggle.isOn);
+        options.ceilingToggle.isOn = true;
+        Assert.True(model.ceiling.activeSelf);
+    }
+
+    [Theory]
+    [InlineData("loadFromSketchUp", 0.001f)]
+    [InlineData("loadFromSketchUpM", 1f)]
+    [InlineData("loadFromSketchUpCM", 0.01f)]
+    [InlineData("loadFromSketchUpMM", 0.001f)]
+    [InlineData("loadFromSketchUpFeet", 0.3048f)]
+    [InlineData("loadFromSketchUpInches", 0.0254f)]
+    public void Each_SketchUp_unit_variant_scales_the_model_to_metres(string handler, float scale)
+    {
+        string dir = Models(("Maison.obj", Obj.Replace("Cuisine", "Maison")), ("Maison.mtl", Mtl));
+        Open(handler, Path.Combine(dir, "Maison.obj"));
+        var model = Imported();
+        Assert.Equal(scale, model.importedModelOptimized.transform.localScale.x);
+        Assert.Equal(400f * scale, GameObject.Find("virtualFloor").transform.localScale.x - 4f, 3);
+    }
+
+    [Fact]
+    public void A_cancelled_dialog_leaves_the_menu_as_it_was()
+    {
+        Models();
+        Open("loadFrom2020DesignDAE", "");
+        PlayerLoop.Advance(1f);
+        Assert.True(GameObject.Find("Menu"));
+        Assert.Null(UnityEngine.Object.FindObjectOfType<S_ZENRILIO_IVR_IMPORT_3D_MODEL>());
+    }
+
+    [Fact]
+    public void A_broken_file_keeps_the_loading_screen_until_errorCatcher_shows_the_error()
+    {
+        string dir = Models(("Cuisine.dae", "<COLLADA><library_geometries>"));
+        Open("loadFrom2020DesignDAE", Path.Combine(dir, "Cuisine.dae"));
+        PlayerLoop.Advance(2f);
+        var model = UnityEngine.Object.FindObjectOfType<S_ZENRILIO_IVR_IMPORT_3D_MODEL>();
+        Assert.False(model.projectIsImported);
+        Assert.True(GameObject.Find("Loading3DM"));
+        Assert.StartsWith("Chargement en cours", model.loadingM3DLoadingScreenTxt.text);
+
+        HostClicks.Click("errorCatcher:errorCatcher.goIntoError");
+        PlayerLoop.Advance(0.1f);
+        Assert.StartsWith("Erreur lors du chargement du fichier", model.loadingM3DLoadingScreenTxt.text);
+    }
+
+    [Fact]
+    public void A_wrl_never_converted_writes_the_3ds_Max_script_and_logs_that_3ds_Max_cannot_start()
+    {
+        string dir = Models(("Projet.wrl", Wrl));
+        string error = null;
+        Application.LogCallback onLog = (message, stack, type) => { if (type == LogType.Exception) error = message; };
+        Application.logMessageReceived += onLog;
+        try
+        {
+            Open("loadFromWinnerDesignDAE", Path.Combine(dir, "Projet.wrl"));
+            PlayerLoop.Advance(1f);
+        }
+        finally { Application.logMessageReceived -= onLog; }
+        Assert.NotNull(error);
+        var script = File.ReadAllLines(Path.Combine(dir, "Projet_convertionscript.ms"));
+        Assert.Equal("ExportFile \"" + Path.Combine(dir, "Projet.dae") + "\" #noPrompt", script[1]);
+        Assert.False(UnityEngine.Object.FindObjectOfType<S_ZENRILIO_IVR_IMPORT_3D_MODEL>().projectIsImported);
+    }
+}
