@@ -56,7 +56,7 @@ public class HostClicks : MonoBehaviour
     /// <summary>"Object/Path:Component.method(arg)"; the object may be inactive.</summary>
     public static void Click(string call)
     {
-        int colon = call.IndexOf(':'), dot = call.IndexOf('.', colon), open = call.IndexOf('(');
+        int colon = call.IndexOf(':'), dot = call.IndexOf('.', colon), open = call.IndexOf('(', colon);
         string objectPath = call.Substring(0, colon), type = call.Substring(colon + 1, dot - colon - 1);
         string method = open < 0 ? call.Substring(dot + 1) : call.Substring(dot + 1, open - dot - 1);
         string arg = open < 0 ? null : call.Substring(open + 1, call.LastIndexOf(')') - open - 1);
