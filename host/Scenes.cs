@@ -11,12 +11,16 @@ public static partial class Scenes
     /// <summary>Registers the scenes of a program ("launcher" or "viewer") in build order and loads the first one.</summary>
     public static void Start(string program)
     {
+        // The user's home, with its desktop, lives under the root folder, so the settings' default import folder does too.
+        Environment.SetEnvironmentVariable("HOME", Application.Root);
+        System.IO.Directory.CreateDirectory(System.IO.Path.Combine(Application.Root, "Desktop"));
         if (program == "launcher") SceneManager.RegisterScene("launcher", Launcher);
         else
         {
             SceneManager.RegisterScene("Instant-VR", Viewer);
             SceneManager.RegisterScene("Instant-VR_screensaver", ScreensaverScene);
             SceneManager.RegisterScene("quit_scene", QuitScene);
+            SceneManager.RegisterScene("screenshot_tools", ScreenshotTools);
         }
         SceneManager.LoadScene(0);
         PlayerLoop.Step(0f);
@@ -63,6 +67,7 @@ public static partial class Scenes
         Add<MainMenu>(menu);
         ViewerUi(Make("Canvas"));
         ViewerDisplay(GameObject.Find("Canvas").transform);
+        Photos();
         ViewerImport();
     }
 
