@@ -69,6 +69,7 @@ public static partial class Scenes
         ViewerDisplay(GameObject.Find("Canvas").transform);
         Photos();
         ViewerImport();
+        ViewerVrml();
     }
 
     public static void QuitScene()
