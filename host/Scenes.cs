@@ -71,6 +71,8 @@ public static partial class Scenes
         ViewerDisplay(GameObject.Find("Canvas").transform);
         Photos();
         ViewerDoors(GameObject.Find("Canvas").transform);
+        ViewerImport();
+        ViewerVrml();
     }
 
     public static void QuitScene()
