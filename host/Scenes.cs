@@ -70,9 +70,9 @@ public static partial class Scenes
         ViewerUi(Make("Canvas"));
         ViewerDisplay(GameObject.Find("Canvas").transform);
         Photos();
-        ViewerDoors(GameObject.Find("Canvas").transform);
         ViewerImport();
         ViewerVrml();
+        ViewerDoors(GameObject.Find("Canvas").transform);
     }
 
     public static void QuitScene()

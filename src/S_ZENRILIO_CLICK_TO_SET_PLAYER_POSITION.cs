@@ -61,9 +61,9 @@ public class S_ZENRILIO_CLICK_TO_SET_PLAYER_POSITION : MonoBehaviour
 			if (Physics.Raycast(targetCamera.GetComponent<Camera>().ScreenPointToRay(Input.mousePosition), out hit))
 			{
 				Debug.Log(hit.point);
+				playerStartPosition.transform.position = hit.point;
 			}
 				
-			playerStartPosition.transform.position = hit.point;
 		}
 	}
 

@@ -18,8 +18,12 @@ namespace UnityEngine
         public static bool anyKeyDown { get { return anyKeyFrame == Time.frameCount; } }
         public static bool mousePresent { get { return true; } }
 
-        /// <summary>Feeds the input: presses (down this frame and held) or releases a button or key by name.</summary>
-        public static void Press(string button) { buttonsDown[button] = Time.frameCount; buttonsHeld.Add(button); anyKeyFrame = Time.frameCount; }
+        /// <summary>Feeds the input: presses (down this frame, or the next one when fed between frames, and held) or releases a button or key by name.</summary>
+        public static void Press(string button)
+        {
+            int frame = PlayerLoop.inFrame ? Time.frameCount : Time.frameCount + 1;
+            buttonsDown[button] = frame; buttonsHeld.Add(button); anyKeyFrame = frame;
+        }
         public static void Release(string button) { buttonsHeld.Remove(button); }
         public static void SetAxis(string axisName, float value) { axes[axisName] = value; }
         public static void Clear() { buttonsDown.Clear(); buttonsHeld.Clear(); axes.Clear(); anyKeyFrame = -1; }

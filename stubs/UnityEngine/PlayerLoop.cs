@@ -150,6 +150,14 @@ namespace UnityEngine
         {
             if (SynchronizationContext.Current != context) SynchronizationContext.SetSynchronizationContext(context);
             Time.Advance(dt);
+            inFrame = true;
+            try { Frame(); } finally { inFrame = false; }
+        }
+        /// <summary>True while a frame runs; input fed between frames belongs to the next one.</summary>
+        internal static bool inFrame;
+
+        static void Frame()
+        {
             RunPosted();
             foreach (var m in Live()) if (!m.started) { m.started = true; var r = CallMessage(m, "Start", null); if (r is IEnumerator e) StartCoroutine(m, e); }
             foreach (var m in Live()) if (m.started) CallMessage(m, "FixedUpdate", null);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -16,6 +17,72 @@ public class DoorsPlayerTests
     static string Text(string name) { return Engine.Find<Text>(name).text; }
     static bool Active(string name) { return GameObject.Find(name) != null; }
     static void Near(Vector3 expected, Vector3 actual) { Assert.True(Vector3.Distance(expected, actual) < 1e-3f, expected + " != " + actual); }
+
+    /// <summary>A floor of 4 x 3 m, the player's marker on it and a door (Winner Design names an Anchor by its description).</summary>
+    const string House = @"#VRML V2.0 utf8
+DEF Sol Transform { children Shape { geometry IndexedFaceSet { coord Coordinate { point [ 0 0 0, 4 0 0, 4 0 3, 0 0 3 ] } coordIndex [ 0 1 2 3 -1 ] } } }
+DEF HOMME Transform { translation 1 0 1 children Shape { geometry IndexedFaceSet { coord Coordinate { point [ 0 0 0, 0.1 0 0, 0 0.1 0 ] } coordIndex [ 0 1 2 -1 ] } } }
+Transform { translation 3 0 3 children Anchor { description ""PORTE-90 Entree"" children Shape { geometry IndexedFaceSet {
+  coord Coordinate { point [ 0 0 0, 0.9 0 0, 0.9 2 0, 0 2 0 ] } coordIndex [ 0 1 2 3 -1 ] } } } }";
+
+    /// <summary>The viewer, the text imported as a .wrl through its importer, the file dialog answered with its path.</summary>
+    static S_ZENRILIO_VRML_IMPORTER ImportHouse(string root)
+    {
+        string path = Path.Combine(root, "Projets", "Maison.wrl");
+        Directory.CreateDirectory(Path.GetDirectoryName(path));
+        File.WriteAllText(path, House);
+        Console.SetIn(new StringReader(path + "\n"));
+        PlayerLoop.Step(0.02f);
+        var importer = Engine.Find<S_ZENRILIO_VRML_IMPORTER>("S_ZENRILIO_VRML_IMPORTER");
+        importer.openVrml();
+        Assert.True(PlayerLoop.StepUntil(() => importer.projectIsImported, 600f));
+        return importer;
+    }
+    static GameObject SceneObject(string name) { return Array.Find(Resources.FindObjectsOfTypeAll<GameObject>(), g => g.name == name && g.scene.IsValid()); }
+    static void ClickMap(float x, float y)
+    {
+        Input.mousePosition = new Vector3(x, y, 0f);
+        Input.Press("Fire1");
+        PlayerLoop.Step(0.02f);
+        Input.Clear();
+    }
+
+    [Fact]
+    public void V23_an_imported_model_puts_the_player_at_its_marker_and_a_click_on_the_map_sets_the_start_point()
+    {
+        // Without a login the statistics panel is skipped and the start point is asked at once.
+        string root = Engine.Fresh();
+        File.WriteAllText(Path.Combine(root, "Persistent", "config.cfg"), "[Others]\nlogin = False\n");
+        Scenes.Start("viewer");
+        ImportHouse(root);
+        var player = GameObject.Find("[VRTK_SDKManager]").transform;
+        Near(new Vector3(1f, 0f, -1f), player.position);
+        Assert.False(SceneObject("HOMME").activeSelf);
+        PlayerLoop.Advance(0.2f);
+
+        // The map looks down from 1.7 m over the middle of the model, the marker under it; the general UI gives way.
+        var map = GameObject.Find("MapCamera").transform;
+        var marker = GameObject.Find("PlayerStartPosition").transform;
+        Near(new Vector3(2f, 1.7f, -1.5f), map.position);
+        Near(new Vector3(2f, 0f, -1.5f), marker.position);
+        Assert.True(Active("SelectStartPointUI") && !Active("GeneralUI"));
+        // A click at a quarter of the width right and a tenth of the height up from the middle: 3.5 m half height, 16:9.
+        ClickMap(1200f, 648f);
+        Near(new Vector3(2f + 0.25f * 3.5f * 16f / 9f, 0f, -1.5f + 0.2f * 3.5f), marker.position);
+        var picked = marker.position;
+        // Beyond the floor and its margin the ray hits nothing: the marker stays; left of the map the click is the menu's.
+        ClickMap(1900f, 540f);
+        ClickMap(300f, 540f);
+        Near(picked, marker.position);
+
+        Click("Validate");
+        PlayerLoop.Advance(0.5f);
+        Assert.True(Active("VeuillezPatienterUI"));
+        PlayerLoop.Advance(0.6f);
+        Near(picked, player.position);
+        Assert.False(Active("MapCamera") || Active("VeuillezPatienterUI") || Active("ValideStartPoint"));
+        Assert.True(Active("GeneralUI"));
+    }
 
     [Fact]
     public void V21_a_furniture_animation_settles_on_its_last_frame_once_past_98_percent_and_a_use_meanwhile_is_ignored()
@@ -72,12 +139,11 @@ public class DoorsPlayerTests
         Assert.Equal(90f, menu.eulerAngles.y, 0);
         Near(eye.position, GameObject.Find("PlayerLight").transform.position);
 
-        // The rig is kept when the viewer's scene loads again, and its controls are joined to the new panel.
+        // The menu is kept when the viewer's scene loads again, and follows the new rig's eye.
         SceneManager.LoadScene(0);
         PlayerLoop.Advance(0.1f);
-        Assert.Single(Array.FindAll(Resources.FindObjectsOfTypeAll<S_ZENRILIO_PERSISTANT_PLAYER>(), p => p != null));
-        Engine.Find<Slider>("PlayerHeightSlider").value = 5f;
-        Assert.Equal(("+ 5 cm", 0.05f), (Text("PlayerHeightValue"), cameraRig.position.y));
+        Assert.Same(menu.gameObject, Assert.Single(Array.FindAll(Resources.FindObjectsOfTypeAll<S_ZENRILIO_PERSISTANT_PLAYER>(), p => p != null)).gameObject);
+        Assert.Equal(GameObject.Find("[VRTK_SDKManager]/CameraRig/Camera (eye)").transform, menu.GetComponent<S_ZENRILIO_FOLLOW_SMOOTH>().target);
     }
 
     [Fact]
