@@ -66,7 +66,10 @@ public class HostClicks : MonoBehaviour
             .First(m => m.Name == method && m.GetParameters().Length == (arg == null ? 0 : 1));
         Debug.Log("Host: " + call);
         object[] values = arg == null ? null : new[] { Convert.ChangeType(arg, mi.GetParameters()[0].ParameterType, CultureInfo.InvariantCulture) };
-        mi.Invoke(target, values);
+        object result = mi.Invoke(target, values);
+        // A coroutine method is started on its component; any other value is printed, so that a run can read the state.
+        if (result is System.Collections.IEnumerator routine && target is MonoBehaviour owner) owner.StartCoroutine(routine);
+        else if (mi.ReturnType != typeof(void)) Debug.Log("Host: " + call + " = " + result);
     }
 
     static string Path(Transform t) { return t.parent == null ? t.name : Path(t.parent) + "/" + t.name; }

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
-public static class Scenes
+public static partial class Scenes
 {
     /// <summary>Registers the scenes of a program ("launcher" or "viewer") in build order and loads the first one.</summary>
     public static void Start(string program)
@@ -60,6 +60,7 @@ public static class Scenes
         Add<S_ZENRILIO_QUIT_FUNCTION>(menu, q => q.quitMessage = quitMessage);
         Add<S_ZENDARIX_BASIC_FUNCTIONS>(menu);
         Add<MainMenu>(menu);
+        Licence();
     }
 
     public static void QuitScene()
