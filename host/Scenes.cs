@@ -60,6 +60,7 @@ public static partial class Scenes
         Add<S_ZENRILIO_QUIT_FUNCTION>(menu, q => q.quitMessage = quitMessage);
         Add<S_ZENDARIX_BASIC_FUNCTIONS>(menu);
         Add<MainMenu>(menu);
+        ViewerUi(Make("Canvas"));
         Licence();
     }
 
