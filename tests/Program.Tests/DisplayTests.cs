@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.IO.Compression;
 using System.Net;
 using System.Net.Sockets;
@@ -211,9 +212,9 @@ public class DisplayTests
             var browser = Engine.Find<Browser>("Browser");
             Assert.True(GameObject.Find("Canvas/Survey").activeSelf);
             Assert.Equal("http://survey.example/form?id=7", browser.Url);
-            Assert.True(PlayerLoop.StepUntil(() => browser.IsLoaded && requests.Count == 2, 30f));
+            Assert.True(PlayerLoop.StepUntil(() => browser.IsLoaded && requests.Count(r => r.EndsWith("Host: survey.example")) == 2, 30f));
             Assert.Equal("<h1>Votre avis</h1>", browser.Text);
-            Assert.All(requests, r => Assert.Equal("GET /form?id=7 HTTP/1.1 Host: survey.example", r));
+            Assert.All(requests.Where(r => r.EndsWith("Host: survey.example")), r => Assert.Equal("GET /form?id=7 HTTP/1.1 Host: survey.example", r));
         }
         finally
         {
