@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.IO.Compression;
 using System.Net;
 using System.Net.Sockets;
@@ -212,9 +211,11 @@ public class DisplayTests
             var browser = Engine.Find<Browser>("Browser");
             Assert.True(GameObject.Find("Canvas/Survey").activeSelf);
             Assert.Equal("http://survey.example/form?id=7", browser.Url);
-            Assert.True(PlayerLoop.StepUntil(() => browser.IsLoaded && requests.Count(r => r.EndsWith("Host: survey.example")) == 2, 30f));
+            // Other parts of the viewer (the bundle manager) also call their servers: only the survey host counts.
+            Predicate<string> survey = r => r.EndsWith("Host: survey.example");
+            Assert.True(PlayerLoop.StepUntil(() => browser.IsLoaded && requests.FindAll(survey).Count == 2, 30f));
             Assert.Equal("<h1>Votre avis</h1>", browser.Text);
-            Assert.All(requests.Where(r => r.EndsWith("Host: survey.example")), r => Assert.Equal("GET /form?id=7 HTTP/1.1 Host: survey.example", r));
+            Assert.All(requests.FindAll(survey), r => Assert.Equal("GET /form?id=7 HTTP/1.1 Host: survey.example", r));
         }
         finally
         {
