@@ -5,9 +5,9 @@ using UnityEngine.UI;
 public static partial class Scenes
 {
     /// <summary>
-    /// The hardware-id readers (NEW_LICENCE_KEY, getHDid, StartDialog) quit the program from their Start here, where the
+    /// The hardware-id readers (NEW_LICENCE_KEY, IVR_LICENCE_CHECK, getHDid, StartDialog) quit the program from their Start here, where the
     /// Windows library is missing: they are in the scene disabled, so the viewer runs; a run or a test enables one, or
-    /// calls its own handler, to take the code's own path. The menu pictures, logo, style and licence info run at once.
+    /// calls its own handler, to take the code's own path. The licence manager, menu pictures, logo, style and licence info run at once.
     /// </summary>
     public static void Licence()
     {
@@ -68,6 +68,53 @@ public static partial class Scenes
         });
 
         Add<getHDid>(Make("HDid"), h => h.enabled = false);
+
+        // The main-scene licence and update watchdog (a hardware-id reader too, so disabled), its messages hidden at first.
+        var watchdog = Make("LicenceCheck", window.transform);
+        GameObject Message(Transform parent, string name, string text, bool active = false) => Add<Text>(Make(name, parent, active), t => t.text = text).gameObject;
+        var w = watchdog.transform;
+        Add<S_ZENRILIO_IVR_LICENCE_CHECK>(watchdog, c =>
+        {
+            c.UI_Message_Licence_Valid = Message(w, "LicenceValid", "Licence valide");
+            c.UI_Message_Licence_Error = Message(w, "LicenceError", "Licence non valide pour cet ordinateur");
+            c.UI_Message_InternetError = Message(w, "InternetError", "Pas de connexion internet");
+            c.UI_Message_Uptodate = Message(w, "Uptodate", "Instant VR est à jour");
+            c.UI_Message_UpdateAvailable = Message(w, "UpdateAvailable", "Une mise à jour est disponible");
+            c.UI_Message_RessourcesAreLoading = Message(w, "RessourcesAreLoading", "Chargement des ressources...");
+            c.UI_Message_RessourcesAreLoaded = Message(w, "RessourcesAreLoaded", "Ressources chargées");
+            c.UI_Message_RessourcesUptodate = Message(w, "RessourcesUptodate", "Ressources à jour");
+            c.UI_Message_RessourcesUpdateAvailable = Message(w, "RessourcesUpdateAvailable", "Mise à jour des ressources disponible");
+            c.UI_Message_RessourcesError = Message(w, "RessourcesError", "Erreur de chargement des ressources");
+            c.appVersionUI = Add<Text>(Make("AppVersion", w));
+            c.instantVRVersion = "5.3.0";
+            c.enabled = false;
+        });
+
+        // The startup licence screen: it reads no hardware id, so it runs and checks the stored key against the server.
+        var screen = Make("LicenceManager");
+        var s = screen.transform;
+        var enterKey = Make("EnterLicenceKey", s);
+        var saveKey = Make("SaveLicenceKey", s);
+        var invalidKey = Make("InvalidLicenceKey", s);
+        var checkUi = Make("CheckLicence", s);
+        Add<S_ZENRILIO_IVR_LICENCE_MANAGER>(screen, m =>
+        {
+            m.enterLicenceKeyUI = enterKey; m.licenceKeyInputField = Add<InputField>(Make("LicenceKeyInput", enterKey.transform));
+            m.saveLicenceKeyUI = saveKey; m.saveLicenceKeyText = Add<Text>(saveKey); m.licenceKeyNameInputField = Add<InputField>(Make("LicenceKeyNameInput", saveKey.transform));
+            m.invalidLicenceKeyUI = invalidKey; m.invalidLicenceKeyText = Add<Text>(invalidKey);
+            m.licenceKeySaved = Message(s, "LicenceKeySaved", "Clé de licence enregistrée");
+            m.checkLicenceUI = checkUi; m.checkLicenceText = Add<Text>(checkUi, t => t.text = "Vérification de la licence...");
+            m.invalidLicenceUI = Message(s, "InvalidLicence", "Licence non valide");
+            m.validLicenceUI = Message(s, "ValidLicence", "Licence valide");
+            m.noInternetConnexionUI = Message(s, "NoInternetConnexion", "Pas de connexion internet");
+            m.updateAppUI = Message(s, "UpdateApp", "Une mise à jour est disponible");
+            m.appVersionUI = Add<Text>(Make("AppVersion", s));
+            m.updateAbUI = Message(s, "UpdateAb", "Mise à jour des ressources disponible");
+            m.dontUpdateAbUI = Message(s, "DontUpdateAb", "Ressources à jour");
+            m.abLoadingUI = Message(s, "AbLoading", "Chargement des ressources...");
+            m.abStatusText = Add<Text>(Make("AbStatus", s));
+            m.instantVRVersion = "0.3.1.0";
+        });
 
         // The licence asset's dialog: its game scene stays hidden until a valid key, with the asset's orbiting demo object.
         var dialog = Make("StartDialog");

@@ -186,6 +186,24 @@ public class LicenceTests : IDisposable
         lock (log) Assert.Equal(new[] { "error", "Application.Quit" }, log.Take(2));
     }
 
+    static bool Shown(Component holder, string name) { return holder.transform.Find(name).gameObject.activeSelf; }
+
+    [Theory]
+    [InlineData("refused", "LicenceError", "licence pas attribuée à cet ordinateur", "InvalidLicence")]
+    [InlineData("unreachable", "InternetError", "Load request error: Cannot connect to destination host", "NoInternetConnexion")]
+    [InlineData("empty", "InternetError", "autre scenario non valide", "InvalidLicence")]
+    public void V3_the_stored_key_is_refused_or_offline_and_never_passes(string server, string checkShows, string logged, string managerShows)
+    {
+        File.WriteAllText(Path.Combine(root, "Persistent", "config.cfg"), "[License]\nlicenceKey = IVR-TEST-0001\n");
+        StartViewer(server == "refused" ? Serve() : server == "empty" ? Answer("") : Unreachable());
+        var check = Engine.Find<S_ZENRILIO_IVR_LICENCE_CHECK>("LicenceCheck");
+        var manager = Engine.Find<S_ZENRILIO_IVR_LICENCE_MANAGER>("LicenceManager");
+        check.StartCoroutine("checkLicenceKeyRoutine");
+        Wait(() => Logged(logged) && Shown(check, checkShows) && Shown(manager, managerShows));
+        Assert.False(Shown(check, "LicenceValid") || Shown(manager, "ValidLicence") || manager.licenceIsValid);
+        Assert.Equal(server != "refused", S_ZENRILIO_IVR_STATICS._OFFLIGNE_MODE);
+    }
+
     [Fact]
     public void V3_licence_info_shows_the_config_values()
     {
@@ -230,6 +248,27 @@ public class LicenceTests : IDisposable
         Assert.Equal(style.solidWindow, Engine.Find<Image>("MenuWindow").color);
         Assert.Equal(style.background, show.GetComponent<Image>().color);
         Assert.Equal(7, GameObject.Find("BackgroundSlides").transform.childCount);
+    }
+
+    [Theory]
+    [InlineData("6.1.0", "0.3.2.0", true)]
+    [InlineData("5.2.9", "0.3.1.0", false)]
+    public void V30_the_licence_screens_report_an_update_when_the_server_has_another_version(string last, string lastManager, bool update)
+    {
+        foreach (var (folder, file, text) in new[] { ("licensing.example/ivr5", "ivr5_lastversion.txt", last), ("vr-licensing.example/updater", "lastversion_0.3.x.x.txt", lastManager) })
+        {
+            Directory.CreateDirectory(Path.Combine(data, folder));
+            File.WriteAllText(Path.Combine(data, folder, file), text);
+        }
+        StartViewer(Serve());
+        PlayerLoop.Advance(0.3f);
+        var check = Engine.Find<S_ZENRILIO_IVR_LICENCE_CHECK>("LicenceCheck");
+        var manager = Engine.Find<S_ZENRILIO_IVR_LICENCE_MANAGER>("LicenceManager");
+        check.StartCoroutine("checkInstantVRVersionRoutine");
+        manager.StartCoroutine("checkInstantVRVersion");
+        Wait(() => { lock (log) return log.Count(l => l.StartsWith("La dernière version de Instant VR est la : ")) == 2; });
+        Assert.Equal(update, Shown(check, "UpdateAvailable"));
+        Assert.Equal(update, Shown(manager, "UpdateApp"));
     }
 
     [Fact]
