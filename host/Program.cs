@@ -53,7 +53,7 @@ public class HostClicks : MonoBehaviour
         }
     }
 
-    /// <summary>"Object/Path:Component.method(arg)"; the object may be inactive.</summary>
+    /// <summary>"Object/Path:Component.method(arg)" or "method(arg1,arg2)"; the object may be inactive.</summary>
     public static void Click(string call)
     {
         int colon = call.IndexOf(':'), dot = call.IndexOf('.', colon), open = call.IndexOf('(', colon);
@@ -62,10 +62,13 @@ public class HostClicks : MonoBehaviour
         string arg = open < 0 ? null : call.Substring(open + 1, call.LastIndexOf(')') - open - 1);
         var target = Resources.FindObjectsOfTypeAll<Component>().FirstOrDefault(c => c.GetType().Name == type && Path(c.transform) == objectPath);
         if (target == null) { Debug.LogError("Host: no " + type + " on " + objectPath); return; }
-        var mi = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-            .First(m => m.Name == method && m.GetParameters().Length == (arg == null ? 0 : 1));
+        // A method of one parameter takes the whole argument; else the argument is split at commas, one part a parameter.
+        var methods = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Where(m => m.Name == method).ToList();
+        string[] parts = arg == null ? new string[0] : arg.Split(',');
+        var mi = methods.FirstOrDefault(m => m.GetParameters().Length == (arg == null ? 0 : 1)) ?? methods.First(m => m.GetParameters().Length == parts.Length);
+        if (mi.GetParameters().Length == 1) parts = new[] { arg };
         Debug.Log("Host: " + call);
-        object[] values = arg == null ? null : new[] { Convert.ChangeType(arg, mi.GetParameters()[0].ParameterType, CultureInfo.InvariantCulture) };
+        object[] values = arg == null ? null : mi.GetParameters().Select((p, i) => Convert.ChangeType(parts[i], p.ParameterType, CultureInfo.InvariantCulture)).ToArray();
         object result = mi.Invoke(target, values);
         if (mi.ReturnType != typeof(void)) Debug.Log("Host: " + call + " = " + result);
     }
