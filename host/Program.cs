@@ -13,15 +13,18 @@ public static class HostProgram
     {
         if (args.Length == 0 || (args[0] != "launcher" && args[0] != "viewer"))
         {
-            Console.Error.WriteLine("usage: host launcher|viewer [--root DIR] [--seconds N] [--call \"Object:Component.method(arg)@seconds\"]...");
+            Console.Error.WriteLine("usage: host launcher|viewer [--root DIR] [--seconds N] [--behind-licence] [--call \"Object:Component.method(arg)@seconds\"]...");
             return 2;
         }
         string root = Path.Combine(Directory.GetCurrentDirectory(), "run-root");
         float seconds = 0f;
         var calls = new List<string>();
-        for (int i = 1; i + 1 < args.Length; i += 2)
+        for (int i = 1; i < args.Length; i += 2)
         {
-            if (args[i] == "--root") root = args[i + 1];
+            // A try that begins behind the licence check: the check's hardware-id readers stay disabled.
+            if (args[i] == "--behind-licence") { Scenes.BehindLicence = true; i--; }
+            else if (i + 1 >= args.Length) break;
+            else if (args[i] == "--root") root = args[i + 1];
             else if (args[i] == "--seconds") seconds = float.Parse(args[i + 1], CultureInfo.InvariantCulture);
             else if (args[i] == "--call") calls.Add(args[i + 1]);
         }

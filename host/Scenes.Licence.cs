@@ -5,9 +5,15 @@ using UnityEngine.UI;
 public static partial class Scenes
 {
     /// <summary>
-    /// The hardware-id readers (NEW_LICENCE_KEY, IVR_LICENCE_CHECK, getHDid, StartDialog) quit the program from their Start here, where the
-    /// Windows library is missing: they are in the scene disabled, so the viewer runs; a run or a test enables one, or
-    /// calls its own handler, to take the code's own path. The licence manager, menu pictures, logo, style and licence info run at once.
+    /// True for a run or a test that begins behind the licence check: the hardware-id readers are then left disabled.
+    /// </summary>
+    public static bool BehindLicence;
+
+    /// <summary>
+    /// The hardware-id readers (NEW_LICENCE_KEY, IVR_LICENCE_CHECK, getHDid, StartDialog) are enabled, as saved: here, where the
+    /// Windows library is missing, their Start quits the program. A run or a test that begins behind the check (BehindLicence)
+    /// has them disabled, and enables one or calls its own handler to take the code's own path. The licence manager, menu
+    /// pictures, logo, style and licence info run at once.
     /// </summary>
     public static void Licence()
     {
@@ -64,12 +70,12 @@ public static partial class Scenes
         {
             n.NewLicenceCanvas = licenceCanvas; n.enterLicenceKeyUI = enter; n.licenceKeyInputField = input;
             n.saveLicenceKeyUI = save; n.saveLicenceKeyText = saveText; n.invalidLicenceKeyUI = invalid;
-            n.invalidLicenceKeyText = invalidText; n.licenceKeySaved = saved; n.enabled = false;
+            n.invalidLicenceKeyText = invalidText; n.licenceKeySaved = saved; n.enabled = !BehindLicence;
         });
 
-        Add<getHDid>(Make("HDid"), h => h.enabled = false);
+        Add<getHDid>(Make("HDid"), h => h.enabled = !BehindLicence);
 
-        // The main-scene licence and update watchdog (a hardware-id reader too, so disabled), its messages hidden at first.
+        // The main-scene licence and update watchdog (a hardware-id reader too), its messages hidden at first.
         var watchdog = Make("LicenceCheck", window.transform);
         GameObject Message(Transform parent, string name, string text, bool active = false) => Add<Text>(Make(name, parent, active), t => t.text = text).gameObject;
         var w = watchdog.transform;
@@ -87,7 +93,7 @@ public static partial class Scenes
             c.UI_Message_RessourcesError = Message(w, "RessourcesError", "Erreur de chargement des ressources");
             c.appVersionUI = Add<Text>(Make("AppVersion", w));
             c.instantVRVersion = "5.3.0";
-            c.enabled = false;
+            c.enabled = !BehindLicence;
         });
 
         // The startup licence screen: it reads no hardware id, so it runs and checks the stored key against the server.
@@ -122,6 +128,6 @@ public static partial class Scenes
         var orbit = Make("Orbit", gameScene.transform);
         orbit.transform.localPosition = new Vector3(2, 0, 0);
         Add<move>(orbit);
-        Add<StartDialog>(dialog, d => { d.GameScene = gameScene; d.FormName = "Licence"; d.enabled = false; });
+        Add<StartDialog>(dialog, d => { d.GameScene = gameScene; d.FormName = "Licence"; d.enabled = !BehindLicence; });
     }
 }

@@ -16,6 +16,8 @@ public static class Engine
         typeof(S_ZENRILIO_IVR_CFG).GetField("created", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
         S_ZENRILIO_IVR_CFG.cfg = new SharpConfig.Configuration();
         I2.Loc.LocalizationManager.CurrentLanguage = "French";
+        // Tests begin behind the licence check, which can't pass here.
+        Scenes.BehindLicence = true;
         if (program != null) Scenes.Start(program);
         return root;
     }
