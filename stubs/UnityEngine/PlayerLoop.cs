@@ -111,6 +111,7 @@ namespace UnityEngine
             PlayerPrefs.Reload();
             SceneManager.Reset();
             Resources.Reset();
+            XR.InputTracking.Reset();
             SynchronizationContext.SetSynchronizationContext(context);
         }
 

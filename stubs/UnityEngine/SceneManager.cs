@@ -59,6 +59,7 @@ namespace UnityEngine.SceneManagement
 
         public static int sceneCount { get { return loaded.Count; } }
         public static int sceneCountInBuildSettings { get { return builders.Count; } }
+        internal static string BuildScenePath(int index) { return index >= 0 && index < builders.Count ? "Assets/Scenes/" + builders[index].name + ".unity" : ""; }
         public static Scene GetActiveScene() { return active; }
         public static bool SetActiveScene(Scene scene) { var old = active; active = scene; activeSceneChanged?.Invoke(old, scene); return true; }
         public static Scene GetSceneAt(int index) { return loaded[index]; }
@@ -131,5 +132,11 @@ namespace UnityEngine.SceneManagement
             if (mode == LoadSceneMode.Single) activeSceneChanged?.Invoke(old, scene);
             sceneLoaded?.Invoke(scene, mode);
         }
+    }
+
+    public static class SceneUtility
+    {
+        /// <summary>The path of a registered scene, as Scene.path gives it; "" for an index out of the build.</summary>
+        public static string GetScenePathByBuildIndex(int buildIndex) { return SceneManager.BuildScenePath(buildIndex); }
     }
 }

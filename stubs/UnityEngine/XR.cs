@@ -19,9 +19,13 @@ namespace UnityEngine.XR
         public static UserPresenceState userPresence { get; set; } = UserPresenceState.NotPresent;
     }
 
+    /// <summary>A node is tracked once a test or a run feeds its position (SetLocalPosition); every other node stays at the origin.</summary>
     public static class InputTracking
     {
-        public static Vector3 GetLocalPosition(XRNode node) { return Vector3.zero; }
+        static readonly System.Collections.Generic.Dictionary<XRNode, Vector3> positions = new System.Collections.Generic.Dictionary<XRNode, Vector3>();
+        public static void SetLocalPosition(XRNode node, Vector3 position) { positions[node] = position; }
+        internal static void Reset() { positions.Clear(); }
+        public static Vector3 GetLocalPosition(XRNode node) { return positions.TryGetValue(node, out var p) ? p : Vector3.zero; }
         public static Quaternion GetLocalRotation(XRNode node) { return Quaternion.identity; }
     }
 }

@@ -1,0 +1,19 @@
+// Stand-in for UnityEngine.LineRenderer, written from the scripts' calls: a plain renderer holding its points, colours and width; nothing is drawn.
+namespace UnityEngine
+{
+    public class LineRenderer : Renderer
+    {
+        Vector3[] positions = new Vector3[0];
+        public Color startColor { get; set; } = Color.white;
+        public Color endColor { get; set; } = Color.white;
+        public float widthMultiplier { get; set; } = 1f;
+        /// <summary>Setting the count keeps the points already set and makes new ones at the origin.</summary>
+        public int positionCount
+        {
+            get { return positions.Length; }
+            set { System.Array.Resize(ref positions, value); }
+        }
+        public void SetPosition(int index, Vector3 position) { positions[index] = position; }
+        public Vector3 GetPosition(int index) { return positions[index]; }
+    }
+}
