@@ -17,6 +17,7 @@ public static partial class Scenes
             SceneManager.RegisterScene("Instant-VR", Viewer);
             SceneManager.RegisterScene("Instant-VR_screensaver", ScreensaverScene);
             SceneManager.RegisterScene("quit_scene", QuitScene);
+            SceneManager.RegisterScene("screenshot_tools", ScreenshotTools);
         }
         SceneManager.LoadScene(0);
         PlayerLoop.Step(0f);
@@ -63,6 +64,7 @@ public static partial class Scenes
         Add<MainMenu>(menu);
         ViewerUi(Make("Canvas"));
         ViewerDisplay(GameObject.Find("Canvas").transform);
+        Photos();
     }
 
     public static void QuitScene()
