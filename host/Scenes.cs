@@ -68,6 +68,7 @@ public static partial class Scenes
         ViewerUi(Make("Canvas"));
         ViewerDisplay(GameObject.Find("Canvas").transform);
         Photos();
+        ViewerVr();
         ViewerImport();
     }
 

@@ -140,7 +140,15 @@ public class S_ZENRILIO_MEASURE_MANAGER : MonoBehaviour
 
     public void RemoveLine()
     {
-
+        // Drops a measure left with only its first point, pin included, so that the next measure
+        // starts afresh; finished measures stay until deleteAllMeasures.
+        if (pointPositions != null && pointPositions.Count == 1)
+        {
+            Destroy(pinCreated[pinCreated.Count - 1]);
+            pinCreated.RemoveAt(pinCreated.Count - 1);
+            ClearAllPointPosition();
+        }
+        CanCreateLine = false;
     }
 
 

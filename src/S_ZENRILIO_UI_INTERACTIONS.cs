@@ -489,7 +489,7 @@ public class S_ZENRILIO_UI_INTERACTIONS : MonoBehaviour
 
         if (selectedObjectHighlight)
         {
-            Destroy(selectedObjectHighlight);
+            DestroyImmediate(selectedObjectHighlight);
         }
 
         GameObject myOutlineModel = Instantiate(go) as GameObject;
