@@ -163,6 +163,7 @@ public class VrTests
     public void The_pipette_takes_the_material_of_a_plain_object_and_not_of_a_grabbable_one()
     {
         Viewer("LeftHand", "RightHand");
+        S_ZENRILIO_IVR_STATICS._MAIN_PROJECT_TYPE = "";
         var chair = GameObject.CreatePrimitive(PrimitiveType.Cube);
         chair.name = "Chair";
         chair.AddComponent<VRTK_InteractableObject>().isGrabbable = true;
