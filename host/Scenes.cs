@@ -68,8 +68,10 @@ public static partial class Scenes
         ViewerUi(Make("Canvas"));
         ViewerDisplay(GameObject.Find("Canvas").transform);
         Photos();
+        ViewerStats();
         ViewerVr();
         ViewerImport();
+        ViewerVrml();
     }
 
     public static void QuitScene()

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.LineRenderer, written from the scripts' calls: a plain renderer holding its points, colours and width; nothing is drawn.
+// Stand-in for UnityEngine.LineRenderer, written from the scripts' calls: a renderer holding its colours, width and points; nothing is drawn.
 namespace UnityEngine
 {
     public class LineRenderer : Renderer
@@ -7,7 +7,6 @@ namespace UnityEngine
         public Color startColor { get; set; } = Color.white;
         public Color endColor { get; set; } = Color.white;
         public float widthMultiplier { get; set; } = 1f;
-        /// <summary>Setting the count keeps the points already set and makes new ones at the origin.</summary>
         public int positionCount
         {
             get { return positions.Length; }
