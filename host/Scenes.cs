@@ -69,6 +69,7 @@ public static partial class Scenes
         ViewerDisplay(GameObject.Find("Canvas").transform);
         Photos();
         ViewerStats();
+        ViewerVr();
         ViewerImport();
         ViewerVrml();
         Licence();

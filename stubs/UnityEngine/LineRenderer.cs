@@ -13,5 +13,6 @@ namespace UnityEngine
             set { System.Array.Resize(ref positions, value); }
         }
         public void SetPosition(int index, Vector3 position) { positions[index] = position; }
+        public Vector3 GetPosition(int index) { return positions[index]; }
     }
 }
