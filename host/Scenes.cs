@@ -69,6 +69,7 @@ public static partial class Scenes
         ViewerDisplay(GameObject.Find("Canvas").transform);
         Photos();
         ViewerImport();
+        ViewerGltf();
     }
 
     public static void QuitScene()

@@ -23,15 +23,20 @@ namespace TriLib
 
         public static ModelData Read(string path)
         {
-            var model = new ModelData { Name = Path.GetFileNameWithoutExtension(path) };
-            string dir = Path.GetDirectoryName(Path.GetFullPath(path));
+            return Read(File.ReadLines(path), Path.GetFileName(path), Path.GetDirectoryName(Path.GetFullPath(path)));
+        }
+
+        /// <summary>The lines of an .obj named file (shown in errors); its .mtl and images are looked for in dir.</summary>
+        public static ModelData Read(IEnumerable<string> lines, string file, string dir)
+        {
+            var model = new ModelData { Name = Path.GetFileNameWithoutExtension(file) };
             var materials = new Dictionary<string, ModelMaterial>();
             var v = new List<Vector3>(); var vt = new List<Vector2>(); var vn = new List<Vector3>();
             var groups = new List<Group>();
             Group current = null;
             string material = "";
             int lineNumber = 0;
-            foreach (var raw in File.ReadLines(path))
+            foreach (var raw in lines)
             {
                 lineNumber++;
                 string line = raw.Trim();
@@ -62,10 +67,10 @@ namespace TriLib
                 }
                 catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentOutOfRangeException)
                 {
-                    throw new InvalidDataException("TriLib: " + Path.GetFileName(path) + " line " + lineNumber + ": cannot read \"" + line + "\"", e);
+                    throw new InvalidDataException("TriLib: " + file + " line " + lineNumber + ": cannot read \"" + line + "\"", e);
                 }
             }
-            if (v.Count == 0) throw new InvalidDataException("TriLib: " + Path.GetFileName(path) + " holds no vertex");
+            if (v.Count == 0) throw new InvalidDataException("TriLib: " + file + " holds no vertex");
             foreach (var g in groups.Where(g => g.Node.Mesh.SubMeshes.Count > 0))
             {
                 if (g.missingNormals) g.Node.Mesh.Normals = null;
