@@ -68,7 +68,10 @@ public static partial class Scenes
         ViewerUi(Make("Canvas"));
         ViewerDisplay(GameObject.Find("Canvas").transform);
         Photos();
+        ViewerStats();
         ViewerImport();
+        ViewerVrml();
+        Licence();
         ViewerGltf();
     }
 
