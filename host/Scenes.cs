@@ -73,6 +73,7 @@ public static partial class Scenes
         ViewerImport();
         ViewerVrml();
         Licence();
+        ViewerGltf();
     }
 
     public static void QuitScene()
