@@ -70,8 +70,12 @@ public static partial class Scenes
         ViewerUi(Make("Canvas"));
         ViewerDisplay(GameObject.Find("Canvas").transform);
         Photos();
+        ViewerStats();
+        ViewerVr();
         ViewerImport();
         ViewerVrml();
+        Licence();
+        ViewerGltf();
         ViewerDoors(GameObject.Find("Canvas").transform);
     }
 
