@@ -7,6 +7,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityEngine.XR;
 using Valve.VR;
+using VRTK;
 using Xunit;
 
 /// <summary>Doors and furniture (V21), ghost openings (V22), player placement (V23) and the headset status scenes (V25),
@@ -84,6 +85,97 @@ Transform { translation 3 0 3 children Anchor { description ""PORTE-90 Entree"" 
         Assert.True(Active("GeneralUI"));
     }
 
+    static HostVrUser User { get { return Engine.Find<HostVrUser>("HostVrUser"); } }
+    /// <summary>The viewer with both controllers on (the expert mode: the right one touches and uses).</summary>
+    static void Controllers()
+    {
+        Engine.Fresh("viewer");
+        User.TurnOn("LeftHand");
+        User.TurnOn("RightHand");
+        PlayerLoop.Advance(3f);
+    }
+    /// <summary>The right controller touches the object and its trigger is pressed and released.</summary>
+    static void Use(string name)
+    {
+        User.Touch(name);
+        User.Raise("RightController TriggerPressed");
+        User.Raise("RightController TriggerReleased");
+    }
+
+    [Fact]
+    public void V21_a_use_opens_the_cabinet_door_over_the_frames_and_shows_its_contents_a_second_one_closes_it_and_the_lamp_switches()
+    {
+        Controllers();
+        var door = Engine.Find<S_ZENRILIO_ROTATE_TRANSLATE>("Porte");
+        var inside = SceneObject("Interieur");
+        Assert.False(inside.activeSelf);
+        Use("Porte");
+        Assert.True(inside.activeSelf);
+        PlayerLoop.Advance(1f);
+        Assert.True(door.IsMoving && !door.IsOpened);
+        Assert.Equal(310f, door.transform.localEulerAngles.y, 0);
+        PlayerLoop.Advance(1.2f);
+        Assert.True(door.IsOpened && !door.IsMoving && !door.IsUsing());
+        Assert.Equal(260f, door.transform.localEulerAngles.y, 2);
+
+        // The drawer slides out by its translation and shows its cutlery.
+        var drawer = Engine.Find<S_ZENRILIO_ROTATE_TRANSLATE>("Tiroir");
+        Assert.False(SceneObject("Couverts").activeSelf);
+        Use("Tiroir");
+        Assert.True(Active("Couverts"));
+        Assert.True(PlayerLoop.StepUntil(() => drawer.IsOpened, 10f));
+        Near(new Vector3(0f, 0.2f, 0.4f), drawer.transform.localPosition);
+        Use("Tiroir");
+        Assert.True(PlayerLoop.StepUntil(() => !drawer.IsOpened && !drawer.IsMoving, 10f));
+        Near(new Vector3(0f, 0.2f, 0f), drawer.transform.localPosition);
+        Assert.False(SceneObject("Couverts").activeSelf);
+
+        Use("Porte");
+        PlayerLoop.Advance(2.2f);
+        Assert.Equal(0f, door.transform.localEulerAngles.y, 2);
+        Assert.False(door.IsOpened || inside.activeSelf);
+
+        // The lamp: each use switches its light; nothing moves.
+        Use("Lampe");
+        Assert.True(SceneObject("Lumiere").activeSelf);
+        PlayerLoop.Step(0.02f);
+        Use("Lampe");
+        Assert.False(SceneObject("Lumiere").activeSelf);
+    }
+
+    [Fact]
+    public void V21_an_open_door_cant_be_worked_while_its_drawer_is_open_and_no_use_while_the_pipette_is_on()
+    {
+        Controllers();
+        var door = Engine.Find<S_ZENRILIO_ROTATE_TRANSLATE>("Porte");
+        var drawer = SceneObject("Tiroir").GetComponent<S_ZENRILIO_ROTATE_TRANSLATE>();
+        Use("Porte");
+        PlayerLoop.Advance(2.5f);
+        Use("Tiroir");
+        PlayerLoop.Advance(0.2f);
+        // Touched while the drawer moves out, the door drops the touch: the trigger does nothing.
+        Use("Porte");
+        Assert.Null(GameObject.Find("RightController").GetComponent<VRTK_InteractTouch>().GetTouchedObject());
+        Assert.True(door.open);
+        Assert.True(PlayerLoop.StepUntil(() => drawer.IsOpened, 10f));
+        User.Touch("Tiroir");
+        Use("Porte");
+        PlayerLoop.Advance(2.5f);
+        Assert.True(door.IsOpened);
+        Assert.Equal(260f, door.transform.localEulerAngles.y, 2);
+
+        // Once the drawer is closed the door closes; a use while the pipette is on is no use.
+        Use("Tiroir");
+        Assert.True(PlayerLoop.StepUntil(() => !drawer.IsOpened && !drawer.IsMoving, 10f));
+        S_ZENRILIO_UI_INTERACTIONS.myUiInteractions.pipetteActivated = true;
+        Use("Porte");
+        Assert.True(door.open);
+        S_ZENRILIO_UI_INTERACTIONS.myUiInteractions.pipetteActivated = false;
+        User.Touch("Tiroir");
+        Use("Porte");
+        Assert.False(door.open);
+    }
+
     [Fact]
     public void V21_a_furniture_animation_settles_on_its_last_frame_once_past_98_percent_and_a_use_meanwhile_is_ignored()
     {
@@ -111,9 +203,21 @@ Transform { translation 3 0 3 children Anchor { description ""PORTE-90 Entree"" 
     }
 
     [Fact]
-    public void V23_the_player_turns_about_the_eyes_its_height_follows_the_slider_and_the_menu_and_light_follow_the_head()
+    public void V23_the_teleport_ring_hides_under_the_beam_the_player_turns_about_the_eyes_rises_with_the_slider_and_the_menu_and_light_follow()
     {
+        // With the right controller alone it teleports: its ring hides while the beam's cursor shows.
         Engine.Fresh("viewer");
+        User.TurnOn("RightHand");
+        PlayerLoop.Advance(3f);
+        var ring = SceneObject("TeleportRing");
+        Assert.True(ring.activeSelf);
+        User.Raise("RightController TriggerClicked");
+        PlayerLoop.Step(0.02f);
+        Assert.False(ring.activeSelf);
+        User.Raise("RightController TriggerUnclicked");
+        PlayerLoop.Step(0.02f);
+        Assert.True(ring.activeSelf);
+
         var rig = GameObject.Find("[VRTK_SDKManager]");
         var cameraRig = rig.transform.Find("CameraRig");
         var eye = cameraRig.Find("Camera (eye)");
@@ -188,5 +292,48 @@ Transform { translation 3 0 3 children Anchor { description ""PORTE-90 Entree"" 
         Click("StartInstantVR");
         PlayerLoop.Advance(0.1f);
         Assert.Equal(("Instant-VR", 1920, true), (SceneManager.GetActiveScene().name, Screen.width, Screen.fullScreen));
+    }
+    [Fact]
+    public void V25_a_headset_that_appears_is_detected_and_the_initialisation_goes_on_to_the_right_controller_then_to_ready()
+    {
+        Engine.Fresh("viewer");
+        SceneManager.LoadScene("Instant-VR_HeadsetInitialisation");
+        PlayerLoop.Advance(0.5f);
+        Assert.True(Active("Panel3"));
+        string Icon(string name) { return Engine.Find<Image>(name).sprite.name; }
+        try
+        {
+            // SteamVR runs with the headset and one base station connected, the headset not yet tracked.
+            SteamVR.active = true;
+            SteamVR.connected[0] = SteamVR.connected[1] = true;
+            XRDevice.isPresent = true;
+            PlayerLoop.Advance(2f);
+            var status = Engine.Find<S_ZENRILIO_GET_VIVE_STATUS>("S_ZENRILIO_GET_VIVE_STATUS");
+            Assert.True(status.isHeadsetConnected && status.isFirstLightHouseDetected);
+            Assert.False(status.isSecondLightHouseDetected || status.isHeadsetDetected);
+            Assert.Equal("HeadsetNotDetected", Icon("HeadsetIcon"));
+            Assert.True(Active("Panel3"));
+
+            InputTracking.SetLocalPosition(XRNode.Head, new Vector3(0f, 1.7f, 0f));
+            PlayerLoop.Advance(2f);
+            Assert.Equal("HeadsetDetected", Icon("HeadsetIcon"));
+            Assert.True(Active("Panel5") && !Active("Panel3"));
+            InputTracking.SetLocalPosition(XRNode.RightHand, new Vector3(0.3f, 1f, 0.2f));
+            PlayerLoop.Advance(2f);
+            Assert.Equal(("ControllerDetected", "ControllerNotDetected"), (Icon("RightControllerIcon"), Icon("LeftControllerIcon")));
+            Assert.True(Active("Panel4") && !Active("Panel5"));
+
+            Click("EnableVR2");
+            PlayerLoop.Advance(0.04f);
+            Assert.Equal("XRSettings.enabled : True - XRSettings.loadedDeviceName : SteamVR", Text("DebugText"));
+            Click("DisableVR");
+            Assert.False(XRSettings.enabled);
+        }
+        finally
+        {
+            SteamVR.active = XRDevice.isPresent = XRSettings.enabled = false;
+            Array.Clear(SteamVR.connected);
+            XRSettings.loadedDeviceName = "";
+        }
     }
 }
