@@ -152,6 +152,36 @@ public static partial class Scenes
         var menu = GameObject.Find("Menu").GetComponent<S_ZENDARIX_BASIC_FUNCTIONS>();
         UiButton("HeadsetCheckButton", general, "Vérifier le casque", () => menu.changeScene("Instant-VR_HeadsetCheck"));
         ViewerFurniture();
+        GhostOpeningsNeighbours();
+    }
+
+    /// <summary>What a ghost opening finds by name, made when no other part made it: the player's prefab, whose first child
+    /// holds the UI interactions, and the screen's UI with its object picker.</summary>
+    static void GhostOpeningsNeighbours()
+    {
+        // The button that the VRML part made for the ghost openings opens and closes them all.
+        var toggle = Object.FindObjectOfType<S_ZENRILIO_TOGGLE_GHOST_OPENINGS>();
+        toggle.toggleButton.GetComponent<Button>().onClick.AddListener(toggle.toggleGhostOpenings);
+        if (GameObject.Find("P_ZENRILIO_PLAYER_VR_MENU_NONAVMESH") == null)
+            Object.FindObjectOfType<S_ZENRILIO_UI_INTERACTIONS>().transform.SetParent(Make("P_ZENRILIO_PLAYER_VR_MENU_NONAVMESH").transform, false);
+        if (GameObject.Find("ScreenUI") != null) return;
+        var screen = Make("ScreenUI");
+        var s = screen.transform;
+        var camera = Make("SelectionCamera", s, false);
+        Add<Camera>(camera);
+        Add<S_ZENRILIO_SELECT_OBJECT_SCREEN_FOR_ASSETBUNDLEEXPLORER>(screen, p =>
+        {
+            p.targetCamera = camera.GetComponent<Camera>();
+            p.selectObjectUIText = Label("SelectObjectText", s, "").gameObject;
+            p.PickMaterialOnImage = Ui("PickMaterialOnImage", s);
+            p.PickMaterialOnImageText = Label("Text", p.PickMaterialOnImage.transform, "");
+            p.ChangeMatMenu = Ui("ChangeMatMenu", s, 30f, false);
+            p.AddObjectMenu = Ui("AddObjectMenu", s, 30f, false);
+            p.ButtonClearExistingMeasures = Ui("ButtonClearExistingMeasures", s);
+            p.S_ZENRILIO_BROWSE_ASSETBUNDLE = Object.FindObjectOfType<S_ZENRILIO_BROWSE_ASSETBUNDLE>();
+            p.S_ZENRILIO_MEASURE_MANAGER = S_ZENRILIO_MEASURE_MANAGER.measureManager;
+            p.S_ZENRILIO_GET_VIVE_STATUS = Object.FindObjectOfType<S_ZENRILIO_GET_VIVE_STATUS>();
+        });
     }
 
     /// <summary>The showroom's furniture: a cabinet whose door can't be worked while its drawer is open, their contents

@@ -160,13 +160,14 @@ namespace UnityEngine
         static void Frame()
         {
             RunPosted();
-            foreach (var m in Live()) if (!m.started) { m.started = true; var r = CallMessage(m, "Start", null); if (r is IEnumerator e) StartCoroutine(m, e); }
-            foreach (var m in Live()) if (m.started) CallMessage(m, "FixedUpdate", null);
-            foreach (var m in Live()) if (m.started) CallMessage(m, "Update", null);
+            // A behaviour switched off or destroyed earlier in the frame is skipped, as in Unity.
+            foreach (var m in Live()) if (!m.started && m.isActiveAndEnabled) { m.started = true; var r = CallMessage(m, "Start", null); if (r is IEnumerator e) StartCoroutine(m, e); }
+            foreach (var m in Live()) if (m.started && m.isActiveAndEnabled) CallMessage(m, "FixedUpdate", null);
+            foreach (var m in Live()) if (m.started && m.isActiveAndEnabled) CallMessage(m, "Update", null);
             RunInvokes();
             ResumeCoroutines(false);
             RunPosted();
-            foreach (var m in Live()) if (m.started) CallMessage(m, "LateUpdate", null);
+            foreach (var m in Live()) if (m.started && m.isActiveAndEnabled) CallMessage(m, "LateUpdate", null);
             ResumeCoroutines(true);
             RunDestroys();
             if (pendingSceneLoad != null) { var load = pendingSceneLoad; pendingSceneLoad = null; load(); }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -24,7 +25,9 @@ public class DoorsPlayerTests
 DEF Sol Transform { children Shape { geometry IndexedFaceSet { coord Coordinate { point [ 0 0 0, 4 0 0, 4 0 3, 0 0 3 ] } coordIndex [ 0 1 2 3 -1 ] } } }
 DEF HOMME Transform { translation 1 0 1 children Shape { geometry IndexedFaceSet { coord Coordinate { point [ 0 0 0, 0.1 0 0, 0 0.1 0 ] } coordIndex [ 0 1 2 -1 ] } } }
 Transform { translation 3 0 3 children Anchor { description ""PORTE-90 Entree"" children Shape { geometry IndexedFaceSet {
-  coord Coordinate { point [ 0 0 0, 0.9 0 0, 0.9 2 0, 0 2 0 ] } coordIndex [ 0 1 2 3 -1 ] } } } }";
+  coord Coordinate { point [ 0 0 0, 0.9 0 0, 0.9 2 0, 0 2 0 ] } coordIndex [ 0 1 2 3 -1 ] } } } }
+Transform { translation 0 1 1 children Anchor { description ""FENETRE-1V Salon"" children Shape { geometry IndexedFaceSet {
+  coord Coordinate { point [ 0 0 0, 0 0 1, 0 1 1, 0 1 0 ] } coordIndex [ 0 1 2 3 -1 ] } } } }";
 
     /// <summary>The viewer, the text imported as a .wrl through its importer, the file dialog answered with its path.</summary>
     static S_ZENRILIO_VRML_IMPORTER ImportHouse(string root)
@@ -174,6 +177,87 @@ Transform { translation 3 0 3 children Anchor { description ""PORTE-90 Entree"" 
         User.Touch("Tiroir");
         Use("Porte");
         Assert.False(door.open);
+    }
+
+    /// <summary>A ghost door and its inverted twin, each hiding the other while open, and a ghost window whose material
+    /// follows its opening; both materials in the bundle.</summary>
+    static void GhostBundle(string root)
+    {
+        string Opening(string name, int angle, string twin) { return "{\"name\": \"" + name + "\", \"components\": [{\"type\": \"BoxCollider\", \"fields\": {\"size\": [0.9, 2, 0.05]}},"
+            + " {\"type\": \"S_ZENRILIO_ROTATE_TRANSLATE_GHOST_OPENING\", \"fields\": {\"rotate\": [0, " + angle + ", 0], \"invertedOpeningReference\": {\"ref\": \"" + twin + "\"},"
+            + " \"mat_invisible\": {\"resource\": \"invisible\"}, \"mat_ghost\": {\"resource\": \"ghost\"}}}], \"children\": [{\"name\": \"Vantail" + name + "\", \"components\": [{\"type\": \"MeshRenderer\"}]}]}"; }
+        var entries = new Dictionary<string, string>
+        {
+            ["assets/hol_wd/ghost.mat"] = "{\"shader\": \"Standard\", \"color\": [0.5, 0.8, 1, 0.3]}",
+            ["assets/hol_wd/invisible.mat"] = "{\"shader\": \"Standard\", \"color\": [0, 0, 0, 0]}",
+            ["assets/hol_wd/porte-90.prefab"] = "{\"name\": \"porte-90\", \"components\": [{\"type\": \"S_ZENRILIO_GHOST_OPENING_SHOW_ONLY_ONE_OPENED_AT_THE_TIME\","
+                + " \"fields\": {\"opening\": {\"ref\": \"Opening\"}, \"opening_inverted\": {\"ref\": \"OpeningInverted\"}}}], \"children\": ["
+                + Opening("Opening", -90, "OpeningInverted") + ", " + Opening("OpeningInverted", 90, "Opening") + "]}",
+            ["assets/hol_wd/fenetre-1v.prefab"] = "{\"name\": \"fenetre-1v\", \"components\": [{\"type\": \"BoxCollider\", \"fields\": {\"size\": [0.05, 1, 1]}},"
+                + " {\"type\": \"S_ZENRILIO_ROTATE_TRANSLATE\", \"fields\": {\"rotate\": [0, 80, 0]}}, {\"type\": \"S_ZENRILIO_GHOST_OPENING_SET_MATERIAL\","
+                + " \"fields\": {\"mat_invisible\": {\"resource\": \"invisible\"}, \"mat_ghost\": {\"resource\": \"ghost\"}}}], \"children\": [{\"name\": \"Battant\", \"components\": [{\"type\": \"MeshRenderer\"}]}]}",
+        };
+        string dir = Path.Combine(root, "Persistent", "ab");
+        Directory.CreateDirectory(dir);
+        using var zip = ZipFile.Open(Path.Combine(dir, "hol_wd_ouvertures"), ZipArchiveMode.Create);
+        foreach (var e in entries) using (var w = new StreamWriter(zip.CreateEntry(e.Key).Open())) w.Write(e.Value);
+    }
+    static string Material(string name) { return SceneObject(name).GetComponent<Renderer>().sharedMaterial.name; }
+
+    [Fact]
+    public void V22_after_a_wrl_import_the_bundles_ghost_openings_sit_under_their_objects_a_use_or_the_button_opens_them_and_a_twin_hides()
+    {
+        string root = Engine.Fresh();
+        GhostBundle(root);
+        Scenes.Start("viewer");
+        User.TurnOn("LeftHand");
+        User.TurnOn("RightHand");
+        PlayerLoop.Advance(3f);
+        ImportHouse(root);
+        PlayerLoop.Advance(0.2f);
+
+        var door = SceneObject("porte-90(Clone)_Hologram_Opening").transform;
+        var anchor = SceneObject("PORTE-90 Entree").transform;
+        Assert.Same(anchor, door.parent);
+        Near(anchor.position, door.position);
+        Assert.Same(SceneObject("FENETRE-1V Salon").transform, SceneObject("fenetre-1v(Clone)_Hologram_Opening").transform.parent);
+        Assert.True(Active("GhostOpeningsButton"));
+        Assert.Equal(("invisible", "invisible", "invisible"), (Material("VantailOpening"), Material("VantailOpeningInverted"), Material("Battant")));
+
+        // A use opens the door as a ghost, its twin hidden; a second use closes it and the twin comes back.
+        var opening = SceneObject("Opening").GetComponent<S_ZENRILIO_ROTATE_TRANSLATE_GHOST_OPENING>();
+        Use("Opening");
+        PlayerLoop.Step(0.02f);
+        Assert.Equal("ghost", Material("VantailOpening"));
+        Assert.False(Active("OpeningInverted"));
+        PlayerLoop.Advance(2.5f);
+        Assert.True(opening.IsOpened);
+        Assert.Equal(270f, opening.transform.localEulerAngles.y, 2);
+        Use("Opening");
+        PlayerLoop.Advance(2.5f);
+        Assert.False(opening.IsOpened);
+        Assert.True(Active("OpeningInverted"));
+        Assert.Equal("invisible", Material("VantailOpening"));
+
+        // The window's material follows its opening.
+        Use("Battant");
+        PlayerLoop.Advance(0.2f);
+        Assert.Equal("ghost", Material("Battant"));
+        PlayerLoop.Advance(2f);
+        Use("Battant");
+        PlayerLoop.Advance(2.5f);
+        Assert.Equal("invisible", Material("Battant"));
+
+        // The button opens every ghost opening and its twin: one of each pair stays shown; a second press closes them.
+        Click("GhostOpeningsButton");
+        var inverted = SceneObject("OpeningInverted").GetComponent<S_ZENRILIO_ROTATE_TRANSLATE_GHOST_OPENING>();
+        PlayerLoop.Advance(3f);
+        Assert.True(opening.IsOpened);
+        Assert.True(Active("Opening") && !Active("OpeningInverted"));
+        Click("GhostOpeningsButton");
+        PlayerLoop.Advance(6f);
+        Assert.True(Active("Opening") && Active("OpeningInverted"));
+        Assert.False(opening.IsOpened || inverted.IsOpened);
     }
 
     [Fact]
