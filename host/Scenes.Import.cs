@@ -2,7 +2,6 @@
 // importer finds by name, the view options and the shipped StreamingAssets, built as the editor would have saved them.
 using System.IO;
 using Michsky.UI.ModernUIPack;
-using SimpleSQL;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -17,8 +16,8 @@ public static partial class Scenes
     }
     static Toggle ImportToggle(string name, Transform parent) { return Add<Toggle>(Make(name, parent)); }
 
-    /// <summary>Called last by Viewer: it only makes the shared objects (bundles, statistics, rig) that other parts did
-    /// not make.</summary>
+    /// <summary>Called after the other parts of the viewer: it only makes the shared objects (bundle manager, rig) that
+    /// they did not make.</summary>
     static void ViewerImport()
     {
         // A Unity build carries its StreamingAssets beside the data: copy the shipped ones into the root.
@@ -31,12 +30,17 @@ public static partial class Scenes
             }
 
         var canvas = Have("Canvas", Have("UI").transform);
-        Have("ImageSlideshowRoot", canvas.transform);
+        var slideshow = Have("ImageSlideshowRoot", canvas.transform);
         Make("Loading3DM", canvas.transform);
         var settings = Make("Settings", canvas.transform, false);
+        var waitingRoom = Make("WaitingRoom");
 
         var menu = GameObject.Find("Menu");
         Add<S_ZENRILIO_IVR_LOAD_3D_MODEL>(menu, m => m.menuUI = menu);
+        Add<S_ZENRILIO_LOAD_NEW_PROJECT>(Make("NewProject", settings.transform), n =>
+        {
+            n.imageSlideshow = slideshow; n.menu = menu; n.settings = settings; n.WaitingRoom = waitingRoom;
+        });
 
         // View options: ceiling, floor, inverted model, doors, the loaded-model list and one model's options.
         Add<S_ZENRILIO_SHOW_OR_HIDE_CEILING>(Make("Ceiling", settings.transform));
@@ -85,40 +89,5 @@ public static partial class Scenes
             {
                 p.player = rig; p.CameraRig = cameraRig; p.SteamCameraEye = Have("Camera (eye)", cameraRig.transform);
             });
-        if (GameObject.Find("S_ZENRILIO_DB_MANAGER") == null) Add<S_ZENRILIO_DB_MANAGER>(Make("S_ZENRILIO_DB_MANAGER"));
-        if (GameObject.Find("S_ZENRILIO_STATS") == null)
-        {
-            var statsUi = Make("ProjectStats", canvas.transform);
-            var details = Make("Project stats details", statsUi.transform);
-            var panel = Make("Panel", details.transform);
-            var detailsComponent = Add<S_ZENRILIO_PROJECT_STATS_DETAILS>(details, d =>
-            {
-                d.projectStatsDetailPanel = panel;
-                d.projectReferenceInputFieldText = Add<InputField>(Make("Reference", panel.transform), i => i.textComponent = Add<Text>(Make("Text", i.transform)));
-                d.validateButton = Add<Button>(Make("Validate", panel.transform));
-                d.tooltipManqueInfos = Make("Tooltip", panel.transform);
-                foreach (var list2 in new[] { "Usernames", "Tags" })
-                {
-                    var parent = Make(list2, panel.transform);
-                    var toggle = Make(list2 + "Toggle", parent.transform);
-                    Make("Background", toggle.transform);
-                    Add<Text>(Make("Label", toggle.transform));
-                    Add<Toggle>(toggle);
-                    if (list2 == "Usernames") { d.usernameArrayParent = parent; d.firstUsernameToggle = toggle; }
-                    else { d.tagsArrayParent = parent; d.firstTagsToggle = toggle; }
-                }
-            });
-            var row = Make("ProjectRow", statsUi.transform, false);
-            Add<Text>(Make("Text", row.transform));
-            var stats = Make("S_ZENRILIO_STATS");
-            var database = Add<SimpleSQLManager>(stats);
-            Add<S_ZENRILIO_STATS>(stats, s =>
-            {
-                s.dbManager = database; s.projectInfoUIPrefab = row; s.S_ZENRILIO_PROJECT_STATS_DETAILS = detailsComponent;
-                s.contentUI = Make("Content", statsUi.transform);
-                s.contentUI.AddComponent<RectTransform>();
-                s.projectReferenceInputFieldText = detailsComponent.projectReferenceInputFieldText.textComponent;
-            });
-        }
     }
 }

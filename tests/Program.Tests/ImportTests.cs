@@ -208,6 +208,25 @@ public class ImportTests
         Assert.True(model.ceiling.activeSelf);
     }
 
+    [Fact]
+    public void A_new_project_removes_what_was_loaded_and_returns_to_the_menus()
+    {
+        string dir = Models(("Cuisine.dae", Dae));
+        Open("loadFrom2020DesignDAE", Path.Combine(dir, "Cuisine.dae"));
+        Imported();
+        var settings = Resources.FindObjectsOfTypeAll<S_ZENRILIO_LOAD_NEW_PROJECT>().Single().settings;
+        settings.SetActive(true);
+
+        HostClicks.Click("UI/Canvas/Settings/NewProject:S_ZENRILIO_LOAD_NEW_PROJECT.loadNewProject");
+        PlayerLoop.Advance(0.1f);
+        Assert.Null(UnityEngine.Object.FindObjectOfType<S_ZENRILIO_IVR_IMPORT_3D_MODEL>());
+        Assert.Null(GameObject.Find("virtualFloor"));
+        Assert.Null(GameObject.Find("Cuisine_Optimized"));
+        Assert.True(GameObject.Find("Menu"));
+        Assert.True(GameObject.Find("WaitingRoom"));
+        Assert.False(settings.activeSelf);
+    }
+
     [Theory]
     [InlineData("loadFromSketchUp", 0.001f)]
     [InlineData("loadFromSketchUpM", 1f)]
