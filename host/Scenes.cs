@@ -69,8 +69,10 @@ public static partial class Scenes
         ViewerDisplay(GameObject.Find("Canvas").transform);
         Photos();
         ViewerStats();
+        ViewerVr();
         ViewerImport();
         ViewerVrml();
+        Licence();
     }
 
     public static void QuitScene()
