@@ -148,6 +148,7 @@ public static partial class Scenes
         UiButton("Validate", click.ValideStartPoint.transform, "Valider", click.validatePlayerStartPosition);
         UiButton("Cancel", click.cancelBtn.transform, "Annuler", click.cancelPlayerStartPosition);
         UiButton("StartPointButton", playerPanel, "Point de départ", click.selectStartPointPlayer);
+        Add<HostMouse>(Make("HostMouse"));
 
         var menu = GameObject.Find("Menu").GetComponent<S_ZENDARIX_BASIC_FUNCTIONS>();
         UiButton("HeadsetCheckButton", general, "Vérifier le casque", () => menu.changeScene("Instant-VR_HeadsetCheck"));
@@ -222,5 +223,24 @@ public static partial class Scenes
         animation.AddClip(openClip, "Open");
         animation.AddClip(closeClip, "Close");
         Add<S_ZENRILIO_MEUBLE_ANIMATION>(sideboard, m => { m.animationParent = animation; m.openAnimationClip = openClip; m.closeAnimationClip = closeClip; });
+    }
+}
+
+/// <summary>Plays the desktop user's mouse from --call: "HostMouse:HostMouse.Click(x,y)" presses the left button (Fire1) at
+/// that screen point (pixels from the bottom left) in the next frame.</summary>
+public class HostMouse : MonoBehaviour
+{
+    Vector3? pending;
+
+    public void Click(float x, float y) { pending = new Vector3(x, y, 0f); }
+
+    /// <summary>Before any Update of the frame.</summary>
+    void FixedUpdate()
+    {
+        Input.Release("Fire1");
+        if (pending == null) return;
+        Input.mousePosition = pending.Value;
+        Input.Press("Fire1");
+        pending = null;
     }
 }
