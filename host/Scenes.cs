@@ -21,6 +21,8 @@ public static partial class Scenes
             SceneManager.RegisterScene("Instant-VR_screensaver", ScreensaverScene);
             SceneManager.RegisterScene("quit_scene", QuitScene);
             SceneManager.RegisterScene("screenshot_tools", ScreenshotTools);
+            SceneManager.RegisterScene("ab_updater", AbUpdaterScene);
+            SceneManager.RegisterScene("Instant-VR_updater", AppUpdaterScene);
         }
         SceneManager.LoadScene(0);
         PlayerLoop.Step(0f);
@@ -69,6 +71,7 @@ public static partial class Scenes
         ViewerDisplay(GameObject.Find("Canvas").transform);
         Photos();
         ViewerImport();
+        ViewerBundles();
     }
 
     public static void QuitScene()

@@ -84,6 +84,8 @@ namespace UnityEngine.Networking
 
         async Task Run(string url, string method)
         {
+            // A rooted local path without a scheme (a file next to the program) reads the disk as file:// does.
+            if (!url.Contains("://") && Path.IsPathRooted(url)) url = new Uri(Path.GetFullPath(url)).AbsoluteUri;
             if (!url.Contains("://") || !Uri.TryCreate(url, UriKind.Absolute, out Uri uri)) { failure = "Malformed URL"; return; }
             if (uri.IsFile)
             {
