@@ -71,9 +71,11 @@ public static partial class Scenes
         ViewerDisplay(GameObject.Find("Canvas").transform);
         Photos();
         ViewerStats();
+        ViewerVr();
         ViewerImport();
         ViewerVrml();
         Licence();
+        ViewerGltf();
         ViewerBundles();
     }
 
