@@ -130,7 +130,10 @@ namespace UnityEngine.SceneManagement
             build();
             active = keep;
             if (mode == LoadSceneMode.Single) activeSceneChanged?.Invoke(old, scene);
-            sceneLoaded?.Invoke(scene, mode);
+            // As the engine does, a handler that throws is logged and the others still run.
+            if (sceneLoaded != null)
+                foreach (Action<Scene, LoadSceneMode> handler in sceneLoaded.GetInvocationList())
+                    try { handler(scene, mode); } catch (Exception e) { Debug.LogException(e); }
         }
     }
 
