@@ -1,5 +1,8 @@
-// The engine's part for the resource bundles (V13-V16): the showcase menu and loader, the additive scene loader and the
-// bundle updater scene, built as the editor would have saved them. The bundle manager itself is made by ViewerImport.
+// The engine's part for the resource bundles (V13-V16): the bundle browser on the desktop screen, the showcase menu and
+// loader, the additive scene loader and the bundle updater scene, built as the editor would have saved them. The bundle
+// manager itself is made by ViewerImport.
+using System.Globalization;
+using System.Threading;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -49,6 +52,57 @@ public static partial class Scenes
         {
             a.ImageSlideshow = slideshow; a.Menu = menu; a.Settings = settings; a.WaitingRoom = waitingRoom;
         });
+        ScreenBrowser();
+    }
+
+    /// <summary>The desktop screen (ScreenUI): the bundle browser's folders and pages, the buttons that pick an object in the
+    /// image with the screen's camera, and the selected material's panel. The tablet's browser, when the headset part made
+    /// one, shows its content here.</summary>
+    static void ScreenBrowser()
+    {
+        var screen = Ui("ScreenUI", null, 1080f);
+        Add<Canvas>(screen);
+        var s = screen.transform;
+        GameObject Grid(string name, Transform parent) { var g = Ui(name, parent, 300f); Add<GridLayoutGroup>(g); return g; }
+        var panel = Ui("AssetBrowser", s, 400f).transform;
+        var browse = Object.FindObjectOfType<S_ZENRILIO_BROWSE_ASSETBUNDLE>() ?? Add<S_ZENRILIO_BROWSE_ASSETBUNDLE>(Make("S_ZENRILIO_BROWSE_ASSETBUNDLE"));
+        var changeMatMenu = Ui("ChangeMatMenu", s, 100f, false);
+        var identical = Add<Toggle>(Ui("ChangeAllIdenticalMaterials", changeMatMenu.transform));
+        Ui("On", identical.transform); Ui("Off", identical.transform);
+        identical.onValueChanged.AddListener(on => browse.changeAllIdenticalMaterialsToggleFunction());
+        browse.scrollviewContentMaterial = Grid("MaterialsContent", panel);
+        browse.scrollviewContentPrefab = Grid("ObjectsContent", panel);
+        browse.currentPathUI = Label("CurrentPath", panel, "");
+        browse.pageNumberTxt = Label("PageNumber", panel, "");
+        browse.nextButton = UiButton("NextButton", panel, ">", browse.NextPage);
+        browse.prevButton = UiButton("PreviousButton", panel, "<", browse.PreviousPage);
+        browse.changeAllIdenticalMaterialsToggle = identical;
+        UiButton("ParentFolder", panel, "..", browse.goBackInPath);
+        Have("P_ZENRILIO_PLAYER_VR_MENU_NONAVMESH");
+
+        var camera = Make("PickCamera", s, false);
+        var select = Add<S_ZENRILIO_SELECT_OBJECT_SCREEN_FOR_ASSETBUNDLEEXPLORER>(Make("S_ZENRILIO_SELECT_OBJECT_SCREEN_FOR_ASSETBUNDLEEXPLORER", s), p =>
+        {
+            p.mainCamera = GameObject.Find("SimulatorCamera")?.GetComponent<Camera>();
+            p.targetCamera = Add<Camera>(camera);
+            p.S_ZENRILIO_BROWSE_ASSETBUNDLE = browse;
+            p.selectObjectUIText = Label("SelectObjectText", s, "Sélectionnez un objet").gameObject;
+            p.PickMaterialOnImageText = Label("PickMaterialOnImage", s, "");
+            p.PickMaterialOnImage = p.PickMaterialOnImageText.gameObject;
+            p.ChangeMatMenu = changeMatMenu;
+            p.selectedMaterialPreview = Add<Image>(Ui("SelectedMaterialPreview", changeMatMenu.transform)).gameObject;
+            p.selectedMaterialNameTextUI = Label("SelectedMaterialName", changeMatMenu.transform, "");
+            p.AddObjectMenu = Ui("AddObjectMenu", s, 100f, false);
+            p.S_ZENRILIO_MEASURE_MANAGER = Object.FindObjectOfType<S_ZENRILIO_MEASURE_MANAGER>();
+            p.S_ZENRILIO_GET_VIVE_STATUS = Object.FindObjectOfType<S_ZENRILIO_GET_VIVE_STATUS>();
+            p.ButtonClearExistingMeasures = UiButton("ButtonClearExistingMeasures", s, "Effacer les mesures",
+                () => p.S_ZENRILIO_MEASURE_MANAGER.deleteAllMeasures()).gameObject;
+        });
+        UiButton("ChangeMaterialButton", s, "Changer une matière", () => { browse.SetBrowserModeMaterial(); browse.createUI(); select.activeSelection(); });
+        UiButton("AddObjectButton", s, "Ajouter un objet", () => { browse.SetBrowserModePrefab(); browse.createUI(); select.selectObject(); });
+        UiButton("MeasureButton", s, "Mesurer", select.activeSelectionMeasure);
+        UiButton("CancelButton", s, "Annuler", select.cancelSelection);
+        Add<HostMouse>(Make("HostMouse"));
     }
 
     /// <summary>ab_updater: the progress text of the bundle download and the button that restarts the viewer.</summary>
@@ -65,5 +119,28 @@ public static partial class Scenes
     public static void AppUpdaterScene()
     {
         Ui("Canvas", null, 540f);
+    }
+}
+
+/// <summary>Plays the desktop user from --call: a left click at a screen point ("x,y" in pixels), seen by the next frame, or
+/// on a button by its object path (whose names may hold "/", as the browser's cells do).</summary>
+public class HostMouse : MonoBehaviour
+{
+    public void Press(string path)
+    {
+        foreach (var b in Resources.FindObjectsOfTypeAll<Button>())
+            if (Path(b.transform) == path) { b.OnPointerClick(null); return; }
+        Debug.LogError("Host: no button " + path);
+    }
+    static string Path(Transform t) { return t.parent == null ? t.name : Path(t.parent) + "/" + t.name; }
+
+    public void Click(string xy)
+    {
+        var v = xy.Split(',');
+        var point = new Vector3(float.Parse(v[0], CultureInfo.InvariantCulture), float.Parse(v[1], CultureInfo.InvariantCulture), 0f);
+        // Called during a frame's Update: posted twice, the press lands at the start of the next frame, before its Updates,
+        // and the button is up again after them.
+        var loop = SynchronizationContext.Current;
+        loop.Post(_ => loop.Post(__ => { Input.mousePosition = point; Input.Press("Fire1"); loop.Post(___ => Input.Release("Fire1"), null); }, null), null);
     }
 }

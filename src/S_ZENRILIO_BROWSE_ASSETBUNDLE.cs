@@ -121,7 +121,7 @@ public class S_ZENRILIO_BROWSE_ASSETBUNDLE : MonoBehaviour
             child.GetComponent<RectTransform>().localPosition = new Vector3(child.GetComponent<RectTransform>().localPosition.x, child.GetComponent<RectTransform>().localPosition.y, 0);
             // GetComponentInChildren throws a NullReferenceException on a child that has no Text
             // component.
-            child.GetComponentInChildren<Text>().resizeTextForBestFit = false;
+            child.GetComponentInChildren<Text>(true).resizeTextForBestFit = false;
         }
 
         //désactiver le bouton previous folder icon dans les contenus au bon moment

@@ -5,7 +5,14 @@ namespace UnityEngine.UI
     {
         public virtual Color color { get; set; } = Color.white;
         public bool raycastTarget { get; set; } = true;
-        public virtual Material material { get; set; }
+        static Material defaultMaterial;
+        Material assigned;
+        /// <summary>The material set, else the shared default UI material, as the engine gives.</summary>
+        public virtual Material material
+        {
+            get { return assigned != null ? assigned : defaultMaterial != null ? defaultMaterial : (defaultMaterial = new Material(Shader.Find("UI/Default")) { name = "Default UI Material" }); }
+            set { assigned = value; }
+        }
         public RectTransform rectTransform { get { return transform as RectTransform ?? gameObject.AddComponent<RectTransform>(); } }
         public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { var c = color; c.a = alpha; color = c; }
         public void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha) { color = targetColor; }
