@@ -214,6 +214,80 @@ public class BundleJobsTests : IDisposable
         Assert.Contains(Manager.loadedAssetBundles, b => b.Contains("Noyer"));
     }
 
+    /// <summary>Clicks the cell or button of that name under the parent, as the pointer does, then runs a frame.</summary>
+    static void Press(Transform parent, string name)
+    {
+        parent.Cast<Transform>().Single(t => t.name == name).GetComponent<Button>().OnPointerClick(null);
+        PlayerLoop.Step(0.02f);
+    }
+    static string[] Shown(GameObject content)
+    {
+        return content.transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.GetComponentInChildren<Text>().text).ToArray();
+    }
+
+    [Fact]
+    public void V15_the_browser_pages_the_bundles_folders_applies_a_material_to_the_picked_objects_and_spawns_an_object()
+    {
+        const string materials = "assets/ivr_assetbundles/tablet/materials/";
+        var entries = Enumerable.Range(0, 10).Select(i => (materials + "bois/Bois" + i + ".mat", Mat("0." + i + ", 0.3, 0.2"))).ToList();
+        entries.Add((materials + "metal/Inox.mat", Mat("0.7, 0.7, 0.75")));
+        Bundle(Ab, "mat_bois", null, Zip(entries.ToArray()));
+        Bundle(Ab, "obj_meubles", null, Zip(("assets/ivr_assetbundles/tablet/objects/chaises/Chaise.prefab", "{\"name\": \"Chaise\", \"components\": "
+            + "[{\"type\": \"BoxCollider\"}, {\"type\": \"Rigidbody\"}, {\"type\": \"VRTK_InteractableObject\", \"fields\": {\"isGrabbable\": true}}, "
+            + "{\"type\": \"VRTK_FixedJointGrabAttach\"}], \"children\": [{\"name\": \"Attach\", \"components\": [{\"type\": \"VRTK_SDKTransformModify\"}]}]}")));
+        StartViewer(false);
+        // Two lacquered fronts in front of the desktop view, the player a few steps aside.
+        var lacquer = new Material(Shader.Find("Standard")) { name = "Laque" };
+        GameObject Front(string name, float x)
+        {
+            var front = GameObject.CreatePrimitive(PrimitiveType.Cube);
+            front.name = name;
+            front.transform.position = new Vector3(x, 0f, 3f);
+            front.GetComponent<Renderer>().sharedMaterial = lacquer;
+            return front;
+        }
+        GameObject door = Front("Porte", 0f), drawer = Front("Tiroir", 3f);
+        GameObject.Find("[VRTK_SDKManager]").transform.position = new Vector3(-5f, 0f, 0f);
+        Assert.True(PlayerLoop.StepUntil(() => Manager.allAssetBundleAreLoaded, 5f));
+        PlayerLoop.Step(0.02f);
+
+        // Changing a material: its folders under their French names, then a click in the image picks the object.
+        var screen = GameObject.Find("ScreenUI").transform;
+        var browse = Engine.Find<S_ZENRILIO_BROWSE_ASSETBUNDLE>("S_ZENRILIO_BROWSE_ASSETBUNDLE");
+        Press(screen, "ChangeMaterialButton");
+        Assert.Equal(new[] { "BOIS", "METAL" }, Shown(browse.scrollviewContentMaterial));
+        Assert.Equal("Cliquez sur la matière à changer dans l'image à droite", screen.Find("PickMaterialOnImage").GetComponent<Text>().text);
+        SynchronizationContext.Current.Post(_ => { Input.mousePosition = new Vector3(960f, 540f); Input.Press("Fire1"); }, null);
+        PlayerLoop.Step(0.02f);
+        Input.Release("Fire1");
+        PlayerLoop.Step(0.02f);
+        Assert.Same(door, browse.goToChangeMaterial);
+        Assert.Equal("Laque", screen.Find("ChangeMatMenu/SelectedMaterialName").GetComponent<Text>().text);
+
+        // Eight materials a page; the second page holds the last two.
+        Press(browse.scrollviewContentMaterial.transform, materials + "bois/");
+        Assert.Equal(new[] { "bois0", "bois1", "bois2", "bois3", "bois4", "bois5", "bois6", "bois7" }, Shown(browse.scrollviewContentMaterial));
+        Assert.Equal("1 / 2", browse.pageNumberTxt.text);
+        browse.nextButton.OnPointerClick(null);
+        PlayerLoop.Step(0.02f);
+        Assert.Equal(new[] { "bois8", "bois9" }, Shown(browse.scrollviewContentMaterial));
+        Assert.Equal("2 / 2", browse.pageNumberTxt.text);
+
+        // Asked to, the material goes to every object that shared the picked one's.
+        screen.Find("ChangeMatMenu/ChangeAllIdenticalMaterials").GetComponent<Toggle>().isOn = true;
+        Press(browse.scrollviewContentMaterial.transform, materials + "bois/bois9.mat");
+        Assert.Equal("Bois9", door.GetComponent<Renderer>().sharedMaterial.name);
+        Assert.Same(door.GetComponent<Renderer>().sharedMaterial, drawer.GetComponent<Renderer>().sharedMaterial);
+
+        // Adding an object: its folder, then its cell spawns it in the right hand.
+        Press(screen, "AddObjectButton");
+        Assert.True(screen.Find("AddObjectMenu").gameObject.activeSelf);
+        Press(browse.scrollviewContentPrefab.transform, "assets/ivr_assetbundles/tablet/objects/chaises/");
+        Press(browse.scrollviewContentPrefab.transform, "assets/ivr_assetbundles/tablet/objects/chaises/chaise.prefab");
+        var chair = GameObject.Find("instantiatedObjectsContainer/Chaise(Clone)");
+        Assert.Same(chair, GameObject.Find("RightController").GetComponent<VRTK.VRTK_InteractGrab>().GetGrabbedObject());
+    }
+
     const string Showroom = "{\"name\": \"holder\", \"children\": [{\"name\": \"Root\", \"children\": [{\"name\": \"Sol\", \"position\": [3, 0, 2], "
         + "\"components\": [{\"type\": \"MeshRenderer\"}, {\"type\": \"BoxCollider\", \"fields\": {\"size\": [6, 0.1, 4]}}]}]}]}";
 
