@@ -109,6 +109,7 @@ public static partial class Scenes
     public static void AbUpdaterScene()
     {
         var c = Ui("Canvas", null, 540f).transform;
+        Add<Canvas>(c.gameObject);
         var text = Label("AbUpdateText", c, "");
         var restart = UiButton("RestartApp", c, "Redémarrer");
         var updater = Add<S_ZENRILIO_AB_UPDATER>(Make("S_ZENRILIO_AB_UPDATER"), u => { u.abUpdateText = text; u.restartAppButton = restart.gameObject; });
@@ -118,7 +119,7 @@ public static partial class Scenes
     /// <summary>Instant-VR_updater: the vendor's application updater, none of whose scripts are in src; an empty canvas.</summary>
     public static void AppUpdaterScene()
     {
-        Ui("Canvas", null, 540f);
+        Add<Canvas>(Ui("Canvas", null, 540f));
     }
 }
 
