@@ -90,7 +90,7 @@ public static partial class Scenes
         return System.Array.Find(Resources.FindObjectsOfTypeAll<GameObject>(), g => g.name == name && g.scene.IsValid());
     }
 
-    /// <summary>Called last by Viewer, once the rig is made: the player's turn and height controls, the VR menu that follows
+    /// <summary>Called once the rig is made, before the bundles' part (which then takes this start point picker): the player's turn and height controls, the VR menu that follows
     /// the head (kept across scene loads), the start point picked on the map, the showroom's furniture and the button to
     /// the headset check.</summary>
     static void ViewerDoors(Transform c)
@@ -127,7 +127,7 @@ public static partial class Scenes
         Add<Camera>(mapCamera, m => m.orthographic = true);
         var marker = Make("PlayerStartPosition", null, false);
         Add<Rigidbody>(marker);
-        var select = Ui("SelectStartPointUI", c, 300f).transform;
+        var select = Ui("SelectStartPoint", GameObject.Find("UI/Canvas").transform, 300f).transform;
         var click = Add<S_ZENRILIO_CLICK_TO_SET_PLAYER_POSITION>(Make("S_ZENRILIO_CLICK_TO_SET_PLAYER_POSITION"), p =>
         {
             p.targetCamera = mapCamera.GetComponent<Camera>(); p.playerStartPosition = marker;
@@ -148,7 +148,6 @@ public static partial class Scenes
         UiButton("Validate", click.ValideStartPoint.transform, "Valider", click.validatePlayerStartPosition);
         UiButton("Cancel", click.cancelBtn.transform, "Annuler", click.cancelPlayerStartPosition);
         UiButton("StartPointButton", playerPanel, "Point de départ", click.selectStartPointPlayer);
-        Add<HostMouse>(Make("HostMouse"));
 
         var menu = GameObject.Find("Menu").GetComponent<S_ZENDARIX_BASIC_FUNCTIONS>();
         UiButton("HeadsetCheckButton", general, "Vérifier le casque", () => menu.changeScene("Instant-VR_HeadsetCheck"));
@@ -156,33 +155,16 @@ public static partial class Scenes
         GhostOpeningsNeighbours();
     }
 
-    /// <summary>What a ghost opening finds by name, made when no other part made it: the player's prefab, whose first child
-    /// holds the UI interactions, and the screen's UI with its object picker.</summary>
+    /// <summary>The ghost openings' button opens and closes them all; an opening finds the UI interactions on the first
+    /// child of the player's prefab, where the headset part's UI interactions object is put.</summary>
     static void GhostOpeningsNeighbours()
     {
-        // The button that the VRML part made for the ghost openings opens and closes them all.
         var toggle = Object.FindObjectOfType<S_ZENRILIO_TOGGLE_GHOST_OPENINGS>();
         toggle.toggleButton.GetComponent<Button>().onClick.AddListener(toggle.toggleGhostOpenings);
-        if (GameObject.Find("P_ZENRILIO_PLAYER_VR_MENU_NONAVMESH") == null)
-            Object.FindObjectOfType<S_ZENRILIO_UI_INTERACTIONS>().transform.SetParent(Make("P_ZENRILIO_PLAYER_VR_MENU_NONAVMESH").transform, false);
-        if (GameObject.Find("ScreenUI") != null) return;
-        var screen = Make("ScreenUI");
-        var s = screen.transform;
-        var camera = Make("SelectionCamera", s, false);
-        Add<Camera>(camera);
-        Add<S_ZENRILIO_SELECT_OBJECT_SCREEN_FOR_ASSETBUNDLEEXPLORER>(screen, p =>
-        {
-            p.targetCamera = camera.GetComponent<Camera>();
-            p.selectObjectUIText = Label("SelectObjectText", s, "").gameObject;
-            p.PickMaterialOnImage = Ui("PickMaterialOnImage", s);
-            p.PickMaterialOnImageText = Label("Text", p.PickMaterialOnImage.transform, "");
-            p.ChangeMatMenu = Ui("ChangeMatMenu", s, 30f, false);
-            p.AddObjectMenu = Ui("AddObjectMenu", s, 30f, false);
-            p.ButtonClearExistingMeasures = Ui("ButtonClearExistingMeasures", s);
-            p.S_ZENRILIO_BROWSE_ASSETBUNDLE = Object.FindObjectOfType<S_ZENRILIO_BROWSE_ASSETBUNDLE>();
-            p.S_ZENRILIO_MEASURE_MANAGER = S_ZENRILIO_MEASURE_MANAGER.measureManager;
-            p.S_ZENRILIO_GET_VIVE_STATUS = Object.FindObjectOfType<S_ZENRILIO_GET_VIVE_STATUS>();
-        });
+        var player = GameObject.Find("P_ZENRILIO_PLAYER_VR_MENU_NONAVMESH") ?? Make("P_ZENRILIO_PLAYER_VR_MENU_NONAVMESH");
+        var ui = Object.FindObjectOfType<S_ZENRILIO_UI_INTERACTIONS>().transform;
+        ui.SetParent(player.transform, false);
+        ui.SetAsFirstSibling();
     }
 
     /// <summary>The showroom's furniture: a cabinet whose door can't be worked while its drawer is open, their contents
@@ -190,7 +172,7 @@ public static partial class Scenes
     static void ViewerFurniture()
     {
         var showroom = Make("Showroom");
-        showroom.transform.position = new Vector3(0f, 0f, 2f);
+        showroom.transform.position = new Vector3(10f, 0f, -10f);
         GameObject Part(string name, Transform parent, Vector3 position, Vector3 size, bool active = true)
         {
             var go = Make(name, parent, active);
@@ -223,24 +205,5 @@ public static partial class Scenes
         animation.AddClip(openClip, "Open");
         animation.AddClip(closeClip, "Close");
         Add<S_ZENRILIO_MEUBLE_ANIMATION>(sideboard, m => { m.animationParent = animation; m.openAnimationClip = openClip; m.closeAnimationClip = closeClip; });
-    }
-}
-
-/// <summary>Plays the desktop user's mouse from --call: "HostMouse:HostMouse.Click(x,y)" presses the left button (Fire1) at
-/// that screen point (pixels from the bottom left) in the next frame.</summary>
-public class HostMouse : MonoBehaviour
-{
-    Vector3? pending;
-
-    public void Click(float x, float y) { pending = new Vector3(x, y, 0f); }
-
-    /// <summary>Before any Update of the frame.</summary>
-    void FixedUpdate()
-    {
-        Input.Release("Fire1");
-        if (pending == null) return;
-        Input.mousePosition = pending.Value;
-        Input.Press("Fire1");
-        pending = null;
     }
 }

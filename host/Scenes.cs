@@ -21,6 +21,8 @@ public static partial class Scenes
             SceneManager.RegisterScene("Instant-VR_screensaver", ScreensaverScene);
             SceneManager.RegisterScene("quit_scene", QuitScene);
             SceneManager.RegisterScene("screenshot_tools", ScreenshotTools);
+            SceneManager.RegisterScene("ab_updater", AbUpdaterScene);
+            SceneManager.RegisterScene("Instant-VR_updater", AppUpdaterScene);
             SceneManager.RegisterScene("Instant-VR_HeadsetCheck", HeadsetCheckScene);
             SceneManager.RegisterScene("Instant-VR_HeadsetInitialisation", HeadsetInitialisationScene);
         }
@@ -77,6 +79,7 @@ public static partial class Scenes
         Licence();
         ViewerGltf();
         ViewerDoors(GameObject.Find("Canvas").transform);
+        ViewerBundles();
     }
 
     public static void QuitScene()

@@ -69,7 +69,7 @@ Transform { translation 0 1 1 children Anchor { description ""FENETRE-1V Salon""
         var marker = GameObject.Find("PlayerStartPosition").transform;
         Near(new Vector3(2f, 1.7f, -1.5f), map.position);
         Near(new Vector3(2f, 0f, -1.5f), marker.position);
-        Assert.True(Active("SelectStartPointUI") && !Active("GeneralUI"));
+        Assert.True(Active("SelectStartPoint") && !Active("GeneralUI"));
         // A click at a quarter of the width right and a tenth of the height up from the middle: 3.5 m half height, 16:9.
         ClickMap(1200f, 648f);
         Near(new Vector3(2f + 0.25f * 3.5f * 16f / 9f, 0f, -1.5f + 0.2f * 3.5f), marker.position);
