@@ -81,7 +81,7 @@ public static partial class Scenes
         Have("P_ZENRILIO_PLAYER_VR_MENU_NONAVMESH");
 
         var camera = Make("PickCamera", s, false);
-        var select = Add<S_ZENRILIO_SELECT_OBJECT_SCREEN_FOR_ASSETBUNDLEEXPLORER>(Make("S_ZENRILIO_SELECT_OBJECT_SCREEN_FOR_ASSETBUNDLEEXPLORER", s), p =>
+        var select = Add<S_ZENRILIO_SELECT_OBJECT_SCREEN_FOR_ASSETBUNDLEEXPLORER>(screen, p =>
         {
             p.mainCamera = GameObject.Find("SimulatorCamera")?.GetComponent<Camera>();
             p.targetCamera = Add<Camera>(camera);

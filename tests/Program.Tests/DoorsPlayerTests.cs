@@ -213,6 +213,9 @@ Transform { translation 0 1 1 children Anchor { description ""FENETRE-1V Salon""
         User.TurnOn("LeftHand");
         User.TurnOn("RightHand");
         PlayerLoop.Advance(3f);
+        var errors = new List<string>();
+        Application.LogCallback log = (m, stack, t) => { if (t == LogType.Exception && m.Contains("GHOST")) errors.Add(m); };
+        Application.logMessageReceived += log;
         ImportHouse(root);
         PlayerLoop.Advance(0.2f);
 
@@ -258,6 +261,12 @@ Transform { translation 0 1 1 children Anchor { description ""FENETRE-1V Salon""
         PlayerLoop.Advance(6f);
         Assert.True(Active("Opening") && Active("OpeningInverted"));
         Assert.False(opening.IsOpened || inverted.IsOpened);
+        // While the long pointer is on, the openings let its ray through.
+        S_ZENRILIO_UI_INTERACTIONS.myUiInteractions.longPointerIsOn = true;
+        PlayerLoop.Advance(0.2f);
+        Assert.False(opening.GetComponent<BoxCollider>().enabled);
+        Application.logMessageReceived -= log;
+        Assert.Empty(errors);
     }
 
     [Fact]
