@@ -97,7 +97,7 @@ public class S_ZENRILIO_IVR_PHOTO_DISPLAY_AND_SEND : MonoBehaviour
                     // LoadImageIntoTexture resizes and reformats the texture to match the file, so
                     // the size given here is only a starting value.
                     var tex = new Texture2D(312, 175, TextureFormat.DXT5, false);
-                    var www = new WWW("file://" + photosPath[i]);
+                    var www = new WWW(photosPath[i]);
                     // Files load one at a time, and each loading step spans at least one frame.
                     yield return www;
                     www.LoadImageIntoTexture(tex);
