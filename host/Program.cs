@@ -85,7 +85,6 @@ public class HostClicks : MonoBehaviour
     {
         // "()" on a method of one event-data parameter (Button.OnPointerClick()) passes null, as a plain click.
         if (arg == "" && !typeof(IConvertible).IsAssignableFrom(type)) return null;
-        if (type == typeof(GameObject)) return Resources.FindObjectsOfTypeAll<GameObject>().First(g => Path(g.transform) == arg);
         return Convert.ChangeType(arg, type, CultureInfo.InvariantCulture);
     }
 
