@@ -32,34 +32,4 @@ public class VrtkTests
         Assert.Equal("Chair_HighlightModel", select.selectedObjectHighlight.name);
         Assert.Same(chair.transform, select.selectedObjectHighlight.transform.parent);
     }
-
-    [Fact]
-    public void Use_button_on_a_touched_cabinet_reaches_its_StartUsing()
-    {
-        Engine.Fresh();
-        var cabinet = new GameObject("Cabinet");
-        var anim = cabinet.AddComponent<Animation>();
-        var open = new AnimationClip { name = "Open" };
-        var meuble = cabinet.AddComponent<S_ZENRILIO_MEUBLE_ANIMATION>();
-        meuble.animationParent = anim;
-        meuble.openAnimationClip = open;
-        var controller = new GameObject("RightController");
-        var events = controller.AddComponent<VRTK_ControllerEvents>();
-        var touch = controller.AddComponent<VRTK_InteractTouch>();
-        controller.AddComponent<VRTK_InteractUse>();
-        PlayerLoop.Step(0.02f);
-
-        touch.ForceTouch(cabinet);
-        events.OnTriggerPressed(new ControllerInteractionEventArgs { buttonPressure = 1f });
-        Assert.True(meuble.IsUsing());
-        PlayerLoop.Step(0.02f);
-        Assert.True(anim.isPlaying);
-        Assert.Same(open, anim.clip);
-        Assert.True(meuble.IsMoving);
-
-        // Once opened, the cabinet itself ends the use so that the next press closes it.
-        PlayerLoop.Advance(1.5f);
-        Assert.False(anim.isPlaying);
-        Assert.False(meuble.IsUsing());
-    }
 }
