@@ -33,34 +33,12 @@ public class BundleJobsTests : IDisposable
         servers?.Dispose();
     }
 
-    static int FreePort()
-    {
-        var l = new TcpListener(IPAddress.Loopback, 0);
-        l.Start();
-        int port = ((IPEndPoint)l.LocalEndpoint).Port;
-        l.Stop();
-        return port;
-    }
-
     /// <summary>Starts stubs/Servers on DATA (or, unreachable, points at a free port), then loads the viewer scene.</summary>
     void StartViewer(bool reachable)
     {
-        int port = FreePort();
-        if (reachable)
-        {
-            var dir = new DirectoryInfo(AppContext.BaseDirectory);
-            var top = dir;
-            while (!File.Exists(Path.Combine(top.FullName, "Program.sln"))) top = top.Parent;
-            string dll = Path.Combine(top.FullName, "stubs", "Servers", "bin", dir.Parent.Name, "net10.0", "Servers.dll");
-            servers = Process.Start(new ProcessStartInfo("dotnet") { ArgumentList = { dll, port.ToString(), data }, UseShellExecute = false, RedirectStandardOutput = true });
-            var clock = Stopwatch.StartNew();
-            while (true)
-            {
-                try { using (new TcpClient("127.0.0.1", port)) break; }
-                catch (SocketException) when (clock.Elapsed.TotalSeconds < 20) { Thread.Sleep(100); }
-            }
-        }
-        Environment.SetEnvironmentVariable("PROGRAM_SERVERS", "http://127.0.0.1:" + port);
+        string address = "http://127.0.0.1:" + Engine.FreePort();
+        if (reachable) servers = Engine.StartServers(data, out address);
+        Environment.SetEnvironmentVariable("PROGRAM_SERVERS", address);
         Scenes.Start("viewer");
     }
 
@@ -339,7 +317,7 @@ public class BundleJobsTests : IDisposable
             ("assets/objects/Chaise.prefab", "{\"name\": \"Chaise\", \"components\": [{\"type\": \"MeshRenderer\", \"fields\": {\"sharedMaterial\": {\"resource\": \"Tissu\"}}}, "
             + "{\"type\": \"S_ZENDARIX_MIMIC_MATERIAL\", \"fields\": {\"prefab\": {\"ref\": \"\"}}}]}")));
         Directory.CreateDirectory(Path.Combine(root, "models"));
-        Environment.SetEnvironmentVariable("PROGRAM_SERVERS", "http://127.0.0.1:" + FreePort());
+        Environment.SetEnvironmentVariable("PROGRAM_SERVERS", "http://127.0.0.1:" + Engine.FreePort());
         var manager = Scenes.Add<S_ZENRILIO_AB_MANAGER>(new GameObject("S_ZENRILIO_AB_MANAGER"));
         var model = new GameObject("Cuisine");
         var raw = Part("Cuisine_Raw", model.transform);

@@ -1,5 +1,9 @@
 using System;
+using System.Diagnostics;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -25,5 +29,35 @@ public static class Engine
     public static T Find<T>(string objectName) where T : Component
     {
         return GameObject.Find(objectName).GetComponent<T>();
+    }
+
+    /// <summary>A port of 127.0.0.1 that nothing listens on.</summary>
+    public static int FreePort()
+    {
+        var l = new TcpListener(IPAddress.Loopback, 0);
+        l.Start();
+        int port = ((IPEndPoint)l.LocalEndpoint).Port;
+        l.Stop();
+        return port;
+    }
+
+    /// <summary>Starts stubs/Servers (built with the solution, in this assembly's configuration) on the data folder and
+    /// waits until it listens; gives its address.</summary>
+    public static Process StartServers(string data, out string address)
+    {
+        var dir = new DirectoryInfo(AppContext.BaseDirectory);
+        var top = dir;
+        while (!File.Exists(Path.Combine(top.FullName, "Program.sln"))) top = top.Parent;
+        string dll = Path.Combine(top.FullName, "stubs", "Servers", "bin", dir.Parent.Name, "net10.0", "Servers.dll");
+        int port = FreePort();
+        var servers = Process.Start(new ProcessStartInfo("dotnet") { ArgumentList = { dll, port.ToString(), data }, UseShellExecute = false });
+        var clock = Stopwatch.StartNew();
+        while (true)
+        {
+            try { using (new TcpClient("127.0.0.1", port)) break; }
+            catch (SocketException) when (clock.Elapsed.TotalSeconds < 20) { Thread.Sleep(100); }
+        }
+        address = "http://127.0.0.1:" + port;
+        return servers;
     }
 }

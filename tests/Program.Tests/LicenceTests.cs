@@ -41,32 +41,11 @@ public class LicenceTests : IDisposable
         servers?.Dispose();
     }
 
-    static int FreePort()
-    {
-        var l = new TcpListener(IPAddress.Loopback, 0);
-        l.Start();
-        int port = ((IPEndPoint)l.LocalEndpoint).Port;
-        l.Stop();
-        return port;
-    }
-
-    /// <summary>Starts stubs/Servers (built with the solution, same configuration as this assembly) on DATA and waits until it listens.</summary>
+    /// <summary>Starts stubs/Servers on DATA and waits until it listens.</summary>
     string Serve()
     {
-        var dir = new DirectoryInfo(AppContext.BaseDirectory);
-        string configuration = dir.Parent.Name;
-        var top = dir;
-        while (!File.Exists(Path.Combine(top.FullName, "Program.sln"))) top = top.Parent;
-        string dll = Path.Combine(top.FullName, "stubs", "Servers", "bin", configuration, "net10.0", "Servers.dll");
-        int port = FreePort();
-        servers = Process.Start(new ProcessStartInfo("dotnet") { ArgumentList = { dll, port.ToString(), data }, UseShellExecute = false });
-        var clock = Stopwatch.StartNew();
-        while (true)
-        {
-            try { using (new TcpClient("127.0.0.1", port)) break; }
-            catch (SocketException) when (clock.Elapsed.TotalSeconds < 20) { Thread.Sleep(100); }
-        }
-        return "http://127.0.0.1:" + port;
+        servers = Engine.StartServers(data, out string address);
+        return address;
     }
 
     /// <summary>A listener that answers every request with 200 and the same text.</summary>
@@ -103,7 +82,7 @@ public class LicenceTests : IDisposable
         PlayerLoop.Step(0.02f);
     }
 
-    static string Unreachable() { return "http://127.0.0.1:" + FreePort(); }
+    static string Unreachable() { return "http://127.0.0.1:" + Engine.FreePort(); }
 
     static void Wait(Func<bool> done)
     {

@@ -148,10 +148,7 @@ public class PhotoMailTests
     public void AnSmtpFailureAsksToRetry()
     {
         var (list, mail) = MailPanel(1);
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int closedPort = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
+        int closedPort = Engine.FreePort();
         mail.SmtpServer = "127.0.0.1"; mail.SmtpPort = closedPort; mail.EmailAddress = "photos@viewer.example"; mail.Password = "viewer"; mail.EnableSSL = false;
         mail.To.text = "client@example.org";
         Tick(list.photosUI[0]);
