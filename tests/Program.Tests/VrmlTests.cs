@@ -14,10 +14,11 @@ public class VrmlTests
     /// <summary>Game seconds to wait for the parse, which runs on a worker in real time: about half a minute at most.</summary>
     const float Patience = 600f;
 
-    /// <summary>A Transform with two Shapes sharing a Material and a point list (DEF/USE), and a PointLight.</summary>
+    /// <summary>A Transform with two Shapes sharing a Material and a point list (DEF/USE), a PointLight and a DirectionalLight.</summary>
     const string Kitchen = @"#VRML V2.0 utf8
 # two shapes sharing one appearance and one point list
 PointLight { location 1 2 3 color 1 0.5 0 intensity 0.8 radius 7 }
+DirectionalLight { direction 0 -0.6 0.8 color 0 0 1 intensity 0.5 }
 DEF Cabinet Transform {
   translation 1 0 2
   children [
@@ -78,6 +79,8 @@ DEF Cabinet Transform {
         Assert.Equal("WinnerDesignVRML", S_ZENRILIO_IVR_STATICS._MAIN_PROJECT_TYPE);
         var project = importer.loadedProject;
         Assert.NotNull(project.transform.Find("Lights/PointLight").GetComponent<Light>());
+        var sun = project.transform.Find("Lights/DirectionalLight").GetComponent<Light>();
+        Assert.Equal((LightType.Directional, new Color(0f, 0f, 1f), 0.5f, true), (sun.type, sun.color, sun.intensity, sun.transform.forward == new Vector3(0f, -0.6f, -0.8f)));
         var shape = project.transform.Find("Transforms/Cabinet").GetChild(0).gameObject;
         // The legacy specular material becomes Standard, opaque, its smoothness 0.01 * 80^shininess.
         var wood = shape.GetComponent<Renderer>().sharedMaterial;

@@ -121,6 +121,35 @@ namespace VRMLImporter.Core
 
         private void GenerateDirectionalLight(DirectionalLightNode node)
         {
+            var go = new GameObject("DirectionalLight");
+            Manager.Instance.AddObjectToRoot(go, RootChildType.Lights);
+            var light = go.AddComponent<Light>();
+            light.type = UnityEngine.LightType.Directional;
+            var exposedFields = node.GetExposeField();
+            foreach (var key in exposedFields.Keys)
+            {
+                var field = exposedFields[key];
+                if (field == null)
+                    continue;
+                switch (key)
+                {
+                    case "color":
+                        var color = field as Graph3D.Vrml.Fields.SFColor;
+                        light.color = new Color(color.Red, color.Green, color.Blue);
+                        continue;
+                    case "direction":
+                        var direction = field as Graph3D.Vrml.Fields.SFVec3f;
+                        // Same Z flip as the point light; the light shines along the object's forward axis.
+                        go.transform.rotation = Quaternion.LookRotation(new Vector3(direction.X, direction.Y, -direction.Z));
+                        continue;
+                    case "intensity":
+                        light.intensity = (field as Graph3D.Vrml.Fields.SFFloat).Value;
+                        continue;
+                    case "on":
+                        light.enabled = (field as Graph3D.Vrml.Fields.SFBool).Value;
+                        continue;
+                }
+            }
         }
     }
 }
