@@ -31,6 +31,7 @@ public class S_ZENRILIO_FolderControl : MonoBehaviour
 
     public void CurrentProjectName()
     {
+        currentProject.text = S_ZENRILIO_IVR_STATICS._MAIN_PROJECT_NAME;
     }
 
     public void PhotoFolder()

@@ -21,6 +21,7 @@ public class PhotoMailTests
         string root = Engine.Fresh("viewer");
         S_ZENRILIO_IVR_STATICS._MAIN_PROJECT_NAME = Project;
         PlayerLoop.Advance(0.1f);
+        Assert.Equal(Project, GameObject.Find("PhotoCanvas/Folders/CurrentProject").GetComponent<Text>().text);
         var camera = Engine.Find<S_ZENDARIX_APPAREIL_PHOTO>("PhotoCamera");
         var right = Engine.Find<S_ZENDARIX_APPAREIL_PHOTO_DROIT>("PhotoCameraDroit");
         camera.Save();
