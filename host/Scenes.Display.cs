@@ -34,7 +34,11 @@ public static partial class Scenes
         var simulator = ViewCamera("SimulatorCamera");
         var headset = ViewCamera("HeadsetCamera");
         var cameras = new[] { simulator, headset };
-        Add<PostProcessVolume>(Make("PostProcessVolume"), v => v.isGlobal = true);
+        // The global volume's profile: bloom (switched on, as the editor adds an effect) and colour grading.
+        var profile = new PostProcessProfile();
+        profile.settings.Add(new Bloom { enabled = new BoolParameter { value = true } });
+        profile.settings.Add(new ColorGrading());
+        Add<PostProcessVolume>(Make("PostProcessVolume"), v => { v.isGlobal = true; v.profile = profile; });
         var playerLight = Make("PlayerLight");
         Add<Light>(playerLight, l => l.type = LightType.Point);
         var sceneLight = Add<Light>(Make("SceneLight"), l => l.type = LightType.Directional);

@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.Rendering.PostProcessing;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityEngine.XR;
@@ -126,10 +127,25 @@ public class S_ZENRILIO_ADVANCED_PARAMETERS : MonoBehaviour
 
     public void toggleTAA()
     {
+        // The VAO scripts' objects are the cameras, which also carry the post-processing layers.
+        foreach (GameObject VAOEffectCommandBufferScript in VAOEffectCommandBufferScripts)
+        {
+            if (taaToggle.isOn)
+            {
+                VAOEffectCommandBufferScript.GetComponent<PostProcessLayer>().antialiasingMode = PostProcessLayer.Antialiasing.TemporalAntialiasing;
+            }
+            else
+            {
+                VAOEffectCommandBufferScript.GetComponent<PostProcessLayer>().antialiasingMode = PostProcessLayer.Antialiasing.None;
+            }
+        }
     }
 
     public void setSaturation()
     {
+        FindObjectOfType<PostProcessVolume>().profile.TryGetSettings(out ColorGrading colorGrading);
+        colorGrading.saturation.value = saturationSlider.value;
+        saturationTxt.text = "SATURATION : " + saturationSlider.value.ToString("F0");
     }
 
     public void toggleShadows()
@@ -146,6 +162,8 @@ public class S_ZENRILIO_ADVANCED_PARAMETERS : MonoBehaviour
 
     public void toggleBloom()
     {
+        FindObjectOfType<PostProcessVolume>().profile.TryGetSettings(out Bloom bloom);
+        bloom.enabled.value = bloomToggle.isOn;
     }
 
     public void openHelpPage()

@@ -45,6 +45,9 @@ public class DisplayTests
         Assert.All(cameras, c => Assert.False(c.GetComponent<PostProcessLayer>().enabled || c.GetComponent<VAOEffectCommandBuffer>().enabled));
         Assert.False(Engine.Find<Toggle>("AoToggle").isOn);
         Assert.Equal("CLIENT : Cuisines Martin", Text("Client"));
+        Engine.Find<Toggle>("TaaToggle").isOn = true;
+        var effects = Engine.Find<PostProcessVolume>("PostProcessVolume").profile.settings;
+        Assert.Equal((PostProcessLayer.Antialiasing.TemporalAntialiasing, false, -15f, "SATURATION : -15"), (cameras[0].GetComponent<PostProcessLayer>().antialiasingMode, effects[0].enabled.value, ((ColorGrading)effects[1]).saturation.value, Text("SaturationText")));
 
         Engine.Find<Toggle>("QualityLevel3").isOn = true;
         Assert.False(Engine.Find<Toggle>("QualityLevel1").isOn);
