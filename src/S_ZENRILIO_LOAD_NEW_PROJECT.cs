@@ -69,6 +69,7 @@ public class S_ZENRILIO_LOAD_NEW_PROJECT : MonoBehaviour
         //Re-activation des menus 
         imageSlideshow.SetActive(true);
         menu.SetActive(true);
+        menu.GetComponent<S_ZENRILIO_IVR_LOAD_3D_MODEL>().mainProjectIsLoaded = false;
         settings.SetActive(false);
         WaitingRoom.SetActive(true);
     }
