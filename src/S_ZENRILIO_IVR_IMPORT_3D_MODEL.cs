@@ -820,7 +820,7 @@ public class S_ZENRILIO_IVR_IMPORT_3D_MODEL : MonoBehaviour {
 
 		// The temp folder is wiped and recreated on every Fusion import, so files from the
 		// previous project never mix with this one.
-		string tempPath ="C:\\Program Files\\Instant VR\\Temp\\";
+		string tempPath ="C:/Program Files/Instant VR/Temp/";
 
 		if (!Directory.Exists(tempPath)){
 			Directory.CreateDirectory(tempPath);
