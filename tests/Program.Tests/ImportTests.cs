@@ -86,7 +86,7 @@ public class ImportTests
     [Fact]
     public void A_2020_Design_dae_is_imported_with_its_values_floor_player_centre_and_statistics()
     {
-        string dir = Models(("Cuisine.dae", Dae));
+        string dir = Models(("Cuisine.dae", Dae), ("Salon.dae", Dae));
         Open("loadFrom2020DesignDAE", Path.Combine(dir, "Cuisine.dae"));
         var model = Imported();
 
@@ -116,6 +116,8 @@ public class ImportTests
         var row = Engine.Find<SimpleSQLManager>("S_ZENRILIO_STATS").Query<Projects_stats_list>("SELECT * FROM projects").Single();
         Assert.Equal("Cuisine", row.projectName);
         Assert.Equal("2020_Design", row.projectExtension);
+        Open("loadFrom2020DesignDAE", Path.Combine(dir, "Salon.dae"));
+        Assert.True(PlayerLoop.StepUntil(() => GameObject.Find("Salon_Optimized") != null, 20f));
     }
 
     const string Obj = "mtllib Cuisine.mtl\nv 0 0 0\nv 400 0 0\nv 400 0 300\nv 0 0 300\nv 0 250 0\nv 100 250 0\n"
@@ -125,7 +127,7 @@ public class ImportTests
     [Fact]
     public void A_Priteza_obj_is_imported_with_its_mtl_values_and_user_textures()
     {
-        string dir = Models(("Cuisine.obj", Obj), ("Cuisine.mtl", Mtl));
+        string dir = Models(("Cuisine.obj", Obj), ("Cuisine.mtl", Mtl), ("Fusion.obj", Obj.Replace("Cuisine", "Fusion")), ("Fusion.mtl", Mtl));
         File.WriteAllBytes(Path.Combine(dir, "Cuisine_USERBois_254_508.jpg"), new Texture2D(4, 2).EncodeToJPG());
         Open("loadFromPritezaPremium", Path.Combine(dir, "Cuisine.obj"));
         var model = Imported();
@@ -151,6 +153,8 @@ public class ImportTests
         Assert.Equal(1024, floor.mainTexture.height);
         Assert.Equal(new Vector2(0.1f, 0.05f), floor.mainTextureScale);
         Assert.Equal(Color.white, floor.color);
+        Open("loadFrom2020FusionOBJ", Path.Combine(dir, "Fusion.obj"));
+        Assert.True(PlayerLoop.StepUntil(() => GameObject.Find("Fusion/Fusion_Optimized/Miroir")?.GetComponent<Renderer>().sharedMaterial.color.a < 1f, 20f));
     }
 
     const string Wrl = "#VRML V2.0 utf8\nShape { appearance Appearance { material DEF Matr1 Material {\nshininess 0.4\ntransparency 0.0\n} } }\n"
@@ -211,7 +215,7 @@ public class ImportTests
     [Fact]
     public void A_new_project_removes_what_was_loaded_and_returns_to_the_menus()
     {
-        string dir = Models(("Cuisine.dae", Dae));
+        string dir = Models(("Cuisine.dae", Dae), ("Bureau.dae", Dae));
         Open("loadFrom2020DesignDAE", Path.Combine(dir, "Cuisine.dae"));
         Imported();
         var settings = Resources.FindObjectsOfTypeAll<S_ZENRILIO_LOAD_NEW_PROJECT>().Single().settings;
@@ -225,6 +229,9 @@ public class ImportTests
         Assert.True(GameObject.Find("Menu"));
         Assert.True(GameObject.Find("WaitingRoom"));
         Assert.False(settings.activeSelf);
+        Open("loadFrom2020DesignDAE", Path.Combine(dir, "Bureau.dae"));
+        Imported();
+        Assert.Equal("Bureau", S_ZENRILIO_IVR_STATICS._MAIN_PROJECT_NAME);
     }
 
     [Theory]
