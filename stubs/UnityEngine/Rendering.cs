@@ -68,7 +68,8 @@ namespace UnityEngine
                 for (int x = 0; x < (int)source.width; x++) SetPixel(destX + x, destY + y, RenderTexture.ReadActive((int)source.x + x, (int)source.y + y));
         }
 
-        /// <summary>Decodes a PNG or JPG; the rows are stored bottom first, as Unity does.</summary>
+        /// <summary>Decodes a PNG or JPG; the rows are stored bottom first, as Unity does. As in Unity, a PNG becomes ARGB32
+        /// and a JPG RGB24 (DXT5 and DXT1 when the texture was DXT-compressed before).</summary>
         public bool LoadImage(byte[] data) { return LoadImage(data, false); }
         public bool LoadImage(byte[] data, bool markNonReadable)
         {
@@ -76,6 +77,8 @@ namespace UnityEngine
             {
                 var img = StbImageSharp.ImageResult.FromMemory(data, StbImageSharp.ColorComponents.RedGreenBlueAlpha);
                 width = img.Width; height = img.Height; pixels = new Color32[width * height];
+                bool png = data[0] == 0x89, dxt = format == TextureFormat.DXT1 || format == TextureFormat.DXT5;
+                format = png ? (dxt ? TextureFormat.DXT5 : TextureFormat.ARGB32) : (dxt ? TextureFormat.DXT1 : TextureFormat.RGB24);
                 for (int y = 0; y < height; y++)
                     for (int x = 0; x < width; x++)
                     {

@@ -65,7 +65,11 @@ DEF Cabinet Transform {
     [Fact]
     public void V8_openVrml_imports_the_chosen_wrl_into_the_viewer()
     {
-        var importer = Viewer("Cuisine.wrl", Kitchen);
+        // A glazing whose PNG texture has alpha: the texture loads as ARGB32, so the cutout shader and then its Standard mode.
+        var importer = Viewer("Cuisine.wrl", Kitchen + @"
+DEF Vitrage Transform { children [ Shape { appearance Appearance { material Material { diffuseColor 0.8 0.9 1 }
+  texture ImageTexture { url ""vitre.png"" } } geometry IndexedFaceSet { coord USE Pts coordIndex [ 0 1 2 -1 ] } } ] }");
+        File.WriteAllBytes(Path.Combine(Application.Root, "Projets", "vitre.png"), new Texture2D(2, 2).EncodeToPNG());
         importer.openVrml();
         Assert.True(importer.isLoading);
         Assert.False(importer.menuUI.activeSelf);
@@ -85,6 +89,7 @@ DEF Cabinet Transform {
         Assert.Equal(0f, wood.GetFloat("_Mode"));
         Assert.Equal(0.01f * Mathf.Pow(80f, 0.5f), wood.GetFloat("_Glossiness"), 4);
         Assert.Equal(ShadowCastingMode.On, shape.GetComponent<Renderer>().shadowCastingMode);
+        Assert.Equal(1f, project.transform.Find("Transforms/Vitrage").GetChild(0).GetComponent<Renderer>().sharedMaterial.GetFloat("_Mode"));
         Assert.NotNull(shape.GetComponent<MeshCollider>());
         Assert.NotNull(shape.GetComponent<S_ZENRILIO_ADD_TO_RUNTIME_NAVMESH>());
         Assert.Null(GameObject.Find("Root_Inverted"));
