@@ -95,13 +95,14 @@ namespace UnityEngine
             hitInfo = all.Length > 0 ? all[0] : default;
             return all.Length > 0;
         }
-        /// <summary>Every enabled collider whose world bounds the ray crosses within the distance, nearest first.</summary>
+        /// <summary>Every enabled collider whose world bounds the ray crosses within the distance, nearest first; as in Unity, a
+        /// collider that holds the ray's origin (met at distance 0) is not hit.</summary>
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = -1)
         {
             return Object.FindObjectsOfType<Collider>()
                 .Where(c => c.enabled && (layerMask & (1 << c.gameObject.layer)) != 0)
                 .Select(c => { float d; bool hit = c.bounds.IntersectRay(ray, out d); return (c, hit, d); })
-                .Where(x => x.hit && x.d <= maxDistance)
+                .Where(x => x.hit && x.d > 0f && x.d <= maxDistance)
                 .OrderBy(x => x.d)
                 .Select(x => new RaycastHit { collider = x.c, distance = x.d, point = ray.GetPoint(x.d), normal = -ray.direction })
                 .ToArray();

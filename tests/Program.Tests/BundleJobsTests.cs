@@ -214,7 +214,7 @@ public class BundleJobsTests : IDisposable
             + "[{\"type\": \"BoxCollider\"}, {\"type\": \"Rigidbody\"}, {\"type\": \"VRTK_InteractableObject\", \"fields\": {\"isGrabbable\": true}}, "
             + "{\"type\": \"VRTK_FixedJointGrabAttach\"}], \"children\": [{\"name\": \"Attach\", \"components\": [{\"type\": \"VRTK_SDKTransformModify\"}]}]}")));
         StartViewer(false);
-        // Two lacquered fronts in front of the desktop view, the player a few steps aside.
+        // Two lacquered fronts in front of the desktop view; the player at the origin, whose carrying zone holds the ray's start.
         var lacquer = new Material(Shader.Find("Standard")) { name = "Laque" };
         GameObject Front(string name, float x)
         {
@@ -225,7 +225,6 @@ public class BundleJobsTests : IDisposable
             return front;
         }
         GameObject door = Front("Porte", 0f), drawer = Front("Tiroir", 3f);
-        GameObject.Find("[VRTK_SDKManager]").transform.position = new Vector3(-5f, 0f, 0f);
         Assert.True(PlayerLoop.StepUntil(() => Manager.allAssetBundleAreLoaded, 5f));
         PlayerLoop.Step(0.02f);
 
