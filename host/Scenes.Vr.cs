@@ -248,15 +248,26 @@ public class HostVrUser : MonoBehaviour
         Right.GetComponent<VRTK_Pointer>().OnDestinationMarkerSet(new DestinationMarkerEventArgs { target = target.transform, raycastHit = hit, destinationPosition = point, distance = hit.distance });
     }
 
-    /// <summary>Prints the object's tree with what the user would read there: texts, line ends, materials, active state.</summary>
+    /// <summary>"Name x,y,z": the user carries the object (a controller, or an object in hand) to that world point.</summary>
+    public void Carry(string spec)
+    {
+        var parts = spec.Split(' ');
+        var v = parts[1].Split(',').Select(s => float.Parse(s, CultureInfo.InvariantCulture)).ToArray();
+        GameObject.Find(parts[0]).transform.position = new Vector3(v[0], v[1], v[2]);
+    }
+
+    /// <summary>Prints the object's tree with what the user would read there: texts, line ends, materials, pointer colours
+    /// (valid/invalid), active state.</summary>
     public void Show(string name) { Print(Resources.FindObjectsOfTypeAll<Transform>().First(t => t.name == name), ""); }
     static void Print(Transform t, string indent)
     {
         var text = t.GetComponent<TextMesh>()?.text ?? t.GetComponent<Text>()?.text;
         var line = t.GetComponent<LineRenderer>();
         var renderer = t.GetComponent<Renderer>();
+        var pointer = t.GetComponent<VRTK_StraightPointerRenderer>();
         Debug.Log(indent + t.name + (t.gameObject.activeSelf ? "" : " (inactive)") + (text != null ? " \"" + text + "\"" : "")
             + (line != null ? " from " + line.GetPosition(0) + " to " + line.GetPosition(1) : "")
+            + (pointer != null ? " pointer " + pointer.validCollisionColor + "/" + pointer.invalidCollisionColor : "")
             + (renderer != null && renderer.sharedMaterial != null ? " [" + renderer.sharedMaterial.name + "]" : ""));
         foreach (Transform child in t) Print(child, indent + "  ");
     }

@@ -1,4 +1,6 @@
-// Stand-in for UnityEngine physics: colliders hold their values and Physics.Raycast tests rays against the bounds of enabled colliders.
+// Stand-in for UnityEngine physics: colliders hold their values and Physics.Raycast tests rays against the bounds of enabled colliders;
+// the physics step sends the trigger messages of overlapping bounds.
+using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
@@ -106,6 +108,26 @@ namespace UnityEngine
                 .OrderBy(x => x.d)
                 .Select(x => new RaycastHit { collider = x.c, distance = x.d, point = ray.GetPoint(x.d), normal = -ray.direction })
                 .ToArray();
+        }
+
+        static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+        /// <summary>The physics step's trigger contacts, as in Unity: a trigger and another enabled collider whose bounds overlap,
+        /// one of the two on a Rigidbody (not both on the same one), send OnTriggerEnter to both objects when they meet and
+        /// OnTriggerExit when they part while both are still there; each behaviour of the object, a disabled one too, gets it.</summary>
+        internal static void SendTriggerMessages()
+        {
+            var all = new HashSet<Collider>(Object.FindObjectsOfType<Collider>().Where(c => c.enabled));
+            var now = new HashSet<(Collider, Collider)>();
+            foreach (var a in all.Where(c => c.isTrigger))
+                foreach (var b in all)
+                    if (a != b && !now.Contains((b, a)) && a.attachedRigidbody != b.attachedRigidbody && a.bounds.Intersects(b.bounds)) now.Add((a, b));
+            foreach (var (a, b) in now.Except(touching)) { Send(a, "OnTriggerEnter", b); Send(b, "OnTriggerEnter", a); }
+            foreach (var (a, b) in touching.Except(now)) if (all.Contains(a) && all.Contains(b)) { Send(a, "OnTriggerExit", b); Send(b, "OnTriggerExit", a); }
+            touching = now;
+        }
+        static void Send(Collider to, string message, Collider other)
+        {
+            foreach (var m in to.GetComponents<MonoBehaviour>()) PlayerLoop.CallMessage(m, message, other);
         }
     }
 }

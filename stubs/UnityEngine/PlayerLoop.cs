@@ -163,6 +163,7 @@ namespace UnityEngine
             // A behaviour switched off or destroyed earlier in the frame is skipped, as in Unity.
             foreach (var m in Live()) if (!m.started && m.isActiveAndEnabled) { m.started = true; var r = CallMessage(m, "Start", null); if (r is IEnumerator e) StartCoroutine(m, e); }
             foreach (var m in Live()) if (m.started && m.isActiveAndEnabled) CallMessage(m, "FixedUpdate", null);
+            Physics.SendTriggerMessages();
             foreach (var m in Live()) if (m.started && m.isActiveAndEnabled) CallMessage(m, "Update", null);
             RunInvokes();
             ResumeCoroutines(false);

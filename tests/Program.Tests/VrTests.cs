@@ -292,30 +292,34 @@ public class VrTests
         }
         Assert.True(Right.GetComponent<S_ZENRILIO_CONTROLLER_EVENTS>().ControllerToolTips.gameObject.activeSelf);
 
-        // The pointer's cursor on an interactable shows the valid colour, and the invalid one again once it leaves.
-        var cursor = Right.transform.Find("CustomCursor").gameObject;
+        // The pointer's cursor brought on an interactable (the sideboard, on its rigidbody) shows the valid colour, and the
+        // invalid one again once it leaves.
         var straight = Right.GetComponent<VRTK_StraightPointerRenderer>();
-        cursor.SendMessage("OnTriggerEnter", sample.GetComponent<Collider>());
+        var hand = Right.transform.position;
+        Right.transform.position = GameObject.Find("Buffet").transform.position;
+        PlayerLoop.Step(0.02f);
         Assert.Equal(Color.green, straight.invalidCollisionColor);
-        cursor.SendMessage("OnTriggerExit", sample.GetComponent<Collider>());
+        Right.transform.position = hand;
+        PlayerLoop.Step(0.02f);
         Assert.Equal(Color.red, straight.invalidCollisionColor);
 
+        // A grabbable object brought into the left hand's zones is parented and constrained there, and let go once it leaves.
         var box = GameObject.CreatePrimitive(PrimitiveType.Cube);
+        box.AddComponent<Rigidbody>();
         box.AddComponent<VRTK_FixedJointGrabAttach>();
         box.AddComponent<VRTK_InteractableObject>().isGrabbable = true;
+        box.transform.position = Left.transform.position;
+        PlayerLoop.Step(0.02f);
         var zone = Named<S_ZENRILIO_PARENT_ZONE>("ParentZone");
-        zone.SendMessage("OnTriggerEnter", box.GetComponent<Collider>());
         Assert.Same(zone.transform, box.transform.parent);
-        zone.SendMessage("OnTriggerExit", box.GetComponent<Collider>());
-        PlayerLoop.Advance(2.1f);
-        Assert.Same(GameObject.Find("ObjectsContainer").transform, box.transform.parent);
-
         var constrain = Named<S_ZENRILIO_PARENT_CONSTRAIN_ZONE>("ParentConstrainZone");
-        constrain.SendMessage("OnTriggerEnter", box.GetComponent<Collider>());
         var constraint = box.GetComponent<ParentConstraint>();
         Assert.True(constraint.constraintActive);
         Assert.Same(constrain.transform, constraint.GetSource(0).sourceTransform);
-        constrain.SendMessage("OnTriggerExit", box.GetComponent<Collider>());
+        box.transform.position = Left.transform.position + new Vector3(3f, 0f, 0f);
+        PlayerLoop.Step(0.02f);
         Assert.False(constraint.constraintActive);
+        PlayerLoop.Advance(2.1f);
+        Assert.Same(GameObject.Find("ObjectsContainer").transform, box.transform.parent);
     }
 }
