@@ -102,7 +102,6 @@ public static partial class Scenes
         UiButton("AddObjectButton", s, "Ajouter un objet", () => { browse.SetBrowserModePrefab(); browse.createUI(); select.selectObject(); });
         UiButton("MeasureButton", s, "Mesurer", select.activeSelectionMeasure);
         UiButton("CancelButton", s, "Annuler", select.cancelSelection);
-        Add<HostMouse>(Make("HostMouse"));
     }
 
     /// <summary>ab_updater: the progress text of the bundle download and the button that restarts the viewer.</summary>

@@ -218,8 +218,6 @@ public static partial class Scenes
         });
         showTablet.onValueChanged.AddListener(on => tabletManager.toggleTablet());
         leftHanded.onValueChanged.AddListener(on => tabletManager.switchSide());
-
-        Add<HostVrUser>(Make("HostVrUser"));
     }
 }
 

@@ -25,6 +25,9 @@ public static partial class Scenes
             SceneManager.RegisterScene("Instant-VR_updater", AppUpdaterScene);
             SceneManager.RegisterScene("Instant-VR_HeadsetCheck", HeadsetCheckScene);
             SceneManager.RegisterScene("Instant-VR_HeadsetInitialisation", HeadsetInitialisationScene);
+            // The host's players of the headset user and of the desktop mouse play in every scene: they survive scene loads.
+            UnityEngine.Object.DontDestroyOnLoad(Add<HostVrUser>(Make("HostVrUser")));
+            UnityEngine.Object.DontDestroyOnLoad(Add<HostMouse>(Make("HostMouse")));
         }
         SceneManager.LoadScene(0);
         PlayerLoop.Step(0f);

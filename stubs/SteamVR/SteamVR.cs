@@ -1,11 +1,15 @@
-// Stand-in for SteamVR (Valve.VR), written from the scripts' calls: no runtime and no device unless a test or a run sets them.
+// Stand-in for SteamVR (Valve.VR), written from the scripts' calls: the runtime is up and the headset connected while the XR
+// stand-in has a headset (XRDevice.isPresent); other devices only when a test sets them.
+using UnityEngine.XR;
+
 namespace Valve.VR
 {
     public class SteamVR
     {
+        static readonly bool[] devices = new bool[64];
         /// <summary>True while the SteamVR runtime is up.</summary>
-        public static bool active;
+        public static bool active { get { return XRDevice.isPresent; } }
         /// <summary>Connected state per tracked device index (0 the headset, then base stations and controllers).</summary>
-        public static bool[] connected = new bool[64];
+        public static bool[] connected { get { devices[0] = XRDevice.isPresent; return devices; } }
     }
 }

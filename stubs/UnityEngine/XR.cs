@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.XR: plain values; no headset is present unless a test or a run says so.
+// Stand-in for UnityEngine.XR: plain values; no headset is present unless a test says so or a run feeds the head's position.
 namespace UnityEngine.XR
 {
     public enum XRNode { LeftEye, RightEye, CenterEye, Head, LeftHand, RightHand, GameController, TrackingReference, HardwareTracker }
@@ -22,7 +22,9 @@ namespace UnityEngine.XR
 
     public static class XRDevice
     {
-        public static bool isPresent { get; set; }
+        static bool present;
+        /// <summary>Set by a test, or a headset whose position is fed (InputTracking.SetLocalPosition of the Head node).</summary>
+        public static bool isPresent { get { return present || InputTracking.GetLocalPosition(XRNode.Head) != Vector3.zero; } set { present = value; } }
         public static UserPresenceState userPresence { get; set; } = UserPresenceState.NotPresent;
     }
 

@@ -382,6 +382,10 @@ Transform { translation 0 1 1 children Anchor { description ""FENETRE-1V Salon""
         Click("HeadsetCheck");
         PlayerLoop.Advance(0.1f);
         Assert.Equal("Instant-VR_HeadsetCheck", SceneManager.GetActiveScene().name);
+        // The user turns the headset on: SteamVR runs and sees it connected, and it is tracked.
+        User.TurnOn("Head");
+        PlayerLoop.Advance(2f);
+        Assert.Equal("HeadsetDetected", Engine.Find<Image>("HeadsetIcon").sprite.name);
         Click("StartInstantVR");
         PlayerLoop.Advance(0.1f);
         Assert.Equal(("Instant-VR", 1920, true), (SceneManager.GetActiveScene().name, Screen.width, Screen.fullScreen));
@@ -396,9 +400,8 @@ Transform { translation 0 1 1 children Anchor { description ""FENETRE-1V Salon""
         string Icon(string name) { return Engine.Find<Image>(name).sprite.name; }
         try
         {
-            // SteamVR runs with the headset and one base station connected, the headset not yet tracked.
-            SteamVR.active = true;
-            SteamVR.connected[0] = SteamVR.connected[1] = true;
+            // A headset is present (SteamVR runs and sees it connected) with one base station, the headset not yet tracked.
+            SteamVR.connected[1] = true;
             XRDevice.isPresent = true;
             PlayerLoop.Advance(2f);
             var status = Engine.Find<S_ZENRILIO_GET_VIVE_STATUS>("S_ZENRILIO_GET_VIVE_STATUS");
@@ -424,7 +427,7 @@ Transform { translation 0 1 1 children Anchor { description ""FENETRE-1V Salon""
         }
         finally
         {
-            SteamVR.active = XRDevice.isPresent = XRSettings.enabled = false;
+            XRDevice.isPresent = XRSettings.enabled = false;
             Array.Clear(SteamVR.connected);
             XRSettings.loadedDeviceName = "";
         }
