@@ -9,8 +9,9 @@ using UnityEngine.UI;
 
 public static partial class Scenes
 {
-    /// <summary>Called after ViewerImport: the showcase menu (one entry a bundle of persistentDataPath/showcase), the showcase
-    /// loader with its loading text, the additive scene loader and the start-point picker that they hand the scene on to.</summary>
+    /// <summary>Called after ViewerImport: the showcase menu (one entry a bundle of persistentDataPath/showcase) that its button
+    /// opens, the showcase loader with its loading text, the additive scene loader and the start-point picker that they hand
+    /// the scene on to.</summary>
     static void ViewerBundles()
     {
         var canvas = GameObject.Find("UI/Canvas").transform;
@@ -35,16 +36,16 @@ public static partial class Scenes
             });
         }
 
-        var showcaseMenu = Ui("ShowcaseMenu", canvas, 300f);
+        var showcaseMenu = Ui("ShowcaseMenu", canvas, 300f, false);
         var loading = Ui("ShowcaseLoading", canvas, 30f, false);
         Add<S_ZENRILIO_LOAD_SHOWCASE>(Make("S_ZENRILIO_LOAD_SHOWCASE"), l =>
         {
             l.ImageSlideshow = slideshow; l.Menu = menu; l.Settings = settings; l.WaitingRoom = waitingRoom;
             l.Showcase_Menu_UI = showcaseMenu; l.loading_UI = loading; l.loading_Text = Add<Text>(loading);
         });
-        Add<S_ZENRILIO_SHOWCASE_MENU_UI>(showcaseMenu, m =>
+        Add<S_ZENRILIO_SHOWCASE_MENU_UI>(Make("S_ZENRILIO_SHOWCASE_MENU_UI"), m =>
         {
-            m.showcase_menu_button = UiButton("ShowcaseButton", canvas, "Showcase").gameObject;
+            m.showcase_menu_button = UiButton("ShowcaseButton", canvas, "Showcase", () => showcaseMenu.SetActive(true)).gameObject;
             m.content = Ui("Content", showcaseMenu.transform, 260f);
             m.showcase_item_menu = Resources.Load<GameObject>("showcase_item_menu");
         });

@@ -276,6 +276,9 @@ public class BundleJobsTests : IDisposable
         Bundle(Ab, "scn_showroom", null, Zip(("testscene.scene", Showroom.Replace("\"Root\"", "\"loadSceneAdditiveRoot\""))));
         StartViewer(false);
         PlayerLoop.Advance(0.1f);
+        GameObject.Find("UI/Canvas/ShowcaseButton").GetComponent<Button>().OnPointerClick(null);
+        PlayerLoop.Step(0.02f);
+        Assert.True(GameObject.Find("UI/Canvas/ShowcaseMenu"));
         var item = GameObject.Find("UI/Canvas/ShowcaseMenu/Content").transform.Cast<Transform>().Single();
         Assert.Equal("Appartement", item.GetChild(0).GetComponent<TMPro.TextMeshProUGUI>().text);
         Assert.True(GameObject.Find("ShowcaseButton").activeSelf);
