@@ -360,7 +360,7 @@ public class S_ZENRILIO_MENU_PC : MonoBehaviour {
             {
                 GameObject newButton = Instantiate(Resources.Load<GameObject>("ButtonScene"), scrollViewContentScenes.transform);
 
-                newButton.GetComponentInChildren<Text>().text = sceneName.Replace("_", " ");
+                newButton.GetComponentInChildren<Text>(true).text = sceneName.Replace("_", " ");
                 newButton.transform.Find("Mask/PreviewImage").GetComponent<Image>().overrideSprite = Resources.Load<Sprite>(sceneName + "_preview");
 
 

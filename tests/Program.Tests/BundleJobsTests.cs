@@ -289,6 +289,7 @@ public class BundleJobsTests : IDisposable
         Assert.True(PlayerLoop.StepUntil(() => !loading.activeSelf, 5f));
         Assert.StartsWith("Chargement en cours (2/2)", loading.GetComponent<Text>().text);
         Assert.NotNull(GameObject.Find("Root/Sol"));
+        Assert.Equal("Visite du projet : Appartement", GameObject.Find("Canvas/LoadedProjectName").GetComponent<Text>().text);
         Assert.False(GameObject.Find("Menu"));
         Assert.True(GameObject.Find("UI/Canvas").transform.Find("Settings").gameObject.activeSelf);
         Assert.Equal(new Vector3(1.5f, 0f, 1f), GameObject.Find("[VRTK_SDKManager]").transform.position);
