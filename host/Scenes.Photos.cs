@@ -1,5 +1,6 @@
-// The viewer scene's photo parts: the two photo cameras, the photo list, the mail panel and the folder buttons; and the
-// screenshot tools' scene. PROGRAM_SMTP=127.0.0.1:PORT gives the mail panel a plain SMTP server on this machine.
+// The viewer scene's photo parts: the two photo cameras, the photo list, the mail panel (opened by the list's mail button)
+// and the folder buttons; and the screenshot tools' scene. PROGRAM_SMTP=127.0.0.1:PORT gives the mail panel a plain SMTP
+// server on this machine.
 using System;
 using UnityEngine;
 using UnityEngine.UI;
@@ -31,14 +32,15 @@ public static partial class Scenes
             p.UIContainer = content; p.photoUIContainer = photos; p.noPhotoUI = noPhoto; p.showPhotosButton = show;
             p.S_ZENDARIX_APPAREIL_PHOTO = photoCamera;
         });
+        show.GetComponent<Button>().onClick.AddListener(list.updateDisplay);
 
-        var mail = Make("MailPanel", canvas.transform);
+        var mail = Make("MailPanel", canvas.transform, false);
         InputField Field(string name) { return Add<InputField>(Make(name, mail.transform)); }
         InputField to = Field("To"), subject = Field("Subject"), body = Field("Body");
         var send = Make("SendButton", mail.transform);
         Add<Text>(Make("Text", send.transform), t => t.text = "Envoyer");
         var status = Add<Text>(Make("Status", mail.transform));
-        Add<UTMailDORRONORPhoto>(mail, m =>
+        var mailer = Add<UTMailDORRONORPhoto>(mail, m =>
         {
             m.To = to; m.Subject = subject; m.Body = body; m.SendButton = Add<Button>(send); m.emailStatus = status;
             m.S_ZENRILIO_DORRONOR_PHOTO_DISPLAY_AND_SEND = list;
@@ -48,6 +50,7 @@ public static partial class Scenes
             m.SmtpServer = smtp.Substring(0, colon); m.SmtpPort = int.Parse(smtp.Substring(colon + 1));
             m.EmailAddress = "photos@viewer.example"; m.Password = "viewer"; m.EnableSSL = false;
         });
+        Add<Button>(Make("MailButton", panel.transform)).onClick.AddListener(() => { mail.SetActive(true); mailer.InitMail(); });
 
         var folders = Make("Folders", canvas.transform);
         var control = Add<S_ZENRILIO_FolderControl>(folders, f => f.currentProject = Add<Text>(Make("CurrentProject", folders.transform)));

@@ -37,7 +37,8 @@ public class PhotoMailTests
         Assert.Single(Directory.GetFiles(Path.Combine(Application.dataPath, "screenshots", Project), "*.jpg"));
 
         var list = Engine.Find<S_ZENRILIO_IVR_PHOTO_DISPLAY_AND_SEND>("PhotoPanel");
-        list.updateDisplay();
+        GameObject.Find("PhotoCanvas/PhotoPanel/ShowPhotosButton").GetComponent<Button>().OnPointerClick(null);
+        Assert.True(list.photoUIContainer.activeSelf);
         Assert.True(camera.OVcamera.activeSelf);
         Assert.True(PlayerLoop.StepUntil(() => list.photosUI.Length == 1 && list.photosUI[0] != null, 30f));
         var thumbnail = list.photosUI[0];
@@ -97,6 +98,7 @@ public class PhotoMailTests
     public void TickedPhotosAreMailedWithTheConfiguredTexts()
     {
         var (list, mail) = MailPanel(2);
+        Assert.True(mail.gameObject.activeSelf);
         using var smtp = new SmtpSink();
         smtp.Point(mail);
         string date = DateTime.Now.ToString("dd/MM/yyyy");
@@ -178,9 +180,8 @@ public class PhotoMailTests
         PlayerLoop.Advance(4.2f);
         list.updateDisplay();
         Assert.True(PlayerLoop.StepUntil(() => list.photosUI.Length == photos && list.photosUI.All(p => p != null), 10f));
-        var mail = Engine.Find<UTMailDORRONORPhoto>("MailPanel");
-        mail.InitMail();
-        return (list, mail);
+        GameObject.Find("PhotoCanvas/PhotoPanel/MailButton").GetComponent<Button>().OnPointerClick(null);
+        return (list, GameObject.Find("PhotoCanvas").transform.Find("MailPanel").GetComponent<UTMailDORRONORPhoto>());
     }
 
     /// <summary>The status text, keeping every text shown: the repeating check clears a result within half a second.</summary>
