@@ -53,7 +53,7 @@ public static partial class Scenes
 
         var update = Make("UpdateButton", window.transform);
         Add<Button>(update);
-        Add<S_ZENRILIO_INSTALL_IVR_LAST_VERSION>(update);
+        update.GetComponent<Button>().onClick.AddListener(Add<S_ZENRILIO_INSTALL_IVR_LAST_VERSION>(update).startInstantVRUpdate);
 
         // The licence key entry: a canvas with the enter / save / invalid / saved panels.
         var entry = Make("NewLicenceKey");

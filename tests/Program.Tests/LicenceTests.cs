@@ -256,7 +256,7 @@ public class LicenceTests : IDisposable
         Directory.CreateDirectory(Path.Combine(data, "downloads.example", "ivr5"));
         File.WriteAllText(Path.Combine(data, "downloads.example", "ivr5", "ivr5_download_and_install.bat"), "echo installing\r\n");
         StartViewer(Serve());
-        Engine.Find<S_ZENRILIO_INSTALL_IVR_LAST_VERSION>("UpdateButton").startInstantVRUpdate();
+        Engine.Find<Button>("UpdateButton").OnPointerClick(null);
         Wait(() => Logged("System.ComponentModel.Win32Exception"));
         Assert.Equal("echo installing\r\n", File.ReadAllText(Path.Combine(root, "Data", "StreamingAssets", "ivr5_download_and_install.bat")));
         Assert.False(PlayerLoop.QuitRequested);
