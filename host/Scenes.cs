@@ -66,7 +66,10 @@ public static partial class Scenes
         var menu = Make("Menu");
         var quitMessage = Make("QuitMessage", menu.transform, false);
         Add<Text>(quitMessage, t => t.text = "Fermeture...");
-        Add<S_ZENRILIO_QUIT_FUNCTION>(menu, q => q.quitMessage = quitMessage);
+        var quit = Add<S_ZENRILIO_QUIT_FUNCTION>(menu, q => q.quitMessage = quitMessage);
+        var quitButton = UiButton("QuitButton", menu.transform, "Quitter", quit.startQuit);
+        var disableQuit = Add<S_ZENRILIO_DISABLE_QUIT_BUTTON>(quitButton.gameObject, d => d.quitBtn = quitButton.gameObject);
+        quitButton.onClick.AddListener(disableQuit.disableQuitButtonFor3Seconds);
         Add<S_ZENDARIX_BASIC_FUNCTIONS>(menu);
         Add<MainMenu>(menu);
         ViewerUi(Make("Canvas"));

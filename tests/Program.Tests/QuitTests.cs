@@ -8,7 +8,9 @@ public class QuitTests
     {
         Engine.Fresh("viewer");
         var quit = Engine.Find<S_ZENRILIO_QUIT_FUNCTION>("Menu");
-        quit.startQuit();
+        var button = GameObject.Find("Menu/QuitButton");
+        button.GetComponent<UnityEngine.UI.Button>().OnPointerClick(null);
+        Assert.False(button.activeSelf);
         Assert.True(quit.quitMessage.activeSelf);
         PlayerLoop.Advance(0.4f);
         Assert.False(PlayerLoop.QuitRequested);
