@@ -141,13 +141,16 @@ public class S_ZENRILIO_MEASURE_MANAGER : MonoBehaviour
     public void RemoveLine()
     {
         // Drops a measure left with only its first point, pin included, so that the next measure
-        // starts afresh; finished measures stay until deleteAllMeasures.
+        // starts afresh; finished measures stay until deleteAllMeasures. As a finished line does,
+        // it clears the prompt and shows the start button again.
         if (pointPositions != null && pointPositions.Count == 1)
         {
             Destroy(pinCreated[pinCreated.Count - 1]);
             pinCreated.RemoveAt(pinCreated.Count - 1);
             ClearAllPointPosition();
         }
+        S_ZENRILIO_UI_INTERACTIONS.myUiInteractions.SetTextInfo("");
+        S_ZENRILIO_UI_INTERACTIONS.myUiInteractions.startMeasureButton.SetActive(true);
         CanCreateLine = false;
     }
 

@@ -77,6 +77,7 @@ public class VrTests
         Click("ButtonMaterials");
         PlayerLoop.Step(0.02f);
         Assert.False(Measure.CanCreateLine);
+        Assert.Equal(("", true), (Ui.infoMeasure.text, Ui.startMeasureButton.activeSelf));
         Assert.Equal(0, Measure.measureContainer.transform.childCount);
 
         Click("BigPipetteButton");
