@@ -175,6 +175,8 @@ Transform { children [
         // The result view shows a text without its curly braces.
         OpenFile.Instance.ShowResult("{ Transform }");
         Assert.Equal(" Transform ", GameObject.Find("Canvas/VrmlFileList/Results/Content").GetComponentInChildren<ResultField>().GetComponentInChildren<Text>().text);
+        GameObject.Find("Canvas/VrmlFileList/Up").GetComponent<Button>().OnPointerClick(null);
+        Assert.Equal(samples + Path.DirectorySeparatorChar, OpenFile.importPath);
     }
 
     [Fact]

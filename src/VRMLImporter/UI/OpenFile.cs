@@ -88,18 +88,18 @@ namespace VRMLImporter.UI
         }
 
         /// <summary>
-        /// Goes up one level only when the path has at least two backslashes. The trailing
-        /// backslash is dropped, then everything after the new last one: "C:\a\b\" becomes "C:\a\",
-        /// and "C:\" is left as is.
+        /// Goes up one level only when the path has at least two of the platform's separators. The
+        /// trailing separator is dropped, then everything after the new last one: "C:\a\b\" becomes
+        /// "C:\a\" ("/a/b/" becomes "/a/"), and "C:\" is left as is.
         /// </summary>
         public void OutFromDirectory()
         {
             importPath = _pathField.text;
             
-            if (importPath.LastIndexOf("\\") != importPath.IndexOf("\\"))
+            if (importPath.LastIndexOf(Path.DirectorySeparatorChar) != importPath.IndexOf(Path.DirectorySeparatorChar))
             {
-                importPath = importPath.Remove(importPath.LastIndexOf("\\"));
-                importPath = importPath.Substring(0, importPath.LastIndexOf("\\") + 1);
+                importPath = importPath.Remove(importPath.LastIndexOf(Path.DirectorySeparatorChar));
+                importPath = importPath.Substring(0, importPath.LastIndexOf(Path.DirectorySeparatorChar) + 1);
 
                 _pathField.text = importPath;
                 
