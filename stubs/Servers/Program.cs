@@ -160,7 +160,9 @@ static class Servers
         }
         if (path == "/ivr/checkressourceslist.php")
         {
-            return Text(200, "none", out body, out note, "resources list refused");
+            // The bundles served under updates.example/ivr6/ab/, each named by its .version file.
+            string list = List(Path.Combine(data, "updates.example", "ivr6", "ab"), "*.version").Replace(".version", "");
+            return Text(200, list == "" ? "none" : list, out body, out note, "resources list");
         }
         if (host == "www.slideshow-server.example" && path == "/service/checkcustombackgroundimageslist.php")
         {

@@ -169,7 +169,7 @@ public class BundleJobsTests : IDisposable
         Bundle(Server, "mat_bois", "4", newer);
         Bundle(Server, "obj_meubles", "2", Zip(("assets/objects/Autre.prefab", "{\"name\": \"Autre\"}")));
         StartViewer(true);
-        PlayerLoop.Advance(0.5f);
+        Assert.True(PlayerLoop.StepUntil(() => Manager.updateAvailable && !Manager.lookingForUpdates, 20f));
         HostClicks.Click("MenuCanvas/MenuWindow/LicenceCheck:S_ZENRILIO_IVR_LICENCE_CHECK.updateAssetBundles");
         PlayerLoop.Step(0.02f);
         Assert.Equal("ab_updater", SceneManager.GetActiveScene().name);
