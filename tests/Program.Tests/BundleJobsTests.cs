@@ -169,7 +169,7 @@ public class BundleJobsTests : IDisposable
         Bundle(Server, "mat_bois", "4", newer);
         Bundle(Server, "obj_meubles", "2", Zip(("assets/objects/Autre.prefab", "{\"name\": \"Autre\"}")));
         StartViewer(true);
-        PlayerLoop.Advance(0.5f);
+        Assert.True(PlayerLoop.StepUntil(() => Manager.updateAvailable && !Manager.lookingForUpdates, 20f));
         HostClicks.Click("MenuCanvas/MenuWindow/LicenceCheck:S_ZENRILIO_IVR_LICENCE_CHECK.updateAssetBundles");
         PlayerLoop.Step(0.02f);
         Assert.Equal("ab_updater", SceneManager.GetActiveScene().name);
@@ -275,6 +275,9 @@ public class BundleJobsTests : IDisposable
         Bundle(Ab, "scn_showroom", null, Zip(("testscene.scene", Showroom.Replace("\"Root\"", "\"loadSceneAdditiveRoot\""))));
         StartViewer(false);
         PlayerLoop.Advance(0.1f);
+        GameObject.Find("UI/Canvas/ShowcaseButton").GetComponent<Button>().OnPointerClick(null);
+        PlayerLoop.Step(0.02f);
+        Assert.True(GameObject.Find("UI/Canvas/ShowcaseMenu"));
         var item = GameObject.Find("UI/Canvas/ShowcaseMenu/Content").transform.Cast<Transform>().Single();
         Assert.Equal("Appartement", item.GetChild(0).GetComponent<TMPro.TextMeshProUGUI>().text);
         Assert.True(GameObject.Find("ShowcaseButton").activeSelf);
@@ -285,6 +288,7 @@ public class BundleJobsTests : IDisposable
         Assert.True(PlayerLoop.StepUntil(() => !loading.activeSelf, 5f));
         Assert.StartsWith("Chargement en cours (2/2)", loading.GetComponent<Text>().text);
         Assert.NotNull(GameObject.Find("Root/Sol"));
+        Assert.Equal("Visite du projet : Appartement", GameObject.Find("Canvas/LoadedProjectName").GetComponent<Text>().text);
         Assert.False(GameObject.Find("Menu"));
         Assert.True(GameObject.Find("UI/Canvas").transform.Find("Settings").gameObject.activeSelf);
         Assert.Equal(new Vector3(1.5f, 0f, 1f), GameObject.Find("[VRTK_SDKManager]").transform.position);
