@@ -109,7 +109,7 @@ namespace VRMLImporter.UI
 
         private void GoToDirectory(string dir)
         {
-            // Relies on the field ending with a backslash, so "C:\a\" plus "b" gives "C:\a\b\".
+            // Relies on the field ending with the platform's separator, so "C:\a\" plus "b" gives "C:\a\b\".
             _pathField.text += dir + Path.DirectorySeparatorChar;
             importPath = _pathField.text;
             UpdateDirectory();
