@@ -84,11 +84,12 @@ public class S_ZENRILIO_IVR_IMPORT_3D_MODEL : MonoBehaviour {
 		S_ZENRILIO_IVR_STATICS.offlineModeCountPlusOne ();
 		// FindObjectsOfTypeAll also returns inactive objects, so the slideshow and the loading screen
 		// that an earlier import hid are still found.
-		ImageSlideshow = (Resources.FindObjectsOfTypeAll(typeof(GameObject)) as GameObject[]).FirstOrDefault (item => item.name == "ImageSlideshowRoot");
+		GameObject[] allObjects = Resources.FindObjectsOfTypeAll(typeof(GameObject)) as GameObject[];
+		ImageSlideshow = allObjects.FirstOrDefault (item => item.name == "ImageSlideshowRoot");
 		S_ZENRILIO_AB_MANAGER = GameObject.Find ("S_ZENRILIO_AB_MANAGER");
 		S_ZENRILIO_AUTO_OPTIMIZE_2020_DAE_MATERIALS = GameObject.Find("S_ZENRILIO_AUTO_OPTIMIZE_2020_DAE_MATERIALS");
 
-		loadingM3DLoadingScreen = (Resources.FindObjectsOfTypeAll(typeof(GameObject)) as GameObject[]).FirstOrDefault (item => item.name == "Loading3DM");
+		loadingM3DLoadingScreen = allObjects.FirstOrDefault (item => item.name == "Loading3DM");
 		Player = GameObject.Find ("[VRTK_SDKManager]");
 
 		LoadedM3DUI = GameObject.Find("LoadedM3D");
