@@ -36,8 +36,9 @@ namespace UnityGLTF
 		{
 			this.gltfCanvas.SetActive(true);
 			// These lookups are by name and give null if the object is missing; the finish step of
-			// LoadGLTF uses them.
-			this.ImageSlideshow = GameObject.Find("UI/Canvas/ImageSlideshowRoot");
+			// LoadGLTF uses them. The slideshow is searched among inactive objects too, as an
+			// earlier import hid it.
+			this.ImageSlideshow = Array.Find(Resources.FindObjectsOfTypeAll(typeof(GameObject)) as GameObject[], item => item.name == "ImageSlideshowRoot");
 			this.S_ZENRILIO_CLICK_TO_SET_PLAYER_POSITION = GameObject.Find("S_ZENRILIO_CLICK_TO_SET_PLAYER_POSITION");
 			this.Player = GameObject.Find("[VRTK_SDKManager]");
 			this.S_ZENRILIO_STATS = GameObject.Find("S_ZENRILIO_STATS");
