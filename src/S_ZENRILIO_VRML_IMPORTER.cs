@@ -29,6 +29,9 @@ public class S_ZENRILIO_VRML_IMPORTER : MonoBehaviour
     public GameObject S_ZENRILIO_SHOW_HIDE_INVERTED_MODEL;
     public bool isLoading;
     public float loadingTime;
+    // The alpha checks compare with strings such as "0,90"; this format writes the alpha with
+    // that decimal comma whatever the machine's culture.
+    static readonly System.Globalization.NumberFormatInfo decimalComma = new System.Globalization.NumberFormatInfo { NumberDecimalSeparator = "," };
     public Text loadingTimeTxt;
     public GameObject menuUI;
     public bool projectIsImported;
@@ -722,7 +725,7 @@ public class S_ZENRILIO_VRML_IMPORTER : MonoBehaviour
                                 }
 
                                 // Fix for mirror
-                                if (go.GetComponent<Renderer>().sharedMaterial.color.a.ToString("F2") == "0,20")
+                                if (go.GetComponent<Renderer>().sharedMaterial.color.a.ToString("F2", decimalComma) == "0,20")
                                 {
                                     // mirror
                                     float newAlphaValue = 0.9f;
@@ -732,7 +735,7 @@ public class S_ZENRILIO_VRML_IMPORTER : MonoBehaviour
                                 }
 
                                 // Fix for mirror
-                                if (go.GetComponent<Renderer>().sharedMaterial.color.a.ToString("F2") == "0,03")
+                                if (go.GetComponent<Renderer>().sharedMaterial.color.a.ToString("F2", decimalComma) == "0,03")
                                 {
                                     // mirror
                                     float newAlphaValue = 0.9f;
@@ -742,7 +745,7 @@ public class S_ZENRILIO_VRML_IMPORTER : MonoBehaviour
                                 }
 
                                 // FIX for the storm openings protections (you can see through)
-                                if (go.GetComponent<Renderer>().sharedMaterial.color.a.ToString("F2") == "1,00")
+                                if (go.GetComponent<Renderer>().sharedMaterial.color.a.ToString("F2", decimalComma) == "1,00")
                                 {
                                     go.GetComponent<Renderer>().sharedMaterial.shader = Shader.Find("Standard");
                                     go.GetComponent<Renderer>().sharedMaterial.SetFloat("_Mode", 0);
@@ -756,7 +759,7 @@ public class S_ZENRILIO_VRML_IMPORTER : MonoBehaviour
                                 }
 
                                 // Fix for window sash
-                                if (go.GetComponent<Renderer>().sharedMaterial.color.a.ToString("F2") == "0,90")
+                                if (go.GetComponent<Renderer>().sharedMaterial.color.a.ToString("F2", decimalComma) == "0,90")
                                 {
                                     go.GetComponent<Renderer>().sharedMaterial.shader = Shader.Find("Standard");
                                     go.GetComponent<Renderer>().sharedMaterial.SetFloat("_Mode", 0);
@@ -776,7 +779,7 @@ public class S_ZENRILIO_VRML_IMPORTER : MonoBehaviour
                                 // 0.90 and makes them faint at alpha 0.1.
                                 if (myColor == "FEFEFE")
                                 {
-                                    if (go.GetComponent<Renderer>().sharedMaterial.color.a.ToString("F2") == "0,90")
+                                    if (go.GetComponent<Renderer>().sharedMaterial.color.a.ToString("F2", decimalComma) == "0,90")
                                     {
                                         Color newColor = go.GetComponent<Renderer>().sharedMaterial.color;
                                         newColor.a = 0.1f;
@@ -837,7 +840,7 @@ public class S_ZENRILIO_VRML_IMPORTER : MonoBehaviour
                                 // Cutout materials whose colour alpha is fully 1.00 are treated as
                                 // solid surfaces such as ceilings and forced back to opaque with
                                 // the default queue (-1).
-                                if (go.GetComponent<Renderer>().sharedMaterial.color.a.ToString("F2") == "1,00")
+                                if (go.GetComponent<Renderer>().sharedMaterial.color.a.ToString("F2", decimalComma) == "1,00")
                                 {
                                     Debug.Log("The ceiling is transparent - making it opaque");
                                     go.GetComponent<Renderer>().sharedMaterial.shader = Shader.Find("Standard");

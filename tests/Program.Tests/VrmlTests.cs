@@ -117,7 +117,12 @@ Transform { children [
     geometry IndexedFaceSet { coord Coordinate { point [ 0 0 0, 1.2 0 0, 1.2 0.8 0 ] } coordIndex [ 0 1 2 -1 ] } }
   Shape { appearance Appearance { material Material { diffuseColor 0.5 0.5 0.5 transparency 0.5 } }
     geometry IndexedFaceSet { coord Coordinate { point [ 0 0 1, 1 0 1, 1 1 1 ] } coordIndex [ 0 1 2 -1 ] } }
+  Shape { appearance Appearance { material Material { diffuseColor 0.8 0.8 0.8 } texture ImageTexture { url ""mur.png"" } }
+    geometry IndexedFaceSet { coord Coordinate { point [ 0 0 2, 1 0 2, 1 1 2 ] } coordIndex [ 0 1 2 -1 ] } }
+  Shape { appearance Appearance { material Material { diffuseColor 0.5 0.5 0.5 transparency 0.15 } }
+    geometry IndexedFaceSet { coord Coordinate { point [ 0 0 3, 1 0 3, 1 1 3 ] } coordIndex [ 0 1 2 -1 ] } }
 ] }");
+        File.WriteAllBytes(Path.Combine(Application.Root, "Projets", "mur.png"), new Texture2D(2, 2).EncodeToPNG());
         // The accents clean-up moves the file through the fixed "C:/ZENRILIO_Temp/", here relative to the working folder.
         Directory.SetCurrentDirectory(Path.GetDirectoryName(Application.dataPath));
         try
@@ -146,6 +151,10 @@ Transform { children [
         var glass = shapes[1].GetComponent<Renderer>().sharedMaterial;
         Assert.Equal(3f, glass.GetFloat("_Mode"));
         Assert.Equal(0.1f, glass.color.a, 4);
+        // The alpha checks read the alpha with a decimal comma: a PNG-textured wall of alpha 1 ends opaque, and a mirror
+        // strip (transparency 0.15 as its alpha, cut to 0.03) gets 0.9, then the window sash's opaque mode.
+        Material wall = shapes[2].GetComponent<Renderer>().sharedMaterial, strip = shapes[3].GetComponent<Renderer>().sharedMaterial;
+        Assert.Equal((0f, -1, 0.9f, 0f), (wall.GetFloat("_Mode"), wall.renderQueue, (float)Math.Round(strip.color.a, 4), strip.GetFloat("_Mode")));
 
         // The inverted copy: the same tree, each face turned the other way.
         var inverted = GameObject.Find("Root_Inverted").GetComponentsInChildren<MeshFilter>();
