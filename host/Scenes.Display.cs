@@ -24,10 +24,11 @@ public static partial class Scenes
     /// <summary>The viewer's display and environment: cameras, lights, sky dome, panorama, probe, and their panels on the canvas.</summary>
     static void ViewerDisplay(Transform c)
     {
-        // The simulator's and the headset's cameras, each with ambient occlusion and post-processing; the player's light.
+        // The simulator's and the headset's cameras in the rig, which the player's placement and teleports carry, each with
+        // ambient occlusion and post-processing; the player's light.
         GameObject ViewCamera(string name)
         {
-            var go = Make(name);
+            var go = Make(name, Have("CameraRig", Have("[VRTK_SDKManager]").transform).transform);
             Add<Camera>(go); Add<VAOEffectCommandBuffer>(go); Add<PostProcessLayer>(go);
             return go;
         }

@@ -36,9 +36,10 @@ public static partial class Scenes
         var status = Add<S_ZENRILIO_GET_VIVE_STATUS>(Make("S_ZENRILIO_GET_VIVE_STATUS"));
         Material Mat(string name) { return new Material(Shader.Find("Standard")) { name = name }; }
 
-        // The rig: the play area that teleports carry, the policy lists, and the two controllers built inactive until set.
-        var rig = Make("[VRTK_SDKManager]");
-        var cameraRig = Make("CameraRig", rig.transform);
+        // The rig (the display part made it, with its cameras): the play area that teleports carry, the policy lists, and the
+        // two controllers built inactive until set.
+        var rig = Have("[VRTK_SDKManager]");
+        var cameraRig = Have("CameraRig", rig.transform);
         var teleport = Add<VRTK_HeightAdjustTeleport>(cameraRig);
         var uiPolicy = Add<VRTK_PolicyList>(Make("UIPolicyList", rig.transform));
         var pinPolicy = Add<VRTK_PolicyList>(Make("PinPolicyList", rig.transform));

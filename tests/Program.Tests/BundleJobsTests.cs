@@ -214,7 +214,7 @@ public class BundleJobsTests : IDisposable
             + "[{\"type\": \"BoxCollider\"}, {\"type\": \"Rigidbody\"}, {\"type\": \"VRTK_InteractableObject\", \"fields\": {\"isGrabbable\": true}}, "
             + "{\"type\": \"VRTK_FixedJointGrabAttach\"}], \"children\": [{\"name\": \"Attach\", \"components\": [{\"type\": \"VRTK_SDKTransformModify\"}]}]}")));
         StartViewer(false);
-        // Two lacquered fronts in front of the desktop view; the player at the origin, whose carrying zone holds the ray's start.
+        // Two lacquered fronts in front of the desktop view; the player placed before the second, whose carrying zone holds the ray's start.
         var lacquer = new Material(Shader.Find("Standard")) { name = "Laque" };
         GameObject Front(string name, float x)
         {
@@ -225,6 +225,7 @@ public class BundleJobsTests : IDisposable
             return front;
         }
         GameObject door = Front("Porte", 0f), drawer = Front("Tiroir", 3f);
+        GameObject.Find("[VRTK_SDKManager]").transform.position = new Vector3(3f, 0f, 0f);
         Assert.True(PlayerLoop.StepUntil(() => Manager.allAssetBundleAreLoaded, 5f));
         PlayerLoop.Step(0.02f);
 
@@ -238,7 +239,7 @@ public class BundleJobsTests : IDisposable
         PlayerLoop.Step(0.02f);
         Input.Release("Fire1");
         PlayerLoop.Step(0.02f);
-        Assert.Same(door, browse.goToChangeMaterial);
+        Assert.Same(drawer, browse.goToChangeMaterial);
         Assert.Equal("Laque", screen.Find("ChangeMatMenu/SelectedMaterialName").GetComponent<Text>().text);
 
         // Eight materials a page; the second page holds the last two.
