@@ -382,10 +382,13 @@ Transform { translation 0 1 1 children Anchor { description ""FENETRE-1V Salon""
         Click("HeadsetCheck");
         PlayerLoop.Advance(0.1f);
         Assert.Equal("Instant-VR_HeadsetCheck", SceneManager.GetActiveScene().name);
-        // The user turns the headset on: SteamVR runs and sees it connected, and it is tracked.
+        // The user turns the headset on: SteamVR runs and sees it connected, and it is tracked; turned off, it is not connected.
         User.TurnOn("Head");
         PlayerLoop.Advance(2f);
         Assert.Equal("HeadsetDetected", Engine.Find<Image>("HeadsetIcon").sprite.name);
+        User.TurnOff("Head");
+        PlayerLoop.Advance(2f);
+        Assert.Equal("HeadsetNotConnected", Engine.Find<Image>("HeadsetIcon").sprite.name);
         Click("StartInstantVR");
         PlayerLoop.Advance(0.1f);
         Assert.Equal(("Instant-VR", 1920, true), (SceneManager.GetActiveScene().name, Screen.width, Screen.fullScreen));
