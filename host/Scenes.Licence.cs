@@ -51,10 +51,6 @@ public static partial class Scenes
         Text key = Line("LicenceKey"), client = Line("Client"), keyName = Line("LicenceName"), place = Line("Location");
         Add<S_ZENRILIO_DISPLAY_LICENCE_INFO_UI>(info, d => { d.licenceKey = key; d.clientText = client; d.licenceNameText = keyName; d.licenceLocationText = place; });
 
-        var update = Make("UpdateButton", window.transform);
-        Add<Button>(update);
-        update.GetComponent<Button>().onClick.AddListener(Add<S_ZENRILIO_INSTALL_IVR_LAST_VERSION>(update).startInstantVRUpdate);
-
         // The licence key entry: a canvas with the enter / save / invalid / saved panels.
         var entry = Make("NewLicenceKey");
         var licenceCanvas = Make("NewLicenceCanvas", entry.transform);
@@ -95,6 +91,10 @@ public static partial class Scenes
             c.instantVRVersion = "5.3.0";
             c.enabled = !BehindLicence;
         });
+        // The update button, on the message that the version check shows when a newer version exists.
+        var update = Make("UpdateButton", w.Find("UpdateAvailable"));
+        Add<Button>(update);
+        update.GetComponent<Button>().onClick.AddListener(Add<S_ZENRILIO_INSTALL_IVR_LAST_VERSION>(update).startInstantVRUpdate);
 
         // The startup licence screen: it reads no hardware id, so it runs and checks the stored key against the server.
         var screen = Make("LicenceManager");

@@ -247,6 +247,7 @@ public class LicenceTests : IDisposable
         manager.StartCoroutine("checkInstantVRVersion");
         Wait(() => { lock (log) return log.Count(l => l.StartsWith("La dernière version de Instant VR est la : ")) == 2; });
         Assert.Equal(update, Shown(check, "UpdateAvailable"));
+        Assert.Equal(update, GameObject.Find("UpdateButton") != null);
         Assert.Equal(update, Shown(manager, "UpdateApp"));
     }
 
@@ -255,7 +256,12 @@ public class LicenceTests : IDisposable
     {
         Directory.CreateDirectory(Path.Combine(data, "downloads.example", "ivr5"));
         File.WriteAllText(Path.Combine(data, "downloads.example", "ivr5", "ivr5_download_and_install.bat"), "echo installing\r\n");
+        // The button is on the message that the version check shows when a newer version exists.
+        Directory.CreateDirectory(Path.Combine(data, "licensing.example", "ivr5"));
+        File.WriteAllText(Path.Combine(data, "licensing.example", "ivr5", "ivr5_lastversion.txt"), "6.1.0");
         StartViewer(Serve());
+        Engine.Find<S_ZENRILIO_IVR_LICENCE_CHECK>("LicenceCheck").StartCoroutine("checkInstantVRVersionRoutine");
+        Wait(() => GameObject.Find("UpdateButton") != null);
         Engine.Find<Button>("UpdateButton").OnPointerClick(null);
         Wait(() => Logged("System.ComponentModel.Win32Exception"));
         Assert.Equal("echo installing\r\n", File.ReadAllText(Path.Combine(root, "Data", "StreamingAssets", "ivr5_download_and_install.bat")));
