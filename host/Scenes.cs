@@ -71,7 +71,7 @@ public static partial class Scenes
         Add<Text>(quitMessage, t => t.text = "Fermeture...");
         var quit = Add<S_ZENRILIO_QUIT_FUNCTION>(menu, q => q.quitMessage = quitMessage);
         var quitButton = UiButton("QuitButton", menu.transform, "Quitter", quit.startQuit);
-        var disableQuit = Add<S_ZENRILIO_DISABLE_QUIT_BUTTON>(quitButton.gameObject, d => d.quitBtn = quitButton.gameObject);
+        var disableQuit = Add<S_ZENRILIO_DISABLE_QUIT_BUTTON>(menu, d => d.quitBtn = quitButton.gameObject);
         quitButton.onClick.AddListener(disableQuit.disableQuitButtonFor3Seconds);
         Add<S_ZENDARIX_BASIC_FUNCTIONS>(menu);
         Add<MainMenu>(menu);

@@ -9,6 +9,9 @@ public class QuitTests
         Engine.Fresh("viewer");
         var quit = Engine.Find<S_ZENRILIO_QUIT_FUNCTION>("Menu");
         var button = GameObject.Find("Menu/QuitButton");
+        Engine.Find<S_ZENRILIO_DISABLE_QUIT_BUTTON>("Menu").disableQuitButtonFor3Seconds();
+        PlayerLoop.Advance(1.1f);
+        Assert.True(button.activeSelf);
         button.GetComponent<UnityEngine.UI.Button>().OnPointerClick(null);
         Assert.False(button.activeSelf);
         Assert.True(quit.quitMessage.activeSelf);
