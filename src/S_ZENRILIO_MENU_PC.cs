@@ -153,8 +153,9 @@ public class S_ZENRILIO_MENU_PC : MonoBehaviour {
 
 
 
-    void AttributeModeToVRPlayer()
+    void AttributeModeToVRPlayer(bool fromDetectedControllers = true)
     {
+        if (fromDetectedControllers)
         {
             if (S_ZENRILIO_GET_VIVE_STATUS.isLeftControllerDetected == true && S_ZENRILIO_GET_VIVE_STATUS.isRightControllerDetected == true)
             {
@@ -176,7 +177,7 @@ public class S_ZENRILIO_MENU_PC : MonoBehaviour {
         {
             Debug.Log("Activating expert mode");
 
-            if (leftController != null)
+            if (leftController != null && controllerToolTipsLeft != null)
             {
                 // Displaying controller tooltips
                 foreach (Transform child in leftController.transform)
@@ -401,12 +402,12 @@ public class S_ZENRILIO_MENU_PC : MonoBehaviour {
     public void ModeDebutant()
     {
         expertMode = false;
-        AttributeModeToVRPlayer();
+        AttributeModeToVRPlayer(false);
     }
     public void ModeExpert()
     {
         expertMode = true;
-        AttributeModeToVRPlayer();
+        AttributeModeToVRPlayer(false);
     }
     public void ModeAssiste()
     {

@@ -161,6 +161,27 @@ public class VrTests
     }
 
     [Fact]
+    public void The_mode_buttons_set_the_chosen_mode_and_a_left_hand_seen_first_by_the_change_check_gets_the_expert_mode()
+    {
+        Viewer("RightHand");
+        var pointer = Right.GetComponent<VRTK_Pointer>();
+        MenuPc.ModeExpert();
+        Assert.True(MenuPc.expertMode);
+        Assert.Same(Right.GetComponent<VRTK_StraightPointerRenderer>(), pointer.pointerRenderer);
+        MenuPc.ModeDebutant();
+        Assert.False(MenuPc.expertMode);
+        Assert.Same(Right.GetComponent<VRTK_BezierPointerRenderer>(), pointer.pointerRenderer);
+
+        // The left hand comes on and the change check sees it before the player search has found its tooltips.
+        User.TurnOn("LeftHand");
+        MenuPc.S_ZENRILIO_GET_VIVE_STATUS.isLeftControllerDetected = true;
+        MenuPc.checkChangeInController();
+        PlayerLoop.Advance(3f);
+        Assert.True(MenuPc.expertMode);
+        Assert.Equal("Téléportation", Tooltip(Left));
+    }
+
+    [Fact]
     public void The_pipette_takes_the_material_of_a_plain_object_and_not_of_a_grabbable_one()
     {
         Viewer("LeftHand", "RightHand");
