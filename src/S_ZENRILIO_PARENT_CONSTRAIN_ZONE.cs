@@ -26,12 +26,16 @@ public class S_ZENRILIO_PARENT_CONSTRAIN_ZONE : MonoBehaviour {
         // if grabbable object, add a parent constraint
         if(other.gameObject.GetComponent<VRTK_FixedJointGrabAttach>() != null && other.gameObject.GetComponent<VRTK_InteractableObject>() != null)
         {
-            other.gameObject.AddComponent<ParentConstraint>();
+            if (other.gameObject.GetComponent<ParentConstraint>() == null)
+            {
+                other.gameObject.AddComponent<ParentConstraint>();
 
-            constraintSource.sourceTransform = transform;
+                constraintSource.sourceTransform = transform;
+                constraintSource.weight = 1;
 
 
-            other.gameObject.GetComponent<ParentConstraint>().AddSource(constraintSource);
+                other.gameObject.GetComponent<ParentConstraint>().AddSource(constraintSource);
+            }
             other.gameObject.GetComponent<ParentConstraint>().constraintActive = true;
         }
     }

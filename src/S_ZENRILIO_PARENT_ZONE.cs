@@ -30,9 +30,8 @@ public class S_ZENRILIO_PARENT_ZONE : MonoBehaviour
         // reparented; anything else passing through is ignored.
         if(other.gameObject.GetComponent<VRTK.GrabAttachMechanics.VRTK_FixedJointGrabAttach>() != null && other.gameObject.GetComponent<VRTK.VRTK_InteractableObject>() != null)
         {
-            // worldPositionStays is false, so the local transform is kept and the object's world
-            // pose changes to match this zone's transform.
-            other.transform.SetParent(this.transform, false);
+            // worldPositionStays is true, so the object keeps its world pose under this zone.
+            other.transform.SetParent(this.transform, true);
             
             Debug.Log("Object " + other.name + " entered the collider");
         }
@@ -40,16 +39,22 @@ public class S_ZENRILIO_PARENT_ZONE : MonoBehaviour
 
     private void OnTriggerExit(Collider other)
     {
-        // Runs for every collider that exits, not only those parented on enter, so any exiting
-        // object ends up under ObjectsContainer.
-        StartCoroutine(parentToObjectsContainer(other.gameObject));
+        // Only objects parked under this zone on enter are handed back to ObjectsContainer.
+        if (other.transform.parent == this.transform)
+        {
+            StartCoroutine(parentToObjectsContainer(other.gameObject));
+        }
     }
 
     IEnumerator parentToObjectsContainer(GameObject go)
     {
-        // The object stays under the zone for two seconds after leaving, and re-entering during
-        // that time does not cancel the pending reparent.
+        // The object stays under the zone for two seconds after leaving; if it is back inside the
+        // zone by then, it stays under it.
         yield return new WaitForSeconds(2);
+        if (go.GetComponent<Collider>().bounds.Intersects(GetComponent<Collider>().bounds))
+        {
+            yield break;
+        }
         go.transform.SetParent(ObjectsContainer.transform);
         Debug.Log("Unparenting object " + go.name);
     }

@@ -325,23 +325,37 @@ public class VrTests
         PlayerLoop.Step(0.02f);
         Assert.Equal(Color.red, straight.invalidCollisionColor);
 
-        // A grabbable object brought into the left hand's zones is parented and constrained there, and let go once it leaves.
+        // A grabbable object brought into the left hand's zones is parented there where it is and constrained there, kept
+        // when back within two seconds of leaving, and let go once it stays out; the sideboard passing through stays put.
+        Left.transform.position = new Vector3(2f, 1f, 0f);
         var box = GameObject.CreatePrimitive(PrimitiveType.Cube);
         box.AddComponent<Rigidbody>();
         box.AddComponent<VRTK_FixedJointGrabAttach>();
         box.AddComponent<VRTK_InteractableObject>().isGrabbable = true;
-        box.transform.position = Left.transform.position;
+        box.transform.position = new Vector3(2.25f, 1f, 0f);
         PlayerLoop.Step(0.02f);
         var zone = Named<S_ZENRILIO_PARENT_ZONE>("ParentZone");
         Assert.Same(zone.transform, box.transform.parent);
+        Assert.Equal(new Vector3(2.25f, 1f, 0f), box.transform.position);
         var constrain = Named<S_ZENRILIO_PARENT_CONSTRAIN_ZONE>("ParentConstrainZone");
         var constraint = box.GetComponent<ParentConstraint>();
         Assert.True(constraint.constraintActive);
         Assert.Same(constrain.transform, constraint.GetSource(0).sourceTransform);
-        box.transform.position = Left.transform.position + new Vector3(3f, 0f, 0f);
+        Assert.Equal(1f, constraint.GetSource(0).weight);
+        var outside = Left.transform.position + new Vector3(3f, 0f, 0f);
+        box.transform.position = outside;
         PlayerLoop.Step(0.02f);
         Assert.False(constraint.constraintActive);
+        box.transform.position = Left.transform.position;
+        PlayerLoop.Advance(2.1f);
+        Assert.Same(zone.transform, box.transform.parent);
+        var sideboard = GameObject.Find("Buffet").transform;
+        var showroom = sideboard.parent;
+        sideboard.position = Left.transform.position;
+        PlayerLoop.Step(0.02f);
+        box.transform.position = sideboard.position = outside;
         PlayerLoop.Advance(2.1f);
         Assert.Same(GameObject.Find("ObjectsContainer").transform, box.transform.parent);
+        Assert.Same(showroom, sideboard.parent);
     }
 }
