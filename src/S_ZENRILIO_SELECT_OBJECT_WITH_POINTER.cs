@@ -59,12 +59,12 @@ public class S_ZENRILIO_SELECT_OBJECT_WITH_POINTER : MonoBehaviour {
     }
 
     void DoTriggerPressed(object sender, ControllerInteractionEventArgs e) {
-        if (selectionAllowed) {
+        if (selectionAllowed && PointerCursor != null) {
             if (PointerCursor.GetComponent<S_ZENRILIO_TRIGGER_LAST_TOUCHED_OBJECT>().LastTouchedObject != null) {
                 // Only one highlight is kept; the previous one is destroyed before a new pick.
                 if (selectedObject != null) {
                     if (selectedObjectHighlight != null) {
-                        Destroy(selectedObjectHighlight);
+                        DestroyImmediate(selectedObjectHighlight);
                     }
                 }
 
