@@ -117,7 +117,7 @@ public class S_ZENRILIO_CONTROLLER_EVENTS : MonoBehaviour
 			
 			// Shift the object so that the grab point is at the origin of the frame
 			GetComponent<VRTK_ObjectAutoGrab>().objectToGrab.transform.position = S_ZENRILIO_CUSTOM_CURSOR_POINTER.customPointer.transform.position -  
-			                                                   sdkAttachPoint.localPosition;
+			                                                   GetComponent<VRTK_ObjectAutoGrab>().objectToGrab.transform.rotation * sdkAttachPoint.localPosition;
 			GetComponent<VRTK_InteractTouch>().ForceTouch(GetComponent<VRTK_ObjectAutoGrab>().objectToGrab.gameObject);
 			GetComponent<VRTK_InteractGrab>().AttemptGrab();
 		}
