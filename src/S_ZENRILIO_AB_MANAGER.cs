@@ -391,7 +391,7 @@ public class S_ZENRILIO_AB_MANAGER : MonoBehaviour
                         yield return null;
                     }
 
-                    if (www3 != null)
+                    if (string.IsNullOrEmpty(www3.error))
                     {
                         WWW www4 = new WWW(serveurAbPath + AbName + ".manifest");
 
@@ -402,9 +402,10 @@ public class S_ZENRILIO_AB_MANAGER : MonoBehaviour
                             yield return null;
                         }
 
-                        if (www4 != null)
+                        if (string.IsNullOrEmpty(www4.error))
                         {
                             //Save AB
+                            AssetBundle.UnloadAllAssetBundles(true);
                             File.Delete(Application.persistentDataPath + "/ab/" + AbName);
                             File.WriteAllBytes(Application.persistentDataPath + "/ab/" + AbName, www3.bytes);
 

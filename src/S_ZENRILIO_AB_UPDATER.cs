@@ -128,7 +128,7 @@ public class S_ZENRILIO_AB_UPDATER : MonoBehaviour
                         yield return null;
                     }
 
-                    if (wwwBundle != null)
+                    if (string.IsNullOrEmpty(wwwBundle.error))
                     {
                         WWW wwwManifest =
                             new WWW(serveurAbPath + AbName + ".manifest");
@@ -154,7 +154,7 @@ public class S_ZENRILIO_AB_UPDATER : MonoBehaviour
                             yield return null;
                         }
 
-                        if (wwwManifest != null)
+                        if (string.IsNullOrEmpty(wwwManifest.error))
                         {
                             if (S_ZENRILIO_IVR_CFG.language == "French")
                             {
@@ -167,6 +167,7 @@ public class S_ZENRILIO_AB_UPDATER : MonoBehaviour
                                     "Downloading finished of resource files";
                             }
 
+                            AssetBundle.UnloadAllAssetBundles(true);
                             System.IO.File.Delete(Application.persistentDataPath +
                                                   "/ab/" + AbName);
                             System.IO.File.WriteAllBytes(

@@ -123,6 +123,12 @@ public class BundleJobsTests : IDisposable
         Assert.Equal(new Vector2(0.1f, -0.05f), ceiling.mainTextureScale);
         Assert.Equal("Création des matières utilisateur (1)", manager.loadingDetails);
         Assert.Equal(6, Directory.GetFiles(Ab).Length);
+
+        // The manager's own update, the servers unreachable, keeps the bundles and their versions.
+        manager.updateAssetBundle();
+        PlayerLoop.StepUntil(() => false, 3f);
+        Assert.Equal(Materials, File.ReadAllBytes(Path.Combine(Ab, "mat_bois")));
+        Assert.Equal("3", File.ReadAllText(Path.Combine(Ab, "mat_bois.version")));
     }
 
     [Fact]
@@ -168,6 +174,8 @@ public class BundleJobsTests : IDisposable
         Bundle(Ab, "obj_meubles", "2", Objects);
         Bundle(Server, "mat_bois", "4", newer);
         Bundle(Server, "obj_meubles", "2", Zip(("assets/objects/Autre.prefab", "{\"name\": \"Autre\"}")));
+        Bundle(Ab, "mat_metal", "1", Materials);
+        File.WriteAllText(Path.Combine(Server, "mat_metal.version"), "2");
         StartViewer(true);
         Assert.True(PlayerLoop.StepUntil(() => Manager.updateAvailable && !Manager.lookingForUpdates, 20f));
         HostClicks.Click("MenuCanvas/MenuWindow/LicenceCheck:S_ZENRILIO_IVR_LICENCE_CHECK.updateAssetBundles");
@@ -183,6 +191,9 @@ public class BundleJobsTests : IDisposable
         Assert.Equal("4", File.ReadAllText(Path.Combine(Ab, "mat_bois.version")));
         Assert.EndsWith("CRC: 4\n", File.ReadAllText(Path.Combine(Ab, "mat_bois.manifest")));
         Assert.Equal(Objects, File.ReadAllBytes(Path.Combine(Ab, "obj_meubles")));
+        // A bundle missing on the server stays, with its version.
+        Assert.Equal(Materials, File.ReadAllBytes(Path.Combine(Ab, "mat_metal")));
+        Assert.Equal("1", File.ReadAllText(Path.Combine(Ab, "mat_metal.version")));
         lock (log) Assert.Contains("La version de l'assetbundle obj_meubles est la même en local (2) que sur le serveur (2)", log);
 
         updater.restartApp();
