@@ -478,7 +478,7 @@ public class S_ZENRILIO_AB_MANAGER : MonoBehaviour
                                 var split = assetName.LastIndexOf("(");
                                 if (split > 0)
                                 {
-                                    assetName = assetName.Remove(0, split);
+                                    assetName = assetName.Substring(0, split).TrimEnd();
                                 }
                             }
 
@@ -544,7 +544,7 @@ public class S_ZENRILIO_AB_MANAGER : MonoBehaviour
                                 var split = assetName.LastIndexOf("(");
                                 if (split > 0)
                                 {
-                                    assetName = assetName.Remove(0, split);
+                                    assetName = assetName.Substring(0, split).TrimEnd();
                                 }
                             }
 

@@ -336,12 +336,13 @@ public class BundleJobsTests : IDisposable
         var manager = Scenes.Add<S_ZENRILIO_AB_MANAGER>(new GameObject("S_ZENRILIO_AB_MANAGER"));
         var model = new GameObject("Cuisine");
         var raw = Part("Cuisine_Raw", model.transform);
-        var chair = Part("Chaise", raw.transform);
+        // Named as a duplicate, the chair matches the bundle's asset of its base name.
+        var chair = Part("Chaise (1)", raw.transform);
         chair.transform.position = new Vector3(1f, 0f, 2f);
         for (int i = 0; i < 4; i++) Part("Face" + i, chair.transform, new Material(Shader.Find("Standard")) { name = i == 3 ? "Noyer" : "m1Noyer" });
         raw.SetActive(false);
         var optimized = Part("Cuisine_Optimized", model.transform);
-        Part("Chaise", optimized.transform, new Material(Shader.Find("Standard")) { name = "m1Noyer" });
+        Part("Chaise (1)", optimized.transform, new Material(Shader.Find("Standard")) { name = "m1Noyer" });
         Scenes.Add<S_ZENRILIO_IVR_IMPORT_3D_MODEL>(model, m =>
         {
             m.enabled = false; m.importedModelRaw = raw; m.importedModelOptimized = optimized;
@@ -353,7 +354,7 @@ public class BundleJobsTests : IDisposable
 
         manager.startAbOptimization(model);
         Assert.True(PlayerLoop.StepUntil(() => !manager.optimizingFromAb, 5f));
-        Assert.False(optimized.transform.Find("Chaise").gameObject.activeSelf);
+        Assert.False(optimized.transform.Find("Chaise (1)").gameObject.activeSelf);
         var spawned = model.GetComponent<S_ZENRILIO_IVR_IMPORT_3D_MODEL>().importedModelOptimizedObjects.transform.GetChild(0);
         Assert.Equal("Chaise(Clone)", spawned.name);
         Assert.Equal(chair.transform.position, spawned.position);
