@@ -29,10 +29,10 @@ public class S_ZENDARIX_ASSETBUNDLE_MANAGER : MonoBehaviour {
 
 	public void Start() {
 		assetBundlePath = string.Empty;
-		// The whole file content is used as a path prefix, including any trailing newline. It is
+		// The whole file content, without its trailing line end, is used as a path prefix. It is
 		// joined directly to "rescommon", so it must end with a separator.
 		using (StreamReader sr = new StreamReader(Application.dataPath + "/StreamingAssets" + "/" + "resourcespath.txt")) {
-			assetBundlePath = sr.ReadToEnd();
+			assetBundlePath = sr.ReadToEnd().TrimEnd('\r', '\n');
 
 		}
 

@@ -367,12 +367,12 @@ public class BundleJobsTests : IDisposable
     [Fact]
     public void The_older_bundle_users_load_their_bundles_and_swap_materials_and_objects()
     {
-        // The resources path file gives the folder of rescommon and resrb; the scene's COMMON and RB materials take theirs.
+        // The resources path file (a line) gives the folder of rescommon and resrb; the scene's COMMON and RB materials take theirs.
         string res = Path.Combine(root, "res") + "/";
         Bundle(res, "rescommon", null, Zip(("assets/COMMON_Bois.mat", Mat("0.6, 0.4, 0.2"))));
         Bundle(res, "resrb", null, Zip(("assets/RB_Noir.mat", Mat("0, 0, 0"))));
         Directory.CreateDirectory(Application.streamingAssetsPath);
-        File.WriteAllText(Path.Combine(Application.streamingAssetsPath, "resourcespath.txt"), res);
+        File.WriteAllText(Path.Combine(Application.streamingAssetsPath, "resourcespath.txt"), res + "\r\n");
         var text = Scenes.Add<Text>(new GameObject("Chargement"));
         var manager = Scenes.Add<S_ZENDARIX_ASSETBUNDLE_MANAGER>(new GameObject("AssetBundleManager"), m => m.texteChargement = text);
         Assert.True(PlayerLoop.StepUntil(() => manager.resRbLoaded, 5f));
