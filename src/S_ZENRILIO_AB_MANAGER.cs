@@ -391,7 +391,7 @@ public class S_ZENRILIO_AB_MANAGER : MonoBehaviour
                         yield return null;
                     }
 
-                    if (www3 != null)
+                    if (string.IsNullOrEmpty(www3.error))
                     {
                         WWW www4 = new WWW(serveurAbPath + AbName + ".manifest");
 
@@ -402,9 +402,10 @@ public class S_ZENRILIO_AB_MANAGER : MonoBehaviour
                             yield return null;
                         }
 
-                        if (www4 != null)
+                        if (string.IsNullOrEmpty(www4.error))
                         {
                             //Save AB
+                            AssetBundle.UnloadAllAssetBundles(true);
                             File.Delete(Application.persistentDataPath + "/ab/" + AbName);
                             File.WriteAllBytes(Application.persistentDataPath + "/ab/" + AbName, www3.bytes);
 
@@ -477,7 +478,7 @@ public class S_ZENRILIO_AB_MANAGER : MonoBehaviour
                                 var split = assetName.LastIndexOf("(");
                                 if (split > 0)
                                 {
-                                    assetName = assetName.Remove(0, split);
+                                    assetName = assetName.Substring(0, split).TrimEnd();
                                 }
                             }
 
@@ -543,7 +544,7 @@ public class S_ZENRILIO_AB_MANAGER : MonoBehaviour
                                 var split = assetName.LastIndexOf("(");
                                 if (split > 0)
                                 {
-                                    assetName = assetName.Remove(0, split);
+                                    assetName = assetName.Substring(0, split).TrimEnd();
                                 }
                             }
 

@@ -123,6 +123,12 @@ public class BundleJobsTests : IDisposable
         Assert.Equal(new Vector2(0.1f, -0.05f), ceiling.mainTextureScale);
         Assert.Equal("Création des matières utilisateur (1)", manager.loadingDetails);
         Assert.Equal(6, Directory.GetFiles(Ab).Length);
+
+        // The manager's own update, the servers unreachable, keeps the bundles and their versions.
+        manager.updateAssetBundle();
+        PlayerLoop.StepUntil(() => false, 3f);
+        Assert.Equal(Materials, File.ReadAllBytes(Path.Combine(Ab, "mat_bois")));
+        Assert.Equal("3", File.ReadAllText(Path.Combine(Ab, "mat_bois.version")));
     }
 
     [Fact]
@@ -168,6 +174,8 @@ public class BundleJobsTests : IDisposable
         Bundle(Ab, "obj_meubles", "2", Objects);
         Bundle(Server, "mat_bois", "4", newer);
         Bundle(Server, "obj_meubles", "2", Zip(("assets/objects/Autre.prefab", "{\"name\": \"Autre\"}")));
+        Bundle(Ab, "mat_metal", "1", Materials);
+        File.WriteAllText(Path.Combine(Server, "mat_metal.version"), "2");
         StartViewer(true);
         Assert.True(PlayerLoop.StepUntil(() => Manager.updateAvailable && !Manager.lookingForUpdates, 20f));
         HostClicks.Click("MenuCanvas/MenuWindow/LicenceCheck:S_ZENRILIO_IVR_LICENCE_CHECK.updateAssetBundles");
@@ -183,6 +191,9 @@ public class BundleJobsTests : IDisposable
         Assert.Equal("4", File.ReadAllText(Path.Combine(Ab, "mat_bois.version")));
         Assert.EndsWith("CRC: 4\n", File.ReadAllText(Path.Combine(Ab, "mat_bois.manifest")));
         Assert.Equal(Objects, File.ReadAllBytes(Path.Combine(Ab, "obj_meubles")));
+        // A bundle missing on the server stays, with its version.
+        Assert.Equal(Materials, File.ReadAllBytes(Path.Combine(Ab, "mat_metal")));
+        Assert.Equal("1", File.ReadAllText(Path.Combine(Ab, "mat_metal.version")));
         lock (log) Assert.Contains("La version de l'assetbundle obj_meubles est la même en local (2) que sur le serveur (2)", log);
 
         updater.restartApp();
@@ -325,12 +336,13 @@ public class BundleJobsTests : IDisposable
         var manager = Scenes.Add<S_ZENRILIO_AB_MANAGER>(new GameObject("S_ZENRILIO_AB_MANAGER"));
         var model = new GameObject("Cuisine");
         var raw = Part("Cuisine_Raw", model.transform);
-        var chair = Part("Chaise", raw.transform);
+        // Named as a duplicate, the chair matches the bundle's asset of its base name.
+        var chair = Part("Chaise (1)", raw.transform);
         chair.transform.position = new Vector3(1f, 0f, 2f);
         for (int i = 0; i < 4; i++) Part("Face" + i, chair.transform, new Material(Shader.Find("Standard")) { name = i == 3 ? "Noyer" : "m1Noyer" });
         raw.SetActive(false);
         var optimized = Part("Cuisine_Optimized", model.transform);
-        Part("Chaise", optimized.transform, new Material(Shader.Find("Standard")) { name = "m1Noyer" });
+        Part("Chaise (1)", optimized.transform, new Material(Shader.Find("Standard")) { name = "m1Noyer" });
         Scenes.Add<S_ZENRILIO_IVR_IMPORT_3D_MODEL>(model, m =>
         {
             m.enabled = false; m.importedModelRaw = raw; m.importedModelOptimized = optimized;
@@ -342,7 +354,7 @@ public class BundleJobsTests : IDisposable
 
         manager.startAbOptimization(model);
         Assert.True(PlayerLoop.StepUntil(() => !manager.optimizingFromAb, 5f));
-        Assert.False(optimized.transform.Find("Chaise").gameObject.activeSelf);
+        Assert.False(optimized.transform.Find("Chaise (1)").gameObject.activeSelf);
         var spawned = model.GetComponent<S_ZENRILIO_IVR_IMPORT_3D_MODEL>().importedModelOptimizedObjects.transform.GetChild(0);
         Assert.Equal("Chaise(Clone)", spawned.name);
         Assert.Equal(chair.transform.position, spawned.position);
@@ -355,12 +367,12 @@ public class BundleJobsTests : IDisposable
     [Fact]
     public void The_older_bundle_users_load_their_bundles_and_swap_materials_and_objects()
     {
-        // The resources path file gives the folder of rescommon and resrb; the scene's COMMON and RB materials take theirs.
+        // The resources path file (a line) gives the folder of rescommon and resrb; the scene's COMMON and RB materials take theirs.
         string res = Path.Combine(root, "res") + "/";
         Bundle(res, "rescommon", null, Zip(("assets/COMMON_Bois.mat", Mat("0.6, 0.4, 0.2"))));
         Bundle(res, "resrb", null, Zip(("assets/RB_Noir.mat", Mat("0, 0, 0"))));
         Directory.CreateDirectory(Application.streamingAssetsPath);
-        File.WriteAllText(Path.Combine(Application.streamingAssetsPath, "resourcespath.txt"), res);
+        File.WriteAllText(Path.Combine(Application.streamingAssetsPath, "resourcespath.txt"), res + "\r\n");
         var text = Scenes.Add<Text>(new GameObject("Chargement"));
         var manager = Scenes.Add<S_ZENDARIX_ASSETBUNDLE_MANAGER>(new GameObject("AssetBundleManager"), m => m.texteChargement = text);
         Assert.True(PlayerLoop.StepUntil(() => manager.resRbLoaded, 5f));
