@@ -125,7 +125,7 @@ public class S_ZENRILIO_BROWSE_ASSETBUNDLE : MonoBehaviour
         }
 
         //désactiver le bouton previous folder icon dans les contenus au bon moment
-        if (currentLevel == 2)
+        if (currentLevel == minLevel)
         {
             S_ZENRILIO_UI_INTERACTIONS.myUiInteractions.previousFolderIconMat.SetActive(false);
             S_ZENRILIO_UI_INTERACTIONS.myUiInteractions.previousFolderIconPrefab.SetActive(false);
@@ -901,9 +901,9 @@ public class S_ZENRILIO_BROWSE_ASSETBUNDLE : MonoBehaviour
 
         currentPathUI.text = currentPath;
         UpdateContentSize();
-        // Marks the data as ready even when this is reached from addPath or the page buttons, so
-        // Update will not rebuild the lists after this.
-        GotAllAssetInfosLoadedInAllAssetBundles = true;
+        // Marks the data as ready once the asset infos are gathered; reached from a page button
+        // before the bundles have loaded, it leaves Update to gather them.
+        GotAllAssetInfosLoadedInAllAssetBundles = GotAllAssetInfosLoadedInAllAssetBundles || allAssetInfosLoadedInAllAssetBundles.Count > 0;
 
     }
     /// <summary>

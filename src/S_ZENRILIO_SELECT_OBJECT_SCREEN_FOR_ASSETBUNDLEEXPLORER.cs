@@ -72,8 +72,9 @@ public class S_ZENRILIO_SELECT_OBJECT_SCREEN_FOR_ASSETBUNDLEEXPLORER : MonoBehav
                     ButtonClearExistingMeasures.SetActive(false);
 
 
-                    // Starts a repeating preview refresh one second later and then every 0.2 s; it
-                    // is never cancelled, and a second pick starts another one.
+                    // Starts a repeating preview refresh one second later and then every 0.2 s; a
+                    // second pick replaces the first one's.
+                    CancelInvoke("updatePreviewMaterial");
                     InvokeRepeating("updatePreviewMaterial", 1.0f, 0.2f);
                 }
             }
@@ -224,8 +225,8 @@ public class S_ZENRILIO_SELECT_OBJECT_SCREEN_FOR_ASSETBUNDLEEXPLORER : MonoBehav
             AddObjectMenu.SetActive(false);
             ChangeMatMenu.SetActive(false);
             ButtonClearExistingMeasures.SetActive(false);
+            return;
         }
-        // With only the left controller missing, both popups can fire.
         if (S_ZENRILIO_GET_VIVE_STATUS.isRightControllerDetected == false) {
             if (S_ZENRILIO_IVR_CFG.language == "English") {
                 S_ZENRILIO_POPUP_MESSAGE.displayMessage("Please turn on both controllers to add items");
@@ -248,6 +249,7 @@ public class S_ZENRILIO_SELECT_OBJECT_SCREEN_FOR_ASSETBUNDLEEXPLORER : MonoBehav
             AddObjectMenu.SetActive(false);
             ChangeMatMenu.SetActive(false);
             ButtonClearExistingMeasures.SetActive(false);
+            return;
         } else {
             targetCamera.gameObject.SetActive(false);
             PickMaterialOnImage.SetActive(false);
@@ -258,8 +260,8 @@ public class S_ZENRILIO_SELECT_OBJECT_SCREEN_FOR_ASSETBUNDLEEXPLORER : MonoBehav
             selectionMode = "object";
         }
 
-        // Whatever the checks above did, this block then always opens AddObjectMenu and sets mode
-        // "object".
+        // Reached only with both controllers detected; this block opens AddObjectMenu again and
+        // sets mode "object".
         targetCamera.gameObject.SetActive(false);
         PickMaterialOnImage.SetActive(false);
         AddObjectMenu.SetActive(true);
@@ -276,13 +278,13 @@ public class S_ZENRILIO_SELECT_OBJECT_SCREEN_FOR_ASSETBUNDLEEXPLORER : MonoBehav
     public void updatePreviewMaterial() {
         if (S_ZENRILIO_BROWSE_ASSETBUNDLE.goToChangeMaterial != null) {
             if (S_ZENRILIO_BROWSE_ASSETBUNDLE.goToChangeMaterial.transform.gameObject.GetComponent<Renderer>().sharedMaterial.mainTexture != null) {
-                // A new Material is built on every call, and this runs every frame and from the
-                // repeating invoke.
-                Material tmpMat = new Material(Shader.Find("Unlit/Texture"));
+                // This runs every frame and from the repeating invoke, so the preview's own copy is
+                // reused while it has the shader needed; a new Material is built only on a change.
+                Material tmpMat = selectedMaterialPreview.GetComponent<Image>().material.shader.name == "Unlit/Texture" ? selectedMaterialPreview.GetComponent<Image>().material : new Material(Shader.Find("Unlit/Texture"));
                 tmpMat.CopyPropertiesFromMaterial(S_ZENRILIO_BROWSE_ASSETBUNDLE.goToChangeMaterial.transform.gameObject.GetComponent<Renderer>().sharedMaterial);
                 selectedMaterialPreview.GetComponent<Image>().material = tmpMat;
             } else if (S_ZENRILIO_BROWSE_ASSETBUNDLE.goToChangeMaterial.transform.gameObject.GetComponent<Renderer>().sharedMaterial.mainTexture == null) {
-                Material tmpMat = new Material(Shader.Find("Unlit/Color"));
+                Material tmpMat = selectedMaterialPreview.GetComponent<Image>().material.shader.name == "Unlit/Color" ? selectedMaterialPreview.GetComponent<Image>().material : new Material(Shader.Find("Unlit/Color"));
                 tmpMat.CopyPropertiesFromMaterial(S_ZENRILIO_BROWSE_ASSETBUNDLE.goToChangeMaterial.transform.gameObject.GetComponent<Renderer>().sharedMaterial);
                 selectedMaterialPreview.GetComponent<Image>().material = tmpMat;
             }      

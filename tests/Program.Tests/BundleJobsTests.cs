@@ -226,14 +226,19 @@ public class BundleJobsTests : IDisposable
         }
         GameObject door = Front("Porte", 0f), drawer = Front("Tiroir", 3f);
         GameObject.Find("[VRTK_SDKManager]").transform.position = new Vector3(3f, 0f, 0f);
+        // A page button pressed before the bundles have loaded.
+        var browse = Engine.Find<S_ZENRILIO_BROWSE_ASSETBUNDLE>("S_ZENRILIO_BROWSE_ASSETBUNDLE");
+        browse.NextPage();
         Assert.True(PlayerLoop.StepUntil(() => Manager.allAssetBundleAreLoaded, 5f));
         PlayerLoop.Step(0.02f);
 
         // Changing a material: its folders under their French names, then a click in the image picks the object.
         var screen = GameObject.Find("ScreenUI").transform;
-        var browse = Engine.Find<S_ZENRILIO_BROWSE_ASSETBUNDLE>("S_ZENRILIO_BROWSE_ASSETBUNDLE");
         Press(screen, "ChangeMaterialButton");
         Assert.Equal(new[] { "BOIS", "METAL" }, Shown(browse.scrollviewContentMaterial));
+        // The back icon shows only below the mode's top folder.
+        var back = S_ZENRILIO_UI_INTERACTIONS.myUiInteractions.previousFolderIconMat;
+        Assert.False(back.activeSelf);
         Assert.Equal("Cliquez sur la matière à changer dans l'image à droite", screen.Find("PickMaterialOnImage").GetComponent<Text>().text);
         SynchronizationContext.Current.Post(_ => { Input.mousePosition = new Vector3(960f, 540f); Input.Press("Fire1"); }, null);
         PlayerLoop.Step(0.02f);
@@ -241,9 +246,15 @@ public class BundleJobsTests : IDisposable
         PlayerLoop.Step(0.02f);
         Assert.Same(drawer, browse.goToChangeMaterial);
         Assert.Equal("Laque", screen.Find("ChangeMatMenu/SelectedMaterialName").GetComponent<Text>().text);
+        // The preview keeps its one copy of the material from frame to frame.
+        var preview = screen.Find("ChangeMatMenu/SelectedMaterialPreview").GetComponent<Image>();
+        var copy = preview.material;
+        PlayerLoop.Advance(1.5f);
+        Assert.Same(copy, preview.material);
 
         // Eight materials a page; the second page holds the last two.
         Press(browse.scrollviewContentMaterial.transform, materials + "bois/");
+        Assert.True(back.activeSelf);
         Assert.Equal(new[] { "bois0", "bois1", "bois2", "bois3", "bois4", "bois5", "bois6", "bois7" }, Shown(browse.scrollviewContentMaterial));
         Assert.Equal("1 / 2", browse.pageNumberTxt.text);
         browse.nextButton.OnPointerClick(null);
@@ -257,7 +268,13 @@ public class BundleJobsTests : IDisposable
         Assert.Equal("Bois9", door.GetComponent<Renderer>().sharedMaterial.name);
         Assert.Same(door.GetComponent<Renderer>().sharedMaterial, drawer.GetComponent<Renderer>().sharedMaterial);
 
-        // Adding an object: its folder, then its cell spawns it in the right hand.
+        // Adding an object needs both controllers on: its folder, then its cell spawns it in the right hand.
+        Press(screen, "AddObjectButton");
+        Assert.False(screen.Find("AddObjectMenu").gameObject.activeSelf);
+        var user = Engine.Find<HostVrUser>("HostVrUser");
+        user.TurnOn("LeftHand");
+        user.TurnOn("RightHand");
+        PlayerLoop.Advance(3f);
         Press(screen, "AddObjectButton");
         Assert.True(screen.Find("AddObjectMenu").gameObject.activeSelf);
         Press(browse.scrollviewContentPrefab.transform, "assets/ivr_assetbundles/tablet/objects/chaises/");
