@@ -30,11 +30,11 @@ public class S_ZENRILIO_TEST_BROWSE_PATH : MonoBehaviour
             char delimiter = '/';
             string[] thisPath = allThePath[i].Split(delimiter);
 
-            // The segment is read before the prefix test, so any path with fewer than currentLevel
-            // + 1 segments throws, even one that would be filtered out.
-            string currentPathFile = thisPath[currentLevel];
+            // A path with fewer than currentLevel + 1 segments has no segment at that level and is
+            // skipped.
+            string currentPathFile = thisPath.Length > currentLevel ? thisPath[currentLevel] : null;
 
-            if (allThePath[i].StartsWith(currentPath))
+            if (currentPathFile != null && allThePath[i].StartsWith(currentPath))
             {
                 Debug.Log(currentPathFile);
             }

@@ -283,6 +283,18 @@ public class BundleJobsTests : IDisposable
         Assert.Same(chair, GameObject.Find("RightController").GetComponent<VRTK.VRTK_InteractGrab>().GetGrabbedObject());
     }
 
+    [Fact]
+    public void The_path_tester_logs_the_segment_at_its_level_past_a_shorter_path()
+    {
+        Scenes.Add<S_ZENRILIO_TEST_BROWSE_PATH>(new GameObject("Paths"), t =>
+        {
+            t.allThePath = new[] { "assets/a.mat", "assets/bois/Oak.mat", "autre/x/y.mat" };
+            t.currentLevel = 2; t.currentPath = "assets/";
+        });
+        PlayerLoop.Step(0.02f);
+        lock (log) Assert.Contains("Oak.mat", log);
+    }
+
     const string Showroom = "{\"name\": \"holder\", \"children\": [{\"name\": \"Root\", \"children\": [{\"name\": \"Sol\", \"position\": [3, 0, 2], "
         + "\"components\": [{\"type\": \"MeshRenderer\"}, {\"type\": \"BoxCollider\", \"fields\": {\"size\": [6, 0.1, 4]}}]}]}]}";
 
