@@ -72,6 +72,7 @@ public class S_ZENRILIO_LOAD_SHOWCASE : MonoBehaviour
         Menu.SetActive(false);
         Showcase_Menu_UI.SetActive(false);
         loading_UI.SetActive(true);
+        loadingError = false;
 
         // The bundle file must sit under persistentDataPath/showcase/ with exactly the project
         // name, because the same name is later used as the scene name.
@@ -101,6 +102,15 @@ public class S_ZENRILIO_LOAD_SHOWCASE : MonoBehaviour
         // Kept so unLoadSceneAdditive can unload the bundle; the bundle must stay loaded while its
         // scene is open.
         levels = request.assetBundle;
+        // A missing or unreadable bundle has no scene to load: the error is flagged and the menu
+        // comes back in place of the loading screen.
+        if (levels == null)
+        {
+            loadingError = true;
+            loading_UI.SetActive(false);
+            Menu.SetActive(true);
+            yield break;
+        }
 
 
 

@@ -305,6 +305,13 @@ public class BundleJobsTests : IDisposable
         Bundle(Ab, "scn_showroom", null, Zip(("testscene.scene", Showroom.Replace("\"Root\"", "\"loadSceneAdditiveRoot\""))));
         StartViewer(false);
         PlayerLoop.Advance(0.1f);
+        // A project whose bundle is missing is a loading error, and the menu comes back.
+        var loader = Engine.Find<S_ZENRILIO_LOAD_SHOWCASE>("S_ZENRILIO_LOAD_SHOWCASE");
+        loader.loadSceneAB("Absent");
+        PlayerLoop.Advance(0.1f);
+        Assert.True(loader.loadingError);
+        Assert.False(loader.loading_UI.activeSelf);
+        Assert.True(GameObject.Find("Menu"));
         GameObject.Find("UI/Canvas/ShowcaseButton").GetComponent<Button>().OnPointerClick(null);
         PlayerLoop.Step(0.02f);
         Assert.True(GameObject.Find("UI/Canvas/ShowcaseMenu"));
@@ -322,6 +329,7 @@ public class BundleJobsTests : IDisposable
         Assert.False(GameObject.Find("Menu"));
         Assert.True(GameObject.Find("UI/Canvas").transform.Find("Settings").gameObject.activeSelf);
         Assert.Equal(new Vector3(1.5f, 0f, 1f), GameObject.Find("[VRTK_SDKManager]").transform.position);
+        Assert.False(loader.loadingError);
         // The start-point picker opens a moment later.
         PlayerLoop.Advance(0.2f);
         Assert.True(GameObject.Find("UI/Canvas/SelectStartPoint").activeSelf);
