@@ -21,7 +21,8 @@ public class S_ZENRILIO_REPLACE_OBJECT_FROM_ASSETBUNDLE : MonoBehaviour
     {
         // The bundle loads asynchronously. The search methods use loadedBundleContentsName and
         // throw until this coroutine has filled it.
-        StartCoroutine(loadBundle(@"C:/Users/devuser/Documents/Dev/Instant VR/Version en cours/Instant VR 0.1.1.2_dev/AssetBundles/StandaloneWindows/objrb"));
+        // objrb sits in the resources folder named by resourcespath.txt, beside rescommon and resrb.
+        StartCoroutine(loadBundle(System.IO.File.ReadAllText(Application.dataPath + "/StreamingAssets" + "/" + "resourcespath.txt") + "objrb"));
 
         GameObject newGOreplacedObjectContainer = new GameObject();
         newGOreplacedObjectContainer.name = "replacedObjectContainer";
@@ -91,6 +92,7 @@ public class S_ZENRILIO_REPLACE_OBJECT_FROM_ASSETBUNDLE : MonoBehaviour
         if (myLoadedAssetBundle == null)
         {
             Debug.Log("Loading failed of assetbundle at path" + bundlePath);
+            yield break;
         }
 
         if (myLoadedAssetBundle)
@@ -105,7 +107,6 @@ public class S_ZENRILIO_REPLACE_OBJECT_FROM_ASSETBUNDLE : MonoBehaviour
             Debug.Log("Loading succeed of assetbundle at path "+bundlePath+ " réussi");
         }
 
-        // This throws when the bundle failed to load, because loadedBundle is then null.
         loadedBundleContents = loadedBundle.GetAllAssetNames();
         loadedBundleContentsName = new string[loadedBundleContents.Length];
         for (int i = 0; i < loadedBundleContents.Length; i++)

@@ -418,18 +418,13 @@ public class BundleJobsTests : IDisposable
         PlayerLoop.Advance(0.6f);
         Assert.Equal("COMMON_Bois", facade.GetComponent<Renderer>().sharedMaterial.name);
 
-        // The object replacer reads its bundle from the developer's folder, relative to the current folder here.
-        string current = Directory.GetCurrentDirectory();
-        try
-        {
-            Directory.SetCurrentDirectory(root);
-            Bundle(Path.Combine(root, "C:/Users/devuser/Documents/Dev/Instant VR/Version en cours/Instant VR 0.1.1.2_dev/AssetBundles/StandaloneWindows"),
-                "objrb", null, Zip(("assets/objects/Chaise.prefab", "{\"name\": \"Chaise\", \"children\": [{\"name\": \"Pied\"}]}")));
-            var replacer = Scenes.Add<S_ZENRILIO_REPLACE_OBJECT_FROM_ASSETBUNDLE>(new GameObject("Replacer"));
-            Assert.True(PlayerLoop.StepUntil(() => replacer.loadedBundleContentsName.Length > 0, 2f));
-        }
-        finally { Directory.SetCurrentDirectory(current); }
-        var replacerDone = UnityEngine.Object.FindObjectOfType<S_ZENRILIO_REPLACE_OBJECT_FROM_ASSETBUNDLE>();
+        // The object replacer reads objrb from the same resources folder; without it, it finds no object to replace.
+        Scenes.Add<S_ZENRILIO_REPLACE_OBJECT_FROM_ASSETBUNDLE>(new GameObject("Replacer0"));
+        PlayerLoop.Advance(0.1f);
+        lock (log) Assert.DoesNotContain(log, m => m.Contains("NullReferenceException"));
+        Bundle(res, "objrb", null, Zip(("assets/objects/Chaise.prefab", "{\"name\": \"Chaise\", \"children\": [{\"name\": \"Pied\"}]}")));
+        var replacerDone = Scenes.Add<S_ZENRILIO_REPLACE_OBJECT_FROM_ASSETBUNDLE>(new GameObject("Replacer"));
+        Assert.True(PlayerLoop.StepUntil(() => replacerDone.loadedBundleContentsName.Length > 0, 2f));
         Assert.Equal(new[] { "chaise" }, replacerDone.loadedBundleContentsName);
         var model = new GameObject("Salon");
         var old = Part("CHAISE_12", model.transform);
