@@ -237,14 +237,19 @@ public class BundleJobsTests : IDisposable
         }
         GameObject door = Front("Porte", 0f), drawer = Front("Tiroir", 3f);
         GameObject.Find("[VRTK_SDKManager]").transform.position = new Vector3(3f, 0f, 0f);
+        // A page button pressed before the bundles have loaded.
+        var browse = Engine.Find<S_ZENRILIO_BROWSE_ASSETBUNDLE>("S_ZENRILIO_BROWSE_ASSETBUNDLE");
+        browse.NextPage();
         Assert.True(PlayerLoop.StepUntil(() => Manager.allAssetBundleAreLoaded, 5f));
         PlayerLoop.Step(0.02f);
 
         // Changing a material: its folders under their French names, then a click in the image picks the object.
         var screen = GameObject.Find("ScreenUI").transform;
-        var browse = Engine.Find<S_ZENRILIO_BROWSE_ASSETBUNDLE>("S_ZENRILIO_BROWSE_ASSETBUNDLE");
         Press(screen, "ChangeMaterialButton");
         Assert.Equal(new[] { "BOIS", "METAL" }, Shown(browse.scrollviewContentMaterial));
+        // The back icon shows only below the mode's top folder.
+        var back = S_ZENRILIO_UI_INTERACTIONS.myUiInteractions.previousFolderIconMat;
+        Assert.False(back.activeSelf);
         Assert.Equal("Cliquez sur la matière à changer dans l'image à droite", screen.Find("PickMaterialOnImage").GetComponent<Text>().text);
         SynchronizationContext.Current.Post(_ => { Input.mousePosition = new Vector3(960f, 540f); Input.Press("Fire1"); }, null);
         PlayerLoop.Step(0.02f);
@@ -252,9 +257,15 @@ public class BundleJobsTests : IDisposable
         PlayerLoop.Step(0.02f);
         Assert.Same(drawer, browse.goToChangeMaterial);
         Assert.Equal("Laque", screen.Find("ChangeMatMenu/SelectedMaterialName").GetComponent<Text>().text);
+        // The preview keeps its one copy of the material from frame to frame.
+        var preview = screen.Find("ChangeMatMenu/SelectedMaterialPreview").GetComponent<Image>();
+        var copy = preview.material;
+        PlayerLoop.Advance(1.5f);
+        Assert.Same(copy, preview.material);
 
         // Eight materials a page; the second page holds the last two.
         Press(browse.scrollviewContentMaterial.transform, materials + "bois/");
+        Assert.True(back.activeSelf);
         Assert.Equal(new[] { "bois0", "bois1", "bois2", "bois3", "bois4", "bois5", "bois6", "bois7" }, Shown(browse.scrollviewContentMaterial));
         Assert.Equal("1 / 2", browse.pageNumberTxt.text);
         browse.nextButton.OnPointerClick(null);
@@ -268,13 +279,31 @@ public class BundleJobsTests : IDisposable
         Assert.Equal("Bois9", door.GetComponent<Renderer>().sharedMaterial.name);
         Assert.Same(door.GetComponent<Renderer>().sharedMaterial, drawer.GetComponent<Renderer>().sharedMaterial);
 
-        // Adding an object: its folder, then its cell spawns it in the right hand.
+        // Adding an object needs both controllers on: its folder, then its cell spawns it in the right hand.
+        Press(screen, "AddObjectButton");
+        Assert.False(screen.Find("AddObjectMenu").gameObject.activeSelf);
+        var user = Engine.Find<HostVrUser>("HostVrUser");
+        user.TurnOn("LeftHand");
+        user.TurnOn("RightHand");
+        PlayerLoop.Advance(3f);
         Press(screen, "AddObjectButton");
         Assert.True(screen.Find("AddObjectMenu").gameObject.activeSelf);
         Press(browse.scrollviewContentPrefab.transform, "assets/ivr_assetbundles/tablet/objects/chaises/");
         Press(browse.scrollviewContentPrefab.transform, "assets/ivr_assetbundles/tablet/objects/chaises/chaise.prefab");
         var chair = GameObject.Find("instantiatedObjectsContainer/Chaise(Clone)");
         Assert.Same(chair, GameObject.Find("RightController").GetComponent<VRTK.VRTK_InteractGrab>().GetGrabbedObject());
+    }
+
+    [Fact]
+    public void The_path_tester_logs_the_segment_at_its_level_past_a_shorter_path()
+    {
+        Scenes.Add<S_ZENRILIO_TEST_BROWSE_PATH>(new GameObject("Paths"), t =>
+        {
+            t.allThePath = new[] { "assets/a.mat", "assets/bois/Oak.mat", "autre/x/y.mat" };
+            t.currentLevel = 2; t.currentPath = "assets/";
+        });
+        PlayerLoop.Step(0.02f);
+        lock (log) Assert.Contains("Oak.mat", log);
     }
 
     const string Showroom = "{\"name\": \"holder\", \"children\": [{\"name\": \"Root\", \"children\": [{\"name\": \"Sol\", \"position\": [3, 0, 2], "
@@ -287,6 +316,13 @@ public class BundleJobsTests : IDisposable
         Bundle(Ab, "scn_showroom", null, Zip(("testscene.scene", Showroom.Replace("\"Root\"", "\"loadSceneAdditiveRoot\""))));
         StartViewer(false);
         PlayerLoop.Advance(0.1f);
+        // A project whose bundle is missing is a loading error, and the menu comes back.
+        var loader = Engine.Find<S_ZENRILIO_LOAD_SHOWCASE>("S_ZENRILIO_LOAD_SHOWCASE");
+        loader.loadSceneAB("Absent");
+        PlayerLoop.Advance(0.1f);
+        Assert.True(loader.loadingError);
+        Assert.False(loader.loading_UI.activeSelf);
+        Assert.True(GameObject.Find("Menu"));
         GameObject.Find("UI/Canvas/ShowcaseButton").GetComponent<Button>().OnPointerClick(null);
         PlayerLoop.Step(0.02f);
         Assert.True(GameObject.Find("UI/Canvas/ShowcaseMenu"));
@@ -304,6 +340,7 @@ public class BundleJobsTests : IDisposable
         Assert.False(GameObject.Find("Menu"));
         Assert.True(GameObject.Find("UI/Canvas").transform.Find("Settings").gameObject.activeSelf);
         Assert.Equal(new Vector3(1.5f, 0f, 1f), GameObject.Find("[VRTK_SDKManager]").transform.position);
+        Assert.False(loader.loadingError);
         // The start-point picker opens a moment later.
         PlayerLoop.Advance(0.2f);
         Assert.True(GameObject.Find("UI/Canvas/SelectStartPoint").activeSelf);
@@ -393,18 +430,13 @@ public class BundleJobsTests : IDisposable
         PlayerLoop.Advance(0.6f);
         Assert.Equal("COMMON_Bois", facade.GetComponent<Renderer>().sharedMaterial.name);
 
-        // The object replacer reads its bundle from the developer's folder, relative to the current folder here.
-        string current = Directory.GetCurrentDirectory();
-        try
-        {
-            Directory.SetCurrentDirectory(root);
-            Bundle(Path.Combine(root, "C:/Users/devuser/Documents/Dev/Instant VR/Version en cours/Instant VR 0.1.1.2_dev/AssetBundles/StandaloneWindows"),
-                "objrb", null, Zip(("assets/objects/Chaise.prefab", "{\"name\": \"Chaise\", \"children\": [{\"name\": \"Pied\"}]}")));
-            var replacer = Scenes.Add<S_ZENRILIO_REPLACE_OBJECT_FROM_ASSETBUNDLE>(new GameObject("Replacer"));
-            Assert.True(PlayerLoop.StepUntil(() => replacer.loadedBundleContentsName.Length > 0, 2f));
-        }
-        finally { Directory.SetCurrentDirectory(current); }
-        var replacerDone = UnityEngine.Object.FindObjectOfType<S_ZENRILIO_REPLACE_OBJECT_FROM_ASSETBUNDLE>();
+        // The object replacer reads objrb from the same resources folder; without it, it finds no object to replace.
+        Scenes.Add<S_ZENRILIO_REPLACE_OBJECT_FROM_ASSETBUNDLE>(new GameObject("Replacer0"));
+        PlayerLoop.Advance(0.1f);
+        lock (log) Assert.DoesNotContain(log, m => m.Contains("NullReferenceException"));
+        Bundle(res, "objrb", null, Zip(("assets/objects/Chaise.prefab", "{\"name\": \"Chaise\", \"children\": [{\"name\": \"Pied\"}]}")));
+        var replacerDone = Scenes.Add<S_ZENRILIO_REPLACE_OBJECT_FROM_ASSETBUNDLE>(new GameObject("Replacer"));
+        Assert.True(PlayerLoop.StepUntil(() => replacerDone.loadedBundleContentsName.Length > 0, 2f));
         Assert.Equal(new[] { "chaise" }, replacerDone.loadedBundleContentsName);
         var model = new GameObject("Salon");
         var old = Part("CHAISE_12", model.transform);
