@@ -22,7 +22,7 @@ public class S_ZENRILIO_REPLACE_OBJECT_FROM_ASSETBUNDLE : MonoBehaviour
         // The bundle loads asynchronously. The search methods use loadedBundleContentsName and
         // throw until this coroutine has filled it.
         // objrb sits in the resources folder named by resourcespath.txt, beside rescommon and resrb.
-        StartCoroutine(loadBundle(System.IO.File.ReadAllText(Application.dataPath + "/StreamingAssets" + "/" + "resourcespath.txt") + "objrb"));
+        StartCoroutine(loadBundle(System.IO.File.ReadAllText(Application.dataPath + "/StreamingAssets" + "/" + "resourcespath.txt").TrimEnd('\r', '\n') + "objrb"));
 
         GameObject newGOreplacedObjectContainer = new GameObject();
         newGOreplacedObjectContainer.name = "replacedObjectContainer";
