@@ -96,13 +96,13 @@ public class ZENRILIO_Initialisation : MonoBehaviour
         }
         else
         {
-            initMode = File.ReadAllText(configFileDirectory);
+            initMode = File.ReadAllText(configFileDirectory).Trim();
             Debug.Log("initMode.txt exists with value: " + initMode);
         }
 
 
-        // Compared as exact text with no trimming, so a file holding "1" plus a newline or any
-        // other value starts no sequence.
+        // Compared after trimming, so a file holding "1" plus a newline starts the Vive Pro
+        // sequence; any other value starts no sequence.
         if (initMode == "1")
         StartCoroutine("viveProInitilization");
 

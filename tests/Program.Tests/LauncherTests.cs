@@ -55,15 +55,18 @@ public class LauncherTests
         }
     }
 
-    [Fact]
-    public void L1_unknown_mode_starts_no_sequence()
+    /// <summary>A mode saved by an editor with its line end starts its sequence; an unknown mode starts none.</summary>
+    [Theory]
+    [InlineData("2\n", true)]
+    [InlineData("3", false)]
+    public void L1_the_mode_file_starts_its_sequence_or_none(string mode, bool started)
     {
         string root = Path.Combine(Path.GetTempPath(), "viewer-tests", Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(root);
-        File.WriteAllText(Path.Combine(root, "initMode.txt"), "1\n");
+        File.WriteAllText(Path.Combine(root, "initMode.txt"), mode);
         PlayerLoop.Reset(root);
         Scenes.Start("launcher");
         PlayerLoop.Advance(0.5f);
-        Assert.Equal("", Engine.Find<ZENRILIO_Initialisation>("ZENRILIO_Initialisation").stepUIText.text);
+        Assert.Equal(started, Engine.Find<ZENRILIO_Initialisation>("ZENRILIO_Initialisation").stepUIText.text != "");
     }
 }
