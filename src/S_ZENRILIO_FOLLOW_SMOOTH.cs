@@ -16,7 +16,7 @@ public class S_ZENRILIO_FOLLOW_SMOOTH : MonoBehaviour {
 
        
 
-        float angle = Mathf.SmoothDamp(transform.eulerAngles.y, target.eulerAngles.y, ref yVelocity, smoothTime);
+        float angle = Mathf.SmoothDampAngle(transform.eulerAngles.y, target.eulerAngles.y, ref yVelocity, smoothTime);
         transform.eulerAngles = new Vector3(0, angle, 0);
     }
 }

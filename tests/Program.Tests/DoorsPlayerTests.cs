@@ -344,6 +344,16 @@ Transform { translation 0 1 1 children Anchor { description ""FENETRE-1V Salon""
     }
 
     [Fact]
+    public void V23_the_menu_turns_the_short_way_when_the_eye_turns_past_north()
+    {
+        Engine.Fresh("viewer");
+        PlayerLoop.Advance(0.1f);
+        GameObject.Find("[VRTK_SDKManager]/CameraRig/Camera (eye)").transform.localRotation = Quaternion.Euler(0f, -20f, 0f);
+        PlayerLoop.Advance(1f);
+        Assert.InRange(Mathf.DeltaAngle(0f, GameObject.Find("VRMenu").transform.eulerAngles.y), -20f, -1f);
+    }
+
+    [Fact]
     public void V25_the_headset_check_shows_no_device_its_buttons_load_the_scenes_and_the_initialisation_stops_where_this_machine_does()
     {
         Engine.Fresh("viewer");
