@@ -26,26 +26,26 @@ public class S_ZENRILIO_BackgroundControl : MonoBehaviour
         {
             currentSlide = 4;
             Image clone = Instantiate(bgImages[currentSlide],
-                new Vector3(-95, 0, 0), new Quaternion(0, 0, 0, 0));
+                new Vector3(-95, 0, 0), Quaternion.identity);
 
             clone.transform.SetParent(gameObject.transform);
-            StartCoroutine(WaitToDeletCurrentSlide());
+            StartCoroutine(WaitToDeletCurrentSlide(clone));
             currentSlide--;
         }
         else
         {
             Image clone = Instantiate(bgImages[currentSlide],
-                new Vector3(-95, 0, 0), new Quaternion(0, 0, 0, 0));
+                new Vector3(-95, 0, 0), Quaternion.identity);
             clone.transform.SetParent(gameObject.transform);
-            StartCoroutine(WaitToDeletCurrentSlide());
+            StartCoroutine(WaitToDeletCurrentSlide(clone));
             currentSlide--;
         }
     }
 
-    IEnumerator WaitToDeletCurrentSlide()
+    IEnumerator WaitToDeletCurrentSlide(Image slide)
     {
         yield return new WaitForSeconds(15.0f);
-        bgImages[currentSlide + 2].gameObject.SetActive(false);
+        Destroy(slide.gameObject);
         Debug.Log("Delet");
     }
 }

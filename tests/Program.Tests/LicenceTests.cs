@@ -227,6 +227,12 @@ public class LicenceTests : IDisposable
         Assert.Equal(style.solidWindow, Engine.Find<Image>("MenuWindow").color);
         Assert.Equal(style.background, show.GetComponent<Image>().color);
         Assert.Equal(7, GameObject.Find("BackgroundSlides").transform.childCount);
+
+        // Each background slide goes 15 s after it came, the next one over it, and the others stay shown.
+        PlayerLoop.Advance(40f, 0.25f);
+        var slides = GameObject.Find("BackgroundSlides").transform;
+        Assert.InRange(slides.childCount, 7, 8);
+        Assert.All(slides.Cast<Transform>(), s => Assert.True(s.gameObject.activeSelf, s.name));
     }
 
     [Theory]
