@@ -47,6 +47,9 @@ public class S_ZENRILIO_MENU_IMAGE_SLIDESHOW : MonoBehaviour
     {
         foreach (Transform childT in transform)
         {
+            // The texture and sprite made for each picture go with it, so a rebuild frees them.
+            Destroy(childT.GetComponent<Image>().sprite.texture);
+            Destroy(childT.GetComponent<Image>().sprite);
             Destroy(childT.gameObject);
         }
         // Capacity is fixed at 99 while building and trimmed at the end to the number of pictures
@@ -73,7 +76,7 @@ public class S_ZENRILIO_MENU_IMAGE_SLIDESHOW : MonoBehaviour
             byte[] imagebytes = System.IO.File.ReadAllBytes(objectFile);
                 Texture2D temporaryTexture = new Texture2D(1920, 1080,TextureFormat.ARGB32,false);
                 temporaryTexture.LoadImage(imagebytes);
-                Sprite tempSprite = Sprite.Create(temporaryTexture, new Rect(0, 0, 1920, 1080), new Vector2(0.5f, 0.5f), 1000.0f);
+                Sprite tempSprite = Sprite.Create(temporaryTexture, new Rect(0, 0, temporaryTexture.width, temporaryTexture.height), new Vector2(0.5f, 0.5f), 1000.0f);
 
                 GameObject go = new GameObject("MyGO", typeof(RectTransform));
                 go.AddComponent<Image>();
@@ -82,8 +85,8 @@ public class S_ZENRILIO_MENU_IMAGE_SLIDESHOW : MonoBehaviour
                 // alpha.
                 go.GetComponent<Image>().color = new Color(1.0f, 1.0f, 1.0f,0.0f);
                 go.GetComponent<RectTransform>().anchoredPosition = transform.position;
-                go.GetComponent<RectTransform>().anchorMin = new Vector2(1.0f, 0f);
-                go.GetComponent<RectTransform>().anchorMax = new Vector2(0f, 1.0f);
+                go.GetComponent<RectTransform>().anchorMin = new Vector2(0.5f, 0.5f);
+                go.GetComponent<RectTransform>().anchorMax = new Vector2(0.5f, 0.5f);
                 go.GetComponent<RectTransform>().pivot = new Vector2(0.5f, 0.5f);
                 // Each picture is sized to the parent's rect.
                 go.GetComponent<RectTransform>().sizeDelta = transform.GetComponent<RectTransform>().rect.size;
@@ -241,9 +244,15 @@ public class S_ZENRILIO_MENU_IMAGE_SLIDESHOW : MonoBehaviour
         var request = (HttpWebRequest)WebRequest.Create(url);
         // A HEAD request checks that the picture exists without fetching its body.
         request.Method = "HEAD";
+        // The answer is awaited frame by frame, so a slow server does not freeze the menu.
+        IAsyncResult pending = request.BeginGetResponse(null, null);
+        while (!pending.IsCompleted)
+        {
+            yield return null;
+        }
         try
         {
-            response = (HttpWebResponse)request.GetResponse();
+            response = (HttpWebResponse)request.EndGetResponse(pending);
         }
         catch (WebException)
         {

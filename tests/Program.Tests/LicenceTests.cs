@@ -48,8 +48,8 @@ public class LicenceTests : IDisposable
         return address;
     }
 
-    /// <summary>A listener that answers every request with 200 and the same text.</summary>
-    string Answer(string text)
+    /// <summary>A listener that answers every request with 200 and the same text, a HEAD request after headDelay ms.</summary>
+    string Answer(string text, int headDelay = 0)
     {
         tiny = new TcpListener(IPAddress.Loopback, 0);
         tiny.Start();
@@ -63,7 +63,9 @@ public class LicenceTests : IDisposable
                 {
                     var stream = client.GetStream();
                     var reader = new StreamReader(stream, Encoding.ASCII);
+                    bool head = reader.ReadLine().StartsWith("HEAD");
                     while (!string.IsNullOrEmpty(reader.ReadLine())) { }
+                    if (head) await Task.Delay(headDelay);
                     byte[] body = Encoding.UTF8.GetBytes(text);
                     stream.Write(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n"));
                     stream.Write(body);
@@ -211,11 +213,15 @@ public class LicenceTests : IDisposable
         Assert.Equal(2, show.imageArray.Length);
         Assert.Equal(new[] { 1f, 0f }, show.imageArray.Select(t => t.GetComponent<Image>().color.a));
         Assert.False(show.GetComponent<Image>().enabled);
+        // A picture smaller than the screen gives a sprite of its own size; its texture goes when the pictures are rebuilt.
+        var first = show.imageArray[0].GetComponent<Image>().sprite;
+        Assert.Equal(new Vector2(64, 36), first.rect.size);
 
         Wait(() => File.Exists(Path.Combine(local, "showroom.jpg")) && !File.Exists(Path.Combine(local, "old.jpg")));
         PlayerLoop.Step(0.02f);
         Assert.Equal(new[] { "kitchen.jpg", "showroom.jpg" }, Directory.GetFiles(local).Select(Path.GetFileName).OrderBy(n => n));
         Assert.Equal(2, show.transform.childCount);
+        Assert.True(first.texture == null);
         var blues = show.imageArray.Select(t => t.GetComponent<Image>().sprite.texture.GetPixel(10, 10).b).OrderBy(b => b).ToArray();
         Assert.True(blues[0] < 0.2f && blues[1] > 0.8f);
 
@@ -233,6 +239,24 @@ public class LicenceTests : IDisposable
         var slides = GameObject.Find("BackgroundSlides").transform;
         Assert.InRange(slides.childCount, 7, 8);
         Assert.All(slides.Cast<Transform>(), s => Assert.True(s.gameObject.activeSelf, s.name));
+    }
+
+    [Fact]
+    public void V28_the_menu_runs_on_while_the_server_is_slow_to_confirm_a_picture()
+    {
+        string picture = Path.Combine(root, "Persistent", "backgroundImages", "slow.jpg");
+        StartViewer(Answer("slow.jpg", 3000));
+        double longest = 0;
+        var clock = Stopwatch.StartNew();
+        while (!File.Exists(picture) && clock.Elapsed.TotalSeconds < 30)
+        {
+            var frame = Stopwatch.StartNew();
+            PlayerLoop.Step(0.02f);
+            longest = Math.Max(longest, frame.Elapsed.TotalSeconds);
+            Thread.Sleep(2);
+        }
+        Assert.True(File.Exists(picture));
+        Assert.True(longest < 1.5, "a frame took " + longest + " s");
     }
 
     [Theory]
