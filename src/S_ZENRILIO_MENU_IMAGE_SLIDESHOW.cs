@@ -164,6 +164,8 @@ public class S_ZENRILIO_MENU_IMAGE_SLIDESHOW : MonoBehaviour
         {
             //If there is, show the error on console
             Debug.Log("Load request error: " + www.error);
+            // Without the server's list nothing is compared, so the local pictures stay.
+            yield break;
         }
         else
         {
@@ -183,8 +185,7 @@ public class S_ZENRILIO_MENU_IMAGE_SLIDESHOW : MonoBehaviour
             }
         }
 
-        // The comparison runs even when the request failed, using whatever server list is already
-        // held.
+        // The comparison runs only once the server has answered.
         StartCoroutine(compareLocalAndServerCustomBackgroundImages());
     }
 

@@ -242,6 +242,16 @@ public class LicenceTests : IDisposable
     }
 
     [Fact]
+    public void V28_an_unreachable_server_leaves_the_local_pictures()
+    {
+        string picture = Path.Combine(root, "Persistent", "backgroundImages", "kitchen.jpg");
+        Picture(picture, Color.green);
+        StartViewer(Unreachable());
+        Wait(() => Time.time > 5f);
+        Assert.True(File.Exists(picture));
+    }
+
+    [Fact]
     public void V28_the_menu_runs_on_while_the_server_is_slow_to_confirm_a_picture()
     {
         string picture = Path.Combine(root, "Persistent", "backgroundImages", "slow.jpg");
