@@ -25,6 +25,9 @@ public class S_ZENRILIO_READ_MTL_VALUES : MonoBehaviour
     public string MtlPath = "";
     public float MtlNs = 0.0f;
     public List<OptimizedMaterialsFromDataInFile> optimizedMaterialsFromDataInFile = new List<OptimizedMaterialsFromDataInFile>();
+    // Transparent materials already halved, so a material shared by several renderers or met again
+    // by a later import is halved once.
+    List<Material> halvedMaterials = new List<Material>();
 
     void Start()
     {
@@ -68,7 +71,7 @@ public class S_ZENRILIO_READ_MTL_VALUES : MonoBehaviour
 
         if (File.Exists(mtlfile))
         {
-            StreamReader mtlstreamReader = new StreamReader(mtlfile);
+            using StreamReader mtlstreamReader = new StreamReader(mtlfile);
 
             string mtlcurrentLine;
             bool firststart = false;
@@ -87,14 +90,14 @@ public class S_ZENRILIO_READ_MTL_VALUES : MonoBehaviour
                     {
                         MtlMap_Bump = mtlcurrentLine.Substring(mtlcurrentLine.IndexOf(' ') + 1); ; //Removing map_bump part of the line
                     }
-                    // The checks are substring tests, so a "newmtl" name containing "Ka" or "Ns"
-                    // also sets those values.
+                    // The K checks are substring tests, so a "newmtl" name containing "Ka" also
+                    // sets that value. Ns is read only from a line that starts with the Ns keyword.
                     if (mtlcurrentLine.Contains("Ka")) MtlKa = mtlcurrentLine;
                     if (mtlcurrentLine.Contains("Kd")) MtlKd = mtlcurrentLine;
                     if (mtlcurrentLine.Contains("Ks")) MtlKs = mtlcurrentLine;
                     // The integer part of Ns is kept. "Ns 250.000" becomes 250f. float.Parse
                     // throws on text that is not a number, so no coroutine starts.
-                    if (mtlcurrentLine.Contains("Ns"))
+                    if (mtlcurrentLine.TrimStart().StartsWith("Ns "))
                     {
                         string extractNsValue = mtlcurrentLine.Replace(@"Ns ", "");
                         int LastIndexDot = extractNsValue.LastIndexOf(@".");
@@ -176,9 +179,9 @@ public class S_ZENRILIO_READ_MTL_VALUES : MonoBehaviour
                                 go.GetComponent<Renderer>().sharedMaterial.renderQueue = -1;
                             }
 
-                            // Alpha is halved, so 0.8 becomes 0.4. Running the pass again on the
-                            // same shared material halves it again.
-                            if (go.GetComponent<Renderer>().sharedMaterial.color.a < 0.94)
+                            // Alpha is halved, so 0.8 becomes 0.4. A shared material met again, in
+                            // this pass or a later one, keeps its halved alpha.
+                            if (go.GetComponent<Renderer>().sharedMaterial.color.a < 0.94 && !halvedMaterials.Contains(go.GetComponent<Renderer>().sharedMaterial))
                             {
                                 //Set transparent material
                                 go.GetComponent<Renderer>().sharedMaterial.shader = UnityEngine.Shader.Find("Standard");
@@ -194,6 +197,7 @@ public class S_ZENRILIO_READ_MTL_VALUES : MonoBehaviour
                                 Color newObjectColor = go.GetComponent<Renderer>().sharedMaterial.color;
                                 newObjectColor.a = go.GetComponent<Renderer>().sharedMaterial.color.a * alpha;
                                 go.GetComponent<Renderer>().sharedMaterial.color = newObjectColor;
+                                halvedMaterials.Add(go.GetComponent<Renderer>().sharedMaterial);
                             }
 
                             for (int i = 0; i < optimizedMaterialsFromDataInFile.Count; i++)

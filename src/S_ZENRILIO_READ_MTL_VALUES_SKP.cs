@@ -24,6 +24,9 @@ public class S_ZENRILIO_READ_MTL_VALUES_SKP : MonoBehaviour
     public string MtlPath = "";
     public float MtlNs = 0.0f;
     public List<OptimizedMaterialsFromDataInFile> optimizedMaterialsFromDataInFile = new List<OptimizedMaterialsFromDataInFile>();
+    // Transparent materials already halved, so a material shared by several renderers or met again
+    // by a later import is halved once.
+    List<Material> halvedMaterials = new List<Material>();
 
     void Start()
     {
@@ -70,7 +73,7 @@ public class S_ZENRILIO_READ_MTL_VALUES_SKP : MonoBehaviour
 
         if (File.Exists(mtlfile))
         {
-            StreamReader mtlstreamReader = new StreamReader(mtlfile);
+            using StreamReader mtlstreamReader = new StreamReader(mtlfile);
 
             string mtlcurrentLine;
             bool firststart = false;
@@ -89,16 +92,16 @@ public class S_ZENRILIO_READ_MTL_VALUES_SKP : MonoBehaviour
                     {
                         MtlMap_Bump = mtlcurrentLine.Substring(mtlcurrentLine.IndexOf(' ') + 1); ; //Removing map_bump part of the line
                     }
-                    // The checks are plain substring tests, so a line can match more than one of
-                    // them. A "newmtl" name containing "Ns" or "Kd" also sets those values before
-                    // the new record starts.
+                    // The K checks are plain substring tests, so a line can match more than one of
+                    // them. A "newmtl" name containing "Kd" also sets that value before the new
+                    // record starts. Ns is read only from a line that starts with the Ns keyword.
                     if (mtlcurrentLine.Contains("Ka")) MtlKa = mtlcurrentLine;
                     if (mtlcurrentLine.Contains("Kd")) MtlKd = mtlcurrentLine;
                     if (mtlcurrentLine.Contains("Ks")) MtlKs = mtlcurrentLine;
                     // The integer part of Ns is kept. "Ns 250.000" becomes "250" and then 250f.
                     // float.Parse throws on text that is not a number, which ends the read with no
                     // coroutine started.
-                    if (mtlcurrentLine.Contains("Ns"))
+                    if (mtlcurrentLine.TrimStart().StartsWith("Ns "))
                     {
                         string extractNsValue = mtlcurrentLine.Replace(@"Ns " , "");
                         int LastIndexDot = extractNsValue.LastIndexOf(@".");
@@ -187,10 +190,10 @@ public class S_ZENRILIO_READ_MTL_VALUES_SKP : MonoBehaviour
                                 go.GetComponent<Renderer>().sharedMaterial.renderQueue = -1;
                             }
 
-                            // Premultiplied transparent mode. Alpha is halved each time this runs,
-                            // so 0.8 becomes 0.4. A second pass on the same shared material halves
-                            // it again.
-                            if (go.GetComponent<Renderer>().sharedMaterial.color.a < 0.94)
+                            // Premultiplied transparent mode. Alpha is halved once per material,
+                            // so 0.8 becomes 0.4. A shared material met again, in this pass or a
+                            // later one, keeps its halved alpha.
+                            if (go.GetComponent<Renderer>().sharedMaterial.color.a < 0.94 && !halvedMaterials.Contains(go.GetComponent<Renderer>().sharedMaterial))
                             {
                                 //Set transparent material
                                 go.GetComponent<Renderer>().sharedMaterial.shader = UnityEngine.Shader.Find("Standard");
@@ -206,6 +209,7 @@ public class S_ZENRILIO_READ_MTL_VALUES_SKP : MonoBehaviour
                                 Color newObjectColor = go.GetComponent<Renderer>().sharedMaterial.color;
                                 newObjectColor.a = go.GetComponent<Renderer>().sharedMaterial.color.a * alpha;
                                 go.GetComponent<Renderer>().sharedMaterial.color = newObjectColor;
+                                halvedMaterials.Add(go.GetComponent<Renderer>().sharedMaterial);
                             }
 
                             for (int i = 0; i < optimizedMaterialsFromDataInFile.Count; i++)
