@@ -65,8 +65,8 @@ public class S_ZENRILIO_UPDATE_USER_TEXTURES_FROM_HDD : MonoBehaviour
                   
 
                     // The USER tag may sit after a 2, 3 or 4 character prefix; the first offset
-                    // that starts with USER wins, else finalName stays empty. Names shorter than 4
-                    // characters make Substring throw.
+                    // that starts with USER wins, else the name is taken from its first USER. Names
+                    // shorter than 4 characters make Substring throw.
                     string USERTest1 = materialReference.Substring(2);
                     string USERTest2 = materialReference.Substring(3);
                     string USERTest3 = materialReference.Substring(4);
@@ -81,6 +81,8 @@ public class S_ZENRILIO_UPDATE_USER_TEXTURES_FROM_HDD : MonoBehaviour
                         {
                             if (USERTest3.StartsWith("USER"))
                                 finalName = USERTest3;
+                            else
+                                finalName = materialReference.Substring(materialReference.IndexOf("USER"));
                         }
                     }
 

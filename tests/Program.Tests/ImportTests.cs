@@ -121,14 +121,17 @@ public class ImportTests
     }
 
     const string Obj = "mtllib Cuisine.mtl\nv 0 0 0\nv 400 0 0\nv 400 0 300\nv 0 0 300\nv 0 250 0\nv 100 250 0\n"
-        + "g Sol\nusemtl m1USERBois\nf 1 4 3 2\ng Miroir\nusemtl MIRROR_Verre\nf 1 2 6 5\n";
-    const string Mtl = "newmtl m1USERBois\nKd 0.6 0.4 0.2\nNs 250.000\nnewmtl MIRROR_Verre\nKd 0.9 0.9 0.9\nd 0.8\n";
+        + "g Sol\nusemtl m1USERBois\nf 1 4 3 2\ng Miroir\nusemtl MIRROR_Verre\nf 1 2 6 5\ng Plan\nusemtl USERMarbre\nf 1 2 6\n";
+    const string Mtl = "newmtl m1USERBois\nKd 0.6 0.4 0.2\nNs 250.000\nmap_Ns Bois_gloss.png\nnewmtl MIRROR_Verre\nKd 0.9 0.9 0.9\nd 0.8\n"
+        + "newmtl USERMarbre\nKd 1 1 1\n";
 
     [Fact]
     public void A_Priteza_obj_is_imported_with_its_mtl_values_and_user_textures()
     {
         string dir = Models(("Cuisine.obj", Obj), ("Cuisine.mtl", Mtl), ("Fusion.obj", Obj.Replace("Cuisine", "Fusion")), ("Fusion.mtl", Mtl));
         File.WriteAllBytes(Path.Combine(dir, "Cuisine_USERBois_254_508.jpg"), new Texture2D(4, 2).EncodeToJPG());
+        File.WriteAllBytes(Path.Combine(dir, "Cuisine_USERMarbre_127_254.jpg"), new Texture2D(4, 2).EncodeToJPG());
+        File.WriteAllBytes(Path.Combine(dir, "Cuisine.jpg"), new Texture2D(4, 2).EncodeToJPG());
         Open("loadFromPritezaPremium", Path.Combine(dir, "Cuisine.obj"));
         var model = Imported();
 
@@ -136,25 +139,35 @@ public class ImportTests
         var wood = Mat(model, "Sol");
         Assert.Equal(0.25f, wood.GetFloat("_Glossiness"));
         Assert.Equal(new Color(0.6f, 0.4f, 0.2f), wood.color);
-        // The mirror is also transparent: its alpha is halved for each renderer sharing it (the model and its inverted copy).
+        // The mirror is also transparent: its alpha is halved once, though the model and its inverted copy share it.
         var mirror = Mat(model, "Miroir");
         Assert.Equal(1f, mirror.GetFloat("_Metallic"));
         Assert.Equal(3f, mirror.GetFloat("_Mode"));
-        Assert.Equal(0.2f, mirror.color.a, 3);
+        Assert.Equal(0.4f, mirror.color.a, 3);
         Assert.NotNull(model.importedModelOptimized.transform.Find("Miroir/Mirror reflection probe").GetComponent<ReflectionProbe>());
         Assert.Equal(2f, GameObject.Find("[VRTK_SDKManager]").transform.position.x, 3);
+
+        Open("loadFrom2020FusionOBJ", Path.Combine(dir, "Fusion.obj"));
+        Assert.True(PlayerLoop.StepUntil(() => GameObject.Find("Fusion/Fusion_Optimized/Miroir")?.GetComponent<Renderer>().sharedMaterial.color.a < 1f, 20f));
+        // The second import's pass leaves the first model's mirror as it was.
+        Assert.Equal(0.4f, mirror.color.a, 3);
 
         // The textures of USER materials come from the folder of the file that the Fusion sample loader opened.
         TriLib.Samples.S_ZENRILIO_IMPORT_FROM_2020_FUSION.loadedFilePath = Path.Combine(dir, "Cuisine.obj");
         TriLib.Samples.S_ZENRILIO_IMPORT_FROM_2020_FUSION.loadedFileName = "Cuisine.obj";
+        // A name beginning with USER takes only its own jpg, not every picture of the folder.
+        string error = null;
+        Application.LogCallback onLog = (message, stack, type) => { if (type == LogType.Exception) error = message; };
+        Application.logMessageReceived += onLog;
         S_ZENRILIO_UPDATE_USER_TEXTURES_FROM_HDD.goUpdate();
         PlayerLoop.Advance(0.2f);
+        Application.logMessageReceived -= onLog;
+        Assert.Null(error);
         var floor = model.importedModelOptimized.transform.Find("Sol").GetComponent<Renderer>().material;
         Assert.Equal(1024, floor.mainTexture.height);
         Assert.Equal(new Vector2(0.1f, 0.05f), floor.mainTextureScale);
         Assert.Equal(Color.white, floor.color);
-        Open("loadFrom2020FusionOBJ", Path.Combine(dir, "Fusion.obj"));
-        Assert.True(PlayerLoop.StepUntil(() => GameObject.Find("Fusion/Fusion_Optimized/Miroir")?.GetComponent<Renderer>().sharedMaterial.color.a < 1f, 20f));
+        Assert.Equal(new Vector2(0.2f, 0.1f), model.importedModelOptimized.transform.Find("Plan").GetComponent<Renderer>().material.mainTextureScale);
     }
 
     const string Wrl = "#VRML V2.0 utf8\nShape { appearance Appearance { material DEF Matr1 Material {\nshininess 0.4\ntransparency 0.0\n} } }\n"
@@ -247,6 +260,8 @@ public class ImportTests
         Open(handler, Path.Combine(dir, "Maison.obj"));
         var model = Imported();
         Assert.Equal(scale, model.importedModelOptimized.transform.localScale.x);
+        Assert.Equal(0.25f, Mat(model, "Sol").GetFloat("_Glossiness"));
+        Assert.Equal(0.4f, Mat(model, "Miroir").color.a, 3);
         Assert.Equal(400f * scale, GameObject.Find("virtualFloor").transform.localScale.x - 4f, 3);
     }
 
