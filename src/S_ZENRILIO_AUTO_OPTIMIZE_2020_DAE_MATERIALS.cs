@@ -44,12 +44,14 @@ public class S_ZENRILIO_AUTO_OPTIMIZE_2020_DAE_MATERIALS : MonoBehaviour
                  go.GetComponent<Renderer>().sharedMaterial.color =
                      tempColor;
 
-                 Debug.Log("Changing material transparency (less transparent) - Name : " +
-                           go.GetComponent<Renderer>().sharedMaterial.name +
-                           " - Triangles : " +
-                           go.GetComponent<MeshFilter>().mesh.triangles.Length +
-                           " - " + go.GetComponent<Renderer>().sharedMaterial
-                               .color.a.ToString("F2"));
+                 // A skinned mesh renderer has no mesh filter to count triangles from.
+                 if (go.GetComponent<MeshFilter>() != null)
+                     Debug.Log("Changing material transparency (less transparent) - Name : " +
+                               go.GetComponent<Renderer>().sharedMaterial.name +
+                               " - Triangles : " +
+                               go.GetComponent<MeshFilter>().mesh.triangles.Length +
+                               " - " + go.GetComponent<Renderer>().sharedMaterial
+                                   .color.a.ToString("F2"));
              }
          }
         
