@@ -28,7 +28,8 @@ public class S_ZENRILIO_TEST_CHECK_MATERIAL_CORRESPONDANCE : MonoBehaviour
             {
                 Material mat = Resources.Load(item, typeof(Material)) as Material;
 
-                if (mat != null)
+                // Without a Texture2D as main texture there is nothing to compare.
+                if (mat != null && go.GetComponent<Renderer>().sharedMaterial.mainTexture as Texture2D != null)
                 {
 
 
