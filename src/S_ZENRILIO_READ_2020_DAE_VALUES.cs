@@ -182,8 +182,8 @@ public class S_ZENRILIO_READ_2020_DAE_VALUES : MonoBehaviour
         string subString = "";
         subString = source.Replace("<float sid=\"shininess\">", "").Replace("</float>", "");
         subString = subString.Replace(" ", "");
-        // The dot becomes a comma, so the parse depends on a culture that uses a comma for
-        // decimals.
+        // The dot becomes a comma, which the parses below read as the decimal separator on any
+        // culture.
         subString = subString.Replace(".", ",");
 
         float floatValue = 0;
