@@ -77,11 +77,12 @@ public class S_ZENRILIO_READ_MATERIAL_VALUES_FROM_WINNER_VRML_FILE : MonoBehavio
                 if (matrFound)
                 {
                     Debug.Log("shininess" + line);
-                    // Takes the text from one character before the first dot, so "shininess 0.25"
-                    // gives "0.25"; float.Parse throws if the rest is not a number.
-                    line = line.Substring(line.IndexOf(".") - 1);
+                    // Takes the text after the keyword, so "shininess 0.25" gives " 0.25" and
+                    // "shininess 0" gives " 0"; float.Parse reads it with VRML's decimal dot and
+                    // throws if the rest is not a number.
+                    line = line.Substring(line.IndexOf("shininess") + "shininess".Length);
 
-                    float shininess = float.Parse(line);
+                    float shininess = float.Parse(line, System.Globalization.CultureInfo.InvariantCulture);
 
                     optimizedMaterialsFromDataInFile[optimizedMaterialsFromDataInFile.Count - 1].Shininess = shininess;
 
@@ -95,9 +96,9 @@ public class S_ZENRILIO_READ_MATERIAL_VALUES_FROM_WINNER_VRML_FILE : MonoBehavio
                 if(shininessFound)
                 {
                     Debug.Log("transparency" + line);
-                    line = line.Substring(line.IndexOf(".") - 1);
+                    line = line.Substring(line.IndexOf("transparency") + "transparency".Length);
 
-                    float transparency = float.Parse(line);
+                    float transparency = float.Parse(line, System.Globalization.CultureInfo.InvariantCulture);
                     optimizedMaterialsFromDataInFile[optimizedMaterialsFromDataInFile.Count - 1].Transparency = transparency;
 
                     shininessFound = false;

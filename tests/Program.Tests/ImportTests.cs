@@ -157,7 +157,7 @@ public class ImportTests
         Assert.True(PlayerLoop.StepUntil(() => GameObject.Find("Fusion/Fusion_Optimized/Miroir")?.GetComponent<Renderer>().sharedMaterial.color.a < 1f, 20f));
     }
 
-    const string Wrl = "#VRML V2.0 utf8\nShape { appearance Appearance { material DEF Matr1 Material {\nshininess 0.4\ntransparency 0.0\n} } }\n"
+    const string Wrl = "#VRML V2.0 utf8\nShape { appearance Appearance { material DEF Matr1 Material {\nshininess 1\ntransparency 0\n} } }\n"
         + "Shape { appearance Appearance { material DEF Matr2 Material {\nshininess 0.3\ntransparency 0.5\n} } }\n";
 
     [Fact]
@@ -165,14 +165,25 @@ public class ImportTests
     {
         string dir = Models(("Projet.wrl", Wrl), ("Projet_convertionscript.ms", "quitMAX #noPrompt\n"),
             ("Projet.dae", Dae.Replace("Oak", "Matr1").Replace("Glass", "Matr2")));
-        Open("loadFromWinnerDesignDAE", Path.Combine(dir, "Projet.wrl"));
-        var model = Imported();
+        // Whole numbers in the .wrl are read, with its decimal dot whatever the machine's culture.
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("fr-FR");
+        S_ZENRILIO_IVR_IMPORT_3D_MODEL model;
+        try
+        {
+            Open("loadFromWinnerDesignDAE", Path.Combine(dir, "Projet.wrl"));
+            model = Imported();
+        }
+        finally
+        {
+            System.Globalization.CultureInfo.CurrentCulture = culture;
+        }
 
         Assert.Equal(Path.Combine(dir, "Projet.dae"), model.imported3DMFilePath);
         Assert.Equal("Projet_Optimized", model.importedModelOptimized.name);
         var opaque = Mat(model, "Sol");
         Assert.Equal(0f, opaque.GetFloat("_Mode"));
-        Assert.Equal(0.26f, opaque.GetFloat("_Glossiness"), 4);
+        Assert.Equal(0.65f, opaque.GetFloat("_Glossiness"), 4);
         var glass = Mat(model, "Vitre");
         Assert.Equal("Legacy Shaders/Transparent/Specular", glass.shader.name);
         Assert.Equal(0.3f, glass.GetFloat("_Shininess"), 4);
