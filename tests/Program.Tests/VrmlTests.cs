@@ -232,11 +232,18 @@ Transform { children [
         var root = Import(@"#VRML V2.0 utf8
 Transform { translation 1 0 2 rotation 0 1 0 1.5707963
   children Transform { translation 0 3 1
-    children Shape { geometry IndexedFaceSet { coord Coordinate { point [ 0 0 0, 1 0 0, 0 1 0 ] } coordIndex [ 0 1 2 -1 ] } } } }");
-        var shape = root.GetComponentsInChildren<MeshFilter>()[0].transform;
+    children Shape { geometry IndexedFaceSet { coord Coordinate { point [ 0 0 0, 1 0 0, 0 1 0 ] } coordIndex [ 0 1 2 -1 ] } } } }
+Transform { rotation 1 1 0 3.1415927
+  children Transform { translation 1 0 0
+    children Shape { geometry IndexedFaceSet { coord Coordinate { point [ 0 0 0, 1 0 0, 0 1 0, 0 0 1 ] } coordIndex [ 0 1 2 -1 0 2 3 ] } } } }");
+        var shapes = root.GetComponentsInChildren<MeshFilter>();
+        var shape = shapes[0].transform;
         Assert.Equal("Transforms", shape.parent.parent.parent.name);
         // Inner (0, 3, -1) turned by Euler (0, -90, 0) is (1, 3, 0); plus the outer (1, 0, -2).
         Near(new Vector3(2, 3, -2), shape.position);
+        // A half turn about the diagonal axis (1, 1, 0) takes (1, 0, 0) to (0, 1, 0); the last face needs no closing -1.
+        Near(new Vector3(0, 1, 0), shapes[1].transform.position);
+        Assert.Equal(6, shapes[1].sharedMesh.triangles.Length);
     }
 
     [Fact]

@@ -7,6 +7,7 @@ using Graph3D.Vrml.Nodes.Grouping;
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Helpers;
 using AppearanceNode = Graph3D.Vrml.Nodes.Appearance.AppearanceNode;
@@ -77,11 +78,11 @@ namespace VRMLImporter.Core
             Vector3 translation = node.Translation.GetVector3WithZReverse();
             go.transform.localPosition = translation;
             go.transform.localScale = node.Scale.GetVector3();
-            // The axis with Z flipped and then negated, times the angle in degrees, is used as
-            // Euler angles. Axis (0,1,0) with angle π/2 gives Euler (0,-90,0).
+            // The axis with Z flipped and then negated is turned about by the angle in degrees.
+            // Axis (0,1,0) with angle π/2 gives Euler (0,-90,0).
             Vector3 rotationXYZ = -node.Rotation.GetVector3WithZReverse();
             float angle = (180 * node.Rotation.Angle) / (Mathf.PI);
-            go.transform.localRotation = Quaternion.Euler(rotationXYZ * angle);
+            go.transform.localRotation = Quaternion.AngleAxis(angle, rotationXYZ);
 
             GenerateBaseNode(node.Children.Values, go);
         }
@@ -298,8 +299,8 @@ namespace VRMLImporter.Core
 
         /// <summary>
         /// Each face is fan-triangulated with its own copied vertices, and -1 ends a face. Quad 0 1
-        /// 2 3 starting at point k gives (k,k+1,k+2) and (k,k+2,k+3). Points after the last -1 are
-        /// dropped.
+        /// 2 3 starting at point k gives (k,k+1,k+2) and (k,k+2,k+3). The last face may go without
+        /// its -1, as VRML allows.
         /// </summary>
         private void GenerateFaceSet(IndexedFaceSetNode node, GameObject go, Material material)
         {
@@ -310,7 +311,12 @@ namespace VRMLImporter.Core
             List<int> triangles = new List<int>();
             List<Vector3> vertices = (node.Coord.Node as CoordinateNode).GetVerticesFromNode();
             List<int> points = new List<int>();
-            foreach (SFInt32 item in node.CoordIndex.Values)
+            List<int> coordIndex = node.CoordIndex.Values.Select(index => (int)index).ToList();
+            if (coordIndex.Count > 0 && coordIndex[coordIndex.Count - 1] != -1)
+            {
+                coordIndex.Add(-1);
+            }
+            foreach (int item in coordIndex)
             {
                 if ((int)item == -1)
                 {
