@@ -199,8 +199,10 @@ Transform { children [
     [Fact]
     public void Transform_with_shapes_material_and_light_gives_a_tree_that_shares_DEF_USE_nodes()
     {
-        var root = Import(Kitchen);
+        var root = Import(Kitchen + "\nSpotLight { cutOffAngle 0.5 }");
         Assert.NotNull(root);
+        // VRML's cut-off is half the cone, Unity's spot angle the whole of it.
+        Assert.Equal(2f * 0.5f * Mathf.Rad2Deg, root.transform.Find("Lights/SpotLight").GetComponent<Light>().spotAngle, 3);
         var light = root.transform.Find("Lights/PointLight").GetComponent<Light>();
         Assert.Equal(LightType.Point, light.type);
         Assert.Equal(new Color(1f, 0.5f, 0f), light.color);

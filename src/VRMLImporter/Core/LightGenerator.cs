@@ -92,9 +92,9 @@ namespace VRMLImporter.Core
                 switch (key)
                 {
                     case "cutOffAngle":
-                        // VRML gives the angle in radians and Light.spotAngle takes degrees, so
-                        // 0.785 becomes about 45.
-                        float angle = 180f / (float)Math.PI * (field as Graph3D.Vrml.Fields.SFFloat).Value;
+                        // VRML gives the half-angle of the cone in radians and Light.spotAngle takes
+                        // the whole cone in degrees, so 0.785 becomes about 90.
+                        float angle = 2f * 180f / (float)Math.PI * (field as Graph3D.Vrml.Fields.SFFloat).Value;
                         light.spotAngle = angle;
                         continue;
                     case "color":
