@@ -71,7 +71,8 @@ DEF Cabinet Transform {
 DEF Vitrage Transform { children [ Shape { appearance Appearance { material Material { diffuseColor 0.8 0.9 1 }
   texture ImageTexture { url ""vitre.png"" } } geometry IndexedFaceSet { coord USE Pts coordIndex [ 0 1 2 -1 ] } } ] }");
         File.WriteAllBytes(Path.Combine(Application.Root, "Projets", "vitre.png"), new Texture2D(2, 2).EncodeToPNG());
-        importer.openVrml();
+        // The file is read while another program holds it open for reading.
+        using (File.OpenRead(Path.Combine(Application.Root, "Projets", "Cuisine.wrl"))) importer.openVrml();
         Assert.True(importer.isLoading);
         Assert.False(importer.menuUI.activeSelf);
         PlayerLoop.Advance(0.5f);

@@ -21,7 +21,7 @@ namespace VRMLImporter.Core
         private async Task<VrmlScene> LoadScene(string name)
         {
             Vrml97Tokenizer tokenizer;
-            using (FileStream stream = File.Open(name, FileMode.Open))
+            using (FileStream stream = File.Open(name, FileMode.Open, FileAccess.Read, FileShare.Read))
             {
                 tokenizer = new Vrml97Tokenizer(stream);
                 // Create and use the parser
