@@ -195,6 +195,11 @@ Transform { children [
         Assert.Equal(" Transform ", GameObject.Find("Canvas/VrmlFileList/Results/Content").GetComponentInChildren<ResultField>().GetComponentInChildren<Text>().text);
         GameObject.Find("Canvas/VrmlFileList/Up").GetComponent<Button>().OnPointerClick(null);
         Assert.Equal(samples + Path.DirectorySeparatorChar, OpenFile.importPath);
+        // A folder typed in the path field that does not exist: the list opened again shows the sample folder.
+        GameObject.Find("Canvas/VrmlFileList/Path").GetComponent<InputField>().text = Path.Combine(samples, "Absent");
+        GameObject.Find("Canvas/VrmlFileList").SetActive(false);
+        GameObject.Find("Canvas/VrmlFilesButton").GetComponent<Button>().OnPointerClick(null);
+        Assert.Equal(samples + Path.DirectorySeparatorChar, OpenFile.importPath);
     }
 
     [Fact]

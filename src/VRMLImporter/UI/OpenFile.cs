@@ -62,9 +62,11 @@ namespace VRMLImporter.UI
                 directory = new DirectoryInfo(_pathField.text);
             }
 
+            // A path that does not exist (typed in the field) falls back to the desktop default.
             if (!directory.Exists)
             {
                 Directory.CreateDirectory(Path.Combine(directorySample,global::Helpers.Config.ImportDirectory));
+                directory = new DirectoryInfo(Path.Combine(directorySample,global::Helpers.Config.ImportDirectory));
             }
 
             _pathField.text = directory.FullName;
