@@ -98,9 +98,10 @@ public class S_ZENRILIO_VRML_IMPORTER : MonoBehaviour
     private void checkIfProjectIsLoaded()
     {
         // Polled every second after a two-second delay; it proceeds only once the parser has
-        // stopped and an open call has set projectLoaded, then cancels its own repeat so the setup
-        // below runs once per import.
-        if (this.Manager.Parsing == false && projectLoaded == true)
+        // stopped and an open call has set projectLoaded, while still loading (a broken file ends the
+        // loading and keeps its error shown), then cancels its own repeat so the setup below runs
+        // once per import.
+        if (this.Manager.Parsing == false && projectLoaded == true && isLoading)
         {
             isLoading = false;
             loadingGo.SetActive(false);

@@ -288,5 +288,8 @@ Anchor { description ""Porte #1"" # the anchor is named by its description
         Assert.False(importer.isLoading);
         Assert.StartsWith("Erreur lors du chargement du fichier.", importer.loadingTimeTxt.text);
         Assert.Null(GameObject.Find("Root"));
+        // The poll that ends a loading leaves the error shown.
+        PlayerLoop.Advance(3f);
+        Assert.True(importer.loadingGo.activeSelf);
     }
 }
