@@ -71,7 +71,8 @@ DEF Cabinet Transform {
 DEF Vitrage Transform { children [ Shape { appearance Appearance { material Material { diffuseColor 0.8 0.9 1 }
   texture ImageTexture { url ""vitre.png"" } } geometry IndexedFaceSet { coord USE Pts coordIndex [ 0 1 2 -1 ] } } ] }");
         File.WriteAllBytes(Path.Combine(Application.Root, "Projets", "vitre.png"), new Texture2D(2, 2).EncodeToPNG());
-        importer.openVrml();
+        // The file is read while another program holds it open for reading.
+        using (File.OpenRead(Path.Combine(Application.Root, "Projets", "Cuisine.wrl"))) importer.openVrml();
         Assert.True(importer.isLoading);
         Assert.False(importer.menuUI.activeSelf);
         PlayerLoop.Advance(0.5f);
@@ -194,13 +195,20 @@ Transform { children [
         Assert.Equal(" Transform ", GameObject.Find("Canvas/VrmlFileList/Results/Content").GetComponentInChildren<ResultField>().GetComponentInChildren<Text>().text);
         GameObject.Find("Canvas/VrmlFileList/Up").GetComponent<Button>().OnPointerClick(null);
         Assert.Equal(samples + Path.DirectorySeparatorChar, OpenFile.importPath);
+        // A folder typed in the path field that does not exist: the list opened again shows the sample folder.
+        GameObject.Find("Canvas/VrmlFileList/Path").GetComponent<InputField>().text = Path.Combine(samples, "Absent");
+        GameObject.Find("Canvas/VrmlFileList").SetActive(false);
+        GameObject.Find("Canvas/VrmlFilesButton").GetComponent<Button>().OnPointerClick(null);
+        Assert.Equal(samples + Path.DirectorySeparatorChar, OpenFile.importPath);
     }
 
     [Fact]
     public void Transform_with_shapes_material_and_light_gives_a_tree_that_shares_DEF_USE_nodes()
     {
-        var root = Import(Kitchen);
+        var root = Import(Kitchen + "\nSpotLight { cutOffAngle 0.5 }");
         Assert.NotNull(root);
+        // VRML's cut-off is half the cone, Unity's spot angle the whole of it.
+        Assert.Equal(2f * 0.5f * Mathf.Rad2Deg, root.transform.Find("Lights/SpotLight").GetComponent<Light>().spotAngle, 3);
         var light = root.transform.Find("Lights/PointLight").GetComponent<Light>();
         Assert.Equal(LightType.Point, light.type);
         Assert.Equal(new Color(1f, 0.5f, 0f), light.color);
@@ -232,11 +240,18 @@ Transform { children [
         var root = Import(@"#VRML V2.0 utf8
 Transform { translation 1 0 2 rotation 0 1 0 1.5707963
   children Transform { translation 0 3 1
-    children Shape { geometry IndexedFaceSet { coord Coordinate { point [ 0 0 0, 1 0 0, 0 1 0 ] } coordIndex [ 0 1 2 -1 ] } } } }");
-        var shape = root.GetComponentsInChildren<MeshFilter>()[0].transform;
+    children Shape { geometry IndexedFaceSet { coord Coordinate { point [ 0 0 0, 1 0 0, 0 1 0 ] } coordIndex [ 0 1 2 -1 ] } } } }
+Transform { rotation 1 1 0 3.1415927
+  children Transform { translation 1 0 0
+    children Shape { geometry IndexedFaceSet { coord Coordinate { point [ 0 0 0, 1 0 0, 0 1 0, 0 0 1 ] } coordIndex [ 0 1 2 -1 0 2 3 ] } } } }");
+        var shapes = root.GetComponentsInChildren<MeshFilter>();
+        var shape = shapes[0].transform;
         Assert.Equal("Transforms", shape.parent.parent.parent.name);
         // Inner (0, 3, -1) turned by Euler (0, -90, 0) is (1, 3, 0); plus the outer (1, 0, -2).
         Near(new Vector3(2, 3, -2), shape.position);
+        // A half turn about the diagonal axis (1, 1, 0) takes (1, 0, 0) to (0, 1, 0); the last face needs no closing -1.
+        Near(new Vector3(0, 1, 0), shapes[1].transform.position);
+        Assert.Equal(6, shapes[1].sharedMesh.triangles.Length);
     }
 
     [Fact]
@@ -273,5 +288,8 @@ Anchor { description ""Porte #1"" # the anchor is named by its description
         Assert.False(importer.isLoading);
         Assert.StartsWith("Erreur lors du chargement du fichier.", importer.loadingTimeTxt.text);
         Assert.Null(GameObject.Find("Root"));
+        // The poll that ends a loading leaves the error shown.
+        PlayerLoop.Advance(3f);
+        Assert.True(importer.loadingGo.activeSelf);
     }
 }
