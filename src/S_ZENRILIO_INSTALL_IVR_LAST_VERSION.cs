@@ -31,13 +31,18 @@ public class S_ZENRILIO_INSTALL_IVR_LAST_VERSION : MonoBehaviour
 
         if (www != null)
         {
-            if (www.bytes != null)
+            // A failed download (server unreachable, or an error status) writes and starts nothing.
+            if (www.bytes != null && string.IsNullOrEmpty(www.error))
             {
                 File.WriteAllBytes(Application.streamingAssetsPath + "/ivr5_download_and_install.bat", www.bytes);
 
                 Process.Start(Application.streamingAssetsPath + "/ivr5_download_and_install.bat");
 
                 Application.Quit();
+            }
+            else
+            {
+                UnityEngine.Debug.Log("Downloading bat file failed : " + www.error);
             }
         }
     }

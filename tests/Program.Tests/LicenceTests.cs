@@ -267,4 +267,20 @@ public class LicenceTests : IDisposable
         Assert.Equal("echo installing\r\n", File.ReadAllText(Path.Combine(root, "Data", "StreamingAssets", "ivr5_download_and_install.bat")));
         Assert.False(PlayerLoop.QuitRequested);
     }
+
+    [Fact]
+    public void V30_an_installer_missing_on_the_server_is_neither_written_nor_started()
+    {
+        Directory.CreateDirectory(Path.Combine(data, "licensing.example", "ivr5"));
+        File.WriteAllText(Path.Combine(data, "licensing.example", "ivr5", "ivr5_lastversion.txt"), "6.1.0");
+        StartViewer(Serve());
+        Engine.Find<S_ZENRILIO_IVR_LICENCE_CHECK>("LicenceCheck").StartCoroutine("checkInstantVRVersionRoutine");
+        Wait(() => GameObject.Find("UpdateButton") != null);
+        Engine.Find<Button>("UpdateButton").OnPointerClick(null);
+        Wait(() => Logged("Downloading bat file failed : 404"));
+        PlayerLoop.Advance(0.1f);
+        Assert.False(File.Exists(Path.Combine(root, "Data", "StreamingAssets", "ivr5_download_and_install.bat")));
+        Assert.False(Logged("System.ComponentModel.Win32Exception"));
+        Assert.False(PlayerLoop.QuitRequested);
+    }
 }
