@@ -121,6 +121,19 @@ public class StatsTests : IDisposable
         Assert.Contains("www.projects-service.example/service/service-updateprojecttime.php?date=" + date + "&client=&licenceKeyName=&projectName=Cuisine Dupont&projectTime=65", Received("service-"));
     }
 
+    [Fact]
+    public void AProjectNameWithReservedCharactersReachesTheServerWhole()
+    {
+        Engine.Fresh("viewer");
+        PlayerLoop.Step(0.02f);
+        var db = Engine.Find<S_ZENRILIO_DB_MANAGER>("S_ZENRILIO_DB_MANAGER");
+        db.DBaddImportedProject("2024-05-02 10:00:00", "Cuisine #2 & Fils", "SketchUp");
+        db.DBupdateProjectTime("2024-05-02 10:00:00", "Cuisine #2 & Fils", "35");
+        Assert.True(PlayerLoop.StepUntil(() => Received("service-").Length == 2, 20f));
+        Assert.Contains(Received("service-"), r => r.EndsWith("projectName=Cuisine #2 & Fils&projectExtension=SketchUp"));
+        Assert.Contains(Received("service-"), r => r.EndsWith("projectName=Cuisine #2 & Fils&projectTime=35"));
+    }
+
     [Theory]
     [InlineData(500, "", "HTTP/1.1 500 X")]
     [InlineData(200, "Query failed: Duplicate entry", "Problem : Query failed: Duplicate entry")]
