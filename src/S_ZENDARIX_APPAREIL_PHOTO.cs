@@ -88,6 +88,8 @@ public class S_ZENDARIX_APPAREIL_PHOTO : MonoBehaviour {
 
 		string filename = fileName(Convert.ToInt32(imageOverview.width),
 			Convert.ToInt32(imageOverview.height));
+		// Only the encoded bytes are written, so the full-size texture is destroyed.
+		Destroy(imageOverview);
 
 		// Files go under persistentDataPath/screenshots/<project name>/, and the folder is created
 		// on first use.

@@ -89,6 +89,8 @@ public class S_ZENDARIX_APPAREIL_PHOTO_DROIT : MonoBehaviour {
 
 		string filename = fileName(Convert.ToInt32(imageOverview.width),
 			Convert.ToInt32(imageOverview.height));
+		// Only the encoded bytes are written, so the full-size texture is destroyed.
+		Destroy(imageOverview);
 		// This camera writes under dataPath/screenshots/<project name>/, not persistentDataPath.
 		if (!Directory.Exists(Application.dataPath + "/screenshots/" + S_ZENRILIO_IVR_STATICS._MAIN_PROJECT_NAME + "/")) {
 			Directory.CreateDirectory(Application.dataPath + "/screenshots/" + S_ZENRILIO_IVR_STATICS._MAIN_PROJECT_NAME + "/");

@@ -101,6 +101,7 @@ public class S_ZENRILIO_IVR_PHOTO_DISPLAY_AND_SEND : MonoBehaviour
                     // Files load one at a time, and each loading step spans at least one frame.
                     yield return www;
                     www.LoadImageIntoTexture(tex);
+                    www.Dispose();
                     Sprite newSprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
                     newDisplayPhotoPrefab.GetComponent<Image>().sprite = newSprite;
                 }
@@ -137,6 +138,9 @@ public class S_ZENRILIO_IVR_PHOTO_DISPLAY_AND_SEND : MonoBehaviour
     public void DestroyItems() {
         foreach (Transform child in UIContainer.transform)
         {
+            // The thumbnail's sprite and texture were made for it and are not freed with the object.
+            Sprite sprite = child.GetComponent<Image>().sprite;
+            if (sprite != null) { Destroy(sprite.texture); Destroy(sprite); }
             GameObject.Destroy(child.gameObject);
         }
     }

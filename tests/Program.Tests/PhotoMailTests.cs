@@ -50,6 +50,10 @@ public class PhotoMailTests
         list.hideDisplay();
         Assert.False(camera.OVcamera.activeSelf);
         Assert.False(list.photoUIContainer.activeSelf);
+        // The rebuild frees the old thumbnail's texture with its object.
+        var texture = thumbnail.GetComponent<Image>().sprite.texture;
+        Assert.True(PlayerLoop.StepUntil(() => thumbnail == null, 5f));
+        Assert.True(texture == null);
     }
 
     [Fact]
