@@ -185,7 +185,8 @@ public class UTMailDORRONORPhoto : MonoBehaviour
         
         foreach (GameObject visible in this.S_ZENRILIO_DORRONOR_PHOTO_DISPLAY_AND_SEND.GetComponent<S_ZENRILIO_DORRONOR_PHOTO_DISPLAY_AND_SEND>().photosUI)
         {
-            if (visible.transform.GetChild(0).GetComponent<Toggle>().isOn == true)
+            // As in the count, an entry without a toggle is not attached.
+            if (visible.transform.GetChild(0).GetComponent<Toggle>() != null && visible.transform.GetChild(0).GetComponent<Toggle>().isOn == true)
             { 
                 mailMessage.AddAttachment(visible.name); 
             }
