@@ -19,6 +19,7 @@ public class S_ZENRILIO_IVR_STATICS : MonoBehaviour
     public string DEBUG_DEFAULT_PHOTO_MAIL_SUBJECT;
 
     public static string _DEFAULT_PHOTO_MAIL_BODY;
+    static string unescapedMailBody;
     public string DEBUG_DEFAULT_PHOTO_MAIL_BODY;
 
     public DateTime dateTime = DateTime.Now;
@@ -57,10 +58,13 @@ public class S_ZENRILIO_IVR_STATICS : MonoBehaviour
         // Repeated calls are harmless: once "$date" is replaced, later passes find nothing to
         // replace.
         _DEFAULT_PHOTO_MAIL_SUBJECT = _DEFAULT_PHOTO_MAIL_SUBJECT.Replace("$date", dateTime.ToString("dd/MM/yyyy"));
-        // Unescape runs on every tick, so a body whose text still has backslash sequences after
-        // one pass is unescaped again.
-        _DEFAULT_PHOTO_MAIL_BODY = System.Text.RegularExpressions.Regex.Unescape(_DEFAULT_PHOTO_MAIL_BODY);
-        _DEFAULT_PHOTO_MAIL_BODY = _DEFAULT_PHOTO_MAIL_BODY.Replace("$date", dateTime.ToString("dd/MM/yyyy"));
+        // Unescaped once for each text the settings load: a body already unescaped is left as it is,
+        // so its own backslashes are not unescaped again.
+        if (_DEFAULT_PHOTO_MAIL_BODY != unescapedMailBody) {
+            _DEFAULT_PHOTO_MAIL_BODY = System.Text.RegularExpressions.Regex.Unescape(_DEFAULT_PHOTO_MAIL_BODY);
+            _DEFAULT_PHOTO_MAIL_BODY = _DEFAULT_PHOTO_MAIL_BODY.Replace("$date", dateTime.ToString("dd/MM/yyyy"));
+            unescapedMailBody = _DEFAULT_PHOTO_MAIL_BODY;
+        }
 
 
 
