@@ -40,10 +40,11 @@ public class S_ZENRILIO_PROJECT_STATS_DETAILS_SAVE : MonoBehaviour
         S_ZENRILIO_IVR_CFG.cfg["Others"]["usernames"].StringValue = usernames.text;
         S_ZENRILIO_IVR_CFG.SaveConfig();
 
-        // Shows "OK" in green for two seconds, then restores the previous label; pressing again
-        // within the two seconds captures "OK" as the label to restore.
+        // Shows "OK" in green for two seconds, then restores the previous label; a press within the
+        // two seconds leaves the restore to the earlier one, whose label is the right one.
         saveConfirmationText.text = "OK";
         saveConfirmationText.color = Color.green;
+        if (oldSaveConfirmationText == "OK") yield break;
 
         yield return new WaitForSeconds(2);
 
@@ -65,6 +66,7 @@ public class S_ZENRILIO_PROJECT_STATS_DETAILS_SAVE : MonoBehaviour
 
         saveTagsConfirmationText.text = "OK";
         saveTagsConfirmationText.color = Color.green;
+        if (oldSaveConfirmationText == "OK") yield break;
 
         yield return new WaitForSeconds(2);
 
