@@ -733,6 +733,8 @@ public class S_ZENRILIO_IVR_IMPORT_3D_MODEL : MonoBehaviour {
 						// The inverted copy starts hidden. It has already been built and thinned
 						// out by triangle count.
 						S_ZENRILIO_SHOW_HIDE_INVERTED_MODEL.GetComponent<S_ZENRILIO_SHOW_HIDE_INVERTED_MODEL>().toggleInvertedModelOff();
+					} else {
+						loadingError = true;
 					}
 				});
 
@@ -740,6 +742,7 @@ public class S_ZENRILIO_IVR_IMPORT_3D_MODEL : MonoBehaviour {
 			catch (Exception exc)
 			{
 				Debug.Log(exc.ToString());
+				loadingError = true;
 			}
 			// The load runs asynchronously. This yield returns at once, and all of the setup
 			// happens in the callback when loading finishes.
@@ -795,16 +798,22 @@ public class S_ZENRILIO_IVR_IMPORT_3D_MODEL : MonoBehaviour {
 									S_ZENRILIO_STATS.GetComponent<S_ZENRILIO_STATS> ().insertNewProject (imported3DMName, "2020_Design");
 
 									S_ZENRILIO_READ_2020_DAE_VALUES.GetComponent<S_ZENRILIO_READ_2020_DAE_VALUES> ().readMtlValues (imported3DMFilePath);
+								} else {
+									loadingError = true;
 								}
 
 							});
 						} catch (Exception exc) {
 							Debug.LogError (exc.ToString ());
+							loadingError = true;
 						}
+					} else {
+						loadingError = true;
 					}
 				});
 			} catch (Exception exc) {
 				Debug.LogError (exc.ToString ());
+				loadingError = true;
 			}
 			yield return importedModelOptimized;
 		}
@@ -924,12 +933,15 @@ public class S_ZENRILIO_IVR_IMPORT_3D_MODEL : MonoBehaviour {
 
 						S_ZENRILIO_SHOW_HIDE_INVERTED_MODEL.GetComponent<S_ZENRILIO_SHOW_HIDE_INVERTED_MODEL>().toggleInvertedModelOff();
 
+					} else {
+						loadingError = true;
 					}
 				});
 			}
 			catch (Exception exc)
 			{
 				Debug.LogError(exc.ToString());
+				loadingError = true;
 			}
 			yield return importedModelOptimized;
 		}
@@ -982,12 +994,15 @@ public class S_ZENRILIO_IVR_IMPORT_3D_MODEL : MonoBehaviour {
 
 						S_ZENRILIO_READ_MTL_VALUES.GetComponent<S_ZENRILIO_READ_MTL_VALUES>().readMtlValues(imported3DMFilePath.Replace (".obj", ".mtl"));
 
+					} else {
+						loadingError = true;
 					}
 				});
 			}
 			catch (Exception exc)
 			{
 				Debug.LogError(exc.ToString());
+				loadingError = true;
 			}
 			yield return importedModelOptimized;
 		}
@@ -1050,12 +1065,15 @@ public class S_ZENRILIO_IVR_IMPORT_3D_MODEL : MonoBehaviour {
 								S_ZENRILIO_READ_MATERIAL_VALUES_FROM_WINNER_VRML_FILE.GetComponent<S_ZENRILIO_READ_MATERIAL_VALUES_FROM_WINNER_VRML_FILE> ().readAndApplyMaterialValues (imported3DMFilePath.Replace (".dae", ".wrl"));
 							}
 
+						} else {
+							loadingError = true;
 						}
 					});
 				}
 				catch (Exception exc)
 				{
 					Debug.LogError(exc.ToString());
+					loadingError = true;
 				}
 				yield return importedModelOptimized;
 			}
@@ -1112,11 +1130,16 @@ public class S_ZENRILIO_IVR_IMPORT_3D_MODEL : MonoBehaviour {
 
 
 					}
+					else
+					{
+						loadingError = true;
+					}
 				});
 			}
 			catch (Exception exc)
 			{
 				Debug.LogError(exc.ToString());
+				loadingError = true;
 			}
 			yield return importedModelOptimized;
 		}
@@ -1161,12 +1184,15 @@ public class S_ZENRILIO_IVR_IMPORT_3D_MODEL : MonoBehaviour {
 
 						S_ZENRILIO_READ_MTL_VALUES.GetComponent<S_ZENRILIO_READ_MTL_VALUES>().readMtlValues(imported3DMFilePath.Replace (".obj", ".mtl"));
 
+					} else {
+						loadingError = true;
 					}
 				});
 			}
 			catch (Exception exc)
 			{
 				Debug.LogError(exc.ToString());
+				loadingError = true;
 			}
 			yield return importedModelOptimized;
 		}
@@ -1211,12 +1237,15 @@ public class S_ZENRILIO_IVR_IMPORT_3D_MODEL : MonoBehaviour {
 
 						S_ZENRILIO_READ_MTL_VALUES_SKP.GetComponent<S_ZENRILIO_READ_MTL_VALUES_SKP>().readMtlValues(imported3DMFilePath.Replace (".obj", ".mtl"));
 
+					} else {
+						loadingError = true;
 					}
 				});
 			}
 			catch (Exception exc)
 			{
 				Debug.LogError(exc.ToString());
+				loadingError = true;
 			}
 			yield return importedModelOptimized;
 		}

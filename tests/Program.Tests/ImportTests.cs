@@ -261,7 +261,7 @@ public class ImportTests
     }
 
     [Fact]
-    public void A_broken_file_keeps_the_loading_screen_until_errorCatcher_shows_the_error()
+    public void A_broken_file_shows_the_loading_error_on_the_loading_screen()
     {
         string dir = Models(("Cuisine.dae", "<COLLADA><library_geometries>"));
         Open("loadFrom2020DesignDAE", Path.Combine(dir, "Cuisine.dae"));
@@ -269,10 +269,6 @@ public class ImportTests
         var model = UnityEngine.Object.FindObjectOfType<S_ZENRILIO_IVR_IMPORT_3D_MODEL>();
         Assert.False(model.projectIsImported);
         Assert.True(GameObject.Find("Loading3DM"));
-        Assert.StartsWith("Chargement en cours", model.loadingM3DLoadingScreenTxt.text);
-
-        HostClicks.Click("errorCatcher:errorCatcher.goIntoError");
-        PlayerLoop.Advance(0.1f);
         Assert.StartsWith("Erreur lors du chargement du fichier", model.loadingM3DLoadingScreenTxt.text);
     }
 
