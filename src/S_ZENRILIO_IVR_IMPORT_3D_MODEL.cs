@@ -428,8 +428,10 @@ public class S_ZENRILIO_IVR_IMPORT_3D_MODEL : MonoBehaviour {
 			loadingM3DLoadingScreenTxtDetails.text = "Préparation du fichier en cours (3/3)";
 
 			// The OBJ is taken as complete once it is larger than a quarter of the source WRL. For
-			// example, a 40 MB WRL needs an OBJ over 10 MB before import starts.
+			// example, a 40 MB WRL needs an OBJ over 10 MB before import starts. Polling stops
+			// here, so only one delayed import is started.
 			if (info.Length > inputFileInfo.Length * 0.25f) {
+				CancelInvoke ("checkWrlToObjConvertionStatus");
 				StartCoroutine(startImportOBJFromWinnerDesign());
 			}
 
@@ -438,12 +440,9 @@ public class S_ZENRILIO_IVR_IMPORT_3D_MODEL : MonoBehaviour {
 	private IEnumerator startImportOBJFromWinnerDesign() {
 
 		// This waits a further 5 seconds after the size test passes, giving the converter time to
-		// finish writing. The repeating check keeps running until this cancels it.
+		// finish writing. The repeating check was cancelled when the size test passed.
 		yield return new WaitForSeconds (5);
 
-		// Polling stops only here, after the delay, so the size test can pass several more times
-		// before this point is reached.
-		CancelInvoke ("checkWrlToObjConvertionStatus");
 		imported3DMFilePath = imported3DMFilePath.Replace(".wrl", ".obj");
 		StartCoroutine (ImportOBJFromWinnerDesign ());
 

@@ -179,6 +179,21 @@ public class ImportTests
     }
 
     [Fact]
+    public void A_Winner_Design_wrl_converted_to_obj_is_imported_once_when_the_obj_is_ready()
+    {
+        string dir = Models(("Projet.wrl", Wrl));
+        S_ZENRILIO_IVR_CFG.conversionMode = "polytrans";
+        Open("loadFromWinnerDesignDAE", Path.Combine(dir, "Projet.wrl"));
+        PlayerLoop.Advance(0.5f);
+        // PolyTrans can't start here: its poll is begun as its start would, and its output appears.
+        UnityEngine.Object.FindObjectOfType<S_ZENRILIO_IVR_IMPORT_3D_MODEL>().InvokeRepeating("checkWrlToObjConvertionStatus", 2f, 5f);
+        File.WriteAllText(Path.Combine(dir, "Projet.obj"), Obj.Replace("Cuisine", "Projet"));
+        File.WriteAllText(Path.Combine(dir, "Projet.mtl"), Mtl);
+        PlayerLoop.Advance(14f);
+        Assert.Single(Resources.FindObjectsOfTypeAll<GameObject>(), g => g.name == "Projet_Optimized");
+    }
+
+    [Fact]
     public void The_view_options_switch_ceiling_floor_inverted_model_and_doors_per_model()
     {
         string dir = Models(("Cuisine.dae", Dae.Replace("\"Vitre\"", "\"POUV1_Porte\"")));
