@@ -16,8 +16,7 @@ public class S_ZENRILIO_SHOW_OR_HIDE_FLOOR : MonoBehaviour
     }
 
     /// <summary>
-    /// Syncs the toggle to the floor state. Each match calls toggleFloor, which flips every model,
-    /// so the floor changes state with each model found.
+    /// Syncs the toggle to the floor state; the floors themselves are left as they are.
     /// </summary>
     public void checkFloorStatus() {
 
@@ -31,12 +30,10 @@ public class S_ZENRILIO_SHOW_OR_HIDE_FLOOR : MonoBehaviour
                 {
                     // Setting isOn may also fire the toggle's event, depending on how it is wired.
                     GetComponent<Toggle>().isOn = true;
-                    toggleFloor();
                 }
                 else
                 {
                     GetComponent<Toggle>().isOn = false;
-                    toggleFloor();
                 }
             }
         }

@@ -204,6 +204,10 @@ public class ImportTests
         Assert.False(model.ceiling.activeSelf);
         HostClicks.Click("UI/Canvas/Settings/Floor:S_ZENRILIO_SHOW_OR_HIDE_FLOOR.toggleFloor");
         Assert.False(model.floor.activeSelf);
+        // The status check brings the toggle in line with the hidden floor and leaves the floor hidden.
+        HostClicks.Click("UI/Canvas/Settings/Floor:S_ZENRILIO_SHOW_OR_HIDE_FLOOR.checkFloorStatus");
+        Assert.False(model.floor.activeSelf);
+        Assert.False(Resources.FindObjectsOfTypeAll<S_ZENRILIO_SHOW_OR_HIDE_FLOOR>().Single().GetComponent<Toggle>().isOn);
         HostClicks.Click("S_ZENRILIO_SHOW_HIDE_INVERTED_MODEL:S_ZENRILIO_SHOW_HIDE_INVERTED_MODEL.toggleInvertedModelOn");
         Assert.True(model.importedModelOptimizedInverted.activeSelf);
 
