@@ -82,7 +82,8 @@ namespace UnityGLTF
 				this.progressText.text = "Téléchargement en cours : " + Mathf.RoundToInt(wwwobj.progress * 100f) + "%";
 				yield return null;
 			}
-			if (wwwobj != null)
+			// Only a download without error is saved and loaded.
+			if (string.IsNullOrEmpty(wwwobj.error))
 			{
 				Debug.Log("Writing file");
 				this.progressText.text = "Téléchargement terminé";
@@ -101,6 +102,10 @@ namespace UnityGLTF
 				// Waits one second so the loading message is visible before the import starts.
 				yield return new WaitForSeconds(1f);
 				this.loadProject();
+			}
+			else
+			{
+				this.progressText.text = "Erreur lors du téléchargement : " + wwwobj.error;
 			}
 			yield break;
 		}
