@@ -447,8 +447,8 @@ namespace TriLib.Samples
 
 
         /// <summary>
-        /// DestroyItems clears every child of the container, including the inverted clone and the
-        /// second load.
+        /// DestroyItems clears every child of the container; the inverted clone, made at the scene
+        /// root, is destroyed with it.
         /// </summary>
         private void PreLoadSetup()
         {
@@ -457,6 +457,7 @@ namespace TriLib.Samples
             if (importedModel != null)
             {
                 DestroyItems();
+                Destroy(importedModelInvertedSided);
                 importedModel = null;
             }
         }
@@ -578,10 +579,10 @@ namespace TriLib.Samples
             // détermine la présence du plafond
             foreach (GameObject obj in FindObjectsOfType(typeof(GameObject)) as GameObject[])
             {
-                if (obj.name == "Ceiling")
+                if (obj.name == "Ceiling" && obj.transform.parent != null && obj.transform.parent.parent != null && obj.transform.parent.parent.parent != null)
                 {
                     // Assumes Ceiling sits exactly three levels under the wrapper; a shallower
-                    // object throws on the null parent.
+                    // object is skipped.
                     if (obj.transform.parent.parent.parent.name == "Wrapper_myScene")
                     {
                         ceiling = obj;
@@ -598,7 +599,7 @@ namespace TriLib.Samples
 
             foreach (GameObject obj in FindObjectsOfType(typeof(GameObject)) as GameObject[])
             {
-                if (obj.name == "Floor")
+                if (obj.name == "Floor" && obj.transform.parent != null && obj.transform.parent.parent != null && obj.transform.parent.parent.parent != null)
                 {
                     if (obj.transform.parent.parent.parent.name == "Wrapper_myScene")
                     {
