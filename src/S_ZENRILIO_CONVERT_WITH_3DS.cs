@@ -12,7 +12,7 @@ public class S_ZENRILIO_CONVERT_WITH_3DS : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
         // MAKING THE .MS PARAMETER FILE
-        StreamWriter importExportParams = new StreamWriter("C:/Users/user/Desktop/convert/importparams.ms", true);
+        StreamWriter importExportParams = new StreamWriter("C:/Users/user/Desktop/convert/importparams.ms", false);
 
         //create variables of my path, my file name and my extensions
         importExportParams.WriteLine("myPath = \"C:/Users/user/Desktop/convert/\"");
