@@ -428,8 +428,10 @@ public class S_ZENRILIO_IVR_IMPORT_3D_MODEL : MonoBehaviour {
 			loadingM3DLoadingScreenTxtDetails.text = "Préparation du fichier en cours (3/3)";
 
 			// The OBJ is taken as complete once it is larger than a quarter of the source WRL. For
-			// example, a 40 MB WRL needs an OBJ over 10 MB before import starts.
+			// example, a 40 MB WRL needs an OBJ over 10 MB before import starts. Polling stops
+			// here, so only one delayed import is started.
 			if (info.Length > inputFileInfo.Length * 0.25f) {
+				CancelInvoke ("checkWrlToObjConvertionStatus");
 				StartCoroutine(startImportOBJFromWinnerDesign());
 			}
 
@@ -438,12 +440,9 @@ public class S_ZENRILIO_IVR_IMPORT_3D_MODEL : MonoBehaviour {
 	private IEnumerator startImportOBJFromWinnerDesign() {
 
 		// This waits a further 5 seconds after the size test passes, giving the converter time to
-		// finish writing. The repeating check keeps running until this cancels it.
+		// finish writing. The repeating check was cancelled when the size test passed.
 		yield return new WaitForSeconds (5);
 
-		// Polling stops only here, after the delay, so the size test can pass several more times
-		// before this point is reached.
-		CancelInvoke ("checkWrlToObjConvertionStatus");
 		imported3DMFilePath = imported3DMFilePath.Replace(".wrl", ".obj");
 		StartCoroutine (ImportOBJFromWinnerDesign ());
 
@@ -733,6 +732,8 @@ public class S_ZENRILIO_IVR_IMPORT_3D_MODEL : MonoBehaviour {
 						// The inverted copy starts hidden. It has already been built and thinned
 						// out by triangle count.
 						S_ZENRILIO_SHOW_HIDE_INVERTED_MODEL.GetComponent<S_ZENRILIO_SHOW_HIDE_INVERTED_MODEL>().toggleInvertedModelOff();
+					} else {
+						loadingError = true;
 					}
 				});
 
@@ -740,6 +741,7 @@ public class S_ZENRILIO_IVR_IMPORT_3D_MODEL : MonoBehaviour {
 			catch (Exception exc)
 			{
 				Debug.Log(exc.ToString());
+				loadingError = true;
 			}
 			// The load runs asynchronously. This yield returns at once, and all of the setup
 			// happens in the callback when loading finishes.
@@ -795,16 +797,22 @@ public class S_ZENRILIO_IVR_IMPORT_3D_MODEL : MonoBehaviour {
 									S_ZENRILIO_STATS.GetComponent<S_ZENRILIO_STATS> ().insertNewProject (imported3DMName, "2020_Design");
 
 									S_ZENRILIO_READ_2020_DAE_VALUES.GetComponent<S_ZENRILIO_READ_2020_DAE_VALUES> ().readMtlValues (imported3DMFilePath);
+								} else {
+									loadingError = true;
 								}
 
 							});
 						} catch (Exception exc) {
 							Debug.LogError (exc.ToString ());
+							loadingError = true;
 						}
+					} else {
+						loadingError = true;
 					}
 				});
 			} catch (Exception exc) {
 				Debug.LogError (exc.ToString ());
+				loadingError = true;
 			}
 			yield return importedModelOptimized;
 		}
@@ -924,12 +932,15 @@ public class S_ZENRILIO_IVR_IMPORT_3D_MODEL : MonoBehaviour {
 
 						S_ZENRILIO_SHOW_HIDE_INVERTED_MODEL.GetComponent<S_ZENRILIO_SHOW_HIDE_INVERTED_MODEL>().toggleInvertedModelOff();
 
+					} else {
+						loadingError = true;
 					}
 				});
 			}
 			catch (Exception exc)
 			{
 				Debug.LogError(exc.ToString());
+				loadingError = true;
 			}
 			yield return importedModelOptimized;
 		}
@@ -982,12 +993,15 @@ public class S_ZENRILIO_IVR_IMPORT_3D_MODEL : MonoBehaviour {
 
 						S_ZENRILIO_READ_MTL_VALUES.GetComponent<S_ZENRILIO_READ_MTL_VALUES>().readMtlValues(imported3DMFilePath.Replace (".obj", ".mtl"));
 
+					} else {
+						loadingError = true;
 					}
 				});
 			}
 			catch (Exception exc)
 			{
 				Debug.LogError(exc.ToString());
+				loadingError = true;
 			}
 			yield return importedModelOptimized;
 		}
@@ -1050,12 +1064,15 @@ public class S_ZENRILIO_IVR_IMPORT_3D_MODEL : MonoBehaviour {
 								S_ZENRILIO_READ_MATERIAL_VALUES_FROM_WINNER_VRML_FILE.GetComponent<S_ZENRILIO_READ_MATERIAL_VALUES_FROM_WINNER_VRML_FILE> ().readAndApplyMaterialValues (imported3DMFilePath.Replace (".dae", ".wrl"));
 							}
 
+						} else {
+							loadingError = true;
 						}
 					});
 				}
 				catch (Exception exc)
 				{
 					Debug.LogError(exc.ToString());
+					loadingError = true;
 				}
 				yield return importedModelOptimized;
 			}
@@ -1112,11 +1129,16 @@ public class S_ZENRILIO_IVR_IMPORT_3D_MODEL : MonoBehaviour {
 
 
 					}
+					else
+					{
+						loadingError = true;
+					}
 				});
 			}
 			catch (Exception exc)
 			{
 				Debug.LogError(exc.ToString());
+				loadingError = true;
 			}
 			yield return importedModelOptimized;
 		}
@@ -1161,12 +1183,15 @@ public class S_ZENRILIO_IVR_IMPORT_3D_MODEL : MonoBehaviour {
 
 						S_ZENRILIO_READ_MTL_VALUES.GetComponent<S_ZENRILIO_READ_MTL_VALUES>().readMtlValues(imported3DMFilePath.Replace (".obj", ".mtl"));
 
+					} else {
+						loadingError = true;
 					}
 				});
 			}
 			catch (Exception exc)
 			{
 				Debug.LogError(exc.ToString());
+				loadingError = true;
 			}
 			yield return importedModelOptimized;
 		}
@@ -1211,12 +1236,15 @@ public class S_ZENRILIO_IVR_IMPORT_3D_MODEL : MonoBehaviour {
 
 						S_ZENRILIO_READ_MTL_VALUES_SKP.GetComponent<S_ZENRILIO_READ_MTL_VALUES_SKP>().readMtlValues(imported3DMFilePath.Replace (".obj", ".mtl"));
 
+					} else {
+						loadingError = true;
 					}
 				});
 			}
 			catch (Exception exc)
 			{
 				Debug.LogError(exc.ToString());
+				loadingError = true;
 			}
 			yield return importedModelOptimized;
 		}

@@ -203,6 +203,21 @@ public class ImportTests
     }
 
     [Fact]
+    public void A_Winner_Design_wrl_converted_to_obj_is_imported_once_when_the_obj_is_ready()
+    {
+        string dir = Models(("Projet.wrl", Wrl));
+        S_ZENRILIO_IVR_CFG.conversionMode = "polytrans";
+        Open("loadFromWinnerDesignDAE", Path.Combine(dir, "Projet.wrl"));
+        PlayerLoop.Advance(0.5f);
+        // PolyTrans can't start here: its poll is begun as its start would, and its output appears.
+        UnityEngine.Object.FindObjectOfType<S_ZENRILIO_IVR_IMPORT_3D_MODEL>().InvokeRepeating("checkWrlToObjConvertionStatus", 2f, 5f);
+        File.WriteAllText(Path.Combine(dir, "Projet.obj"), Obj.Replace("Cuisine", "Projet"));
+        File.WriteAllText(Path.Combine(dir, "Projet.mtl"), Mtl);
+        PlayerLoop.Advance(14f);
+        Assert.Single(Resources.FindObjectsOfTypeAll<GameObject>(), g => g.name == "Projet_Optimized");
+    }
+
+    [Fact]
     public void The_view_options_switch_ceiling_floor_inverted_model_and_doors_per_model()
     {
         string dir = Models(("Cuisine.dae", Dae.Replace("\"Vitre\"", "\"POUV1_Porte\"")));
@@ -213,6 +228,10 @@ public class ImportTests
         Assert.False(model.ceiling.activeSelf);
         HostClicks.Click("UI/Canvas/Settings/Floor:S_ZENRILIO_SHOW_OR_HIDE_FLOOR.toggleFloor");
         Assert.False(model.floor.activeSelf);
+        // The status check brings the toggle in line with the hidden floor and leaves the floor hidden.
+        HostClicks.Click("UI/Canvas/Settings/Floor:S_ZENRILIO_SHOW_OR_HIDE_FLOOR.checkFloorStatus");
+        Assert.False(model.floor.activeSelf);
+        Assert.False(Resources.FindObjectsOfTypeAll<S_ZENRILIO_SHOW_OR_HIDE_FLOOR>().Single().GetComponent<Toggle>().isOn);
         HostClicks.Click("S_ZENRILIO_SHOW_HIDE_INVERTED_MODEL:S_ZENRILIO_SHOW_HIDE_INVERTED_MODEL.toggleInvertedModelOn");
         Assert.True(model.importedModelOptimizedInverted.activeSelf);
 
@@ -287,7 +306,7 @@ public class ImportTests
     }
 
     [Fact]
-    public void A_broken_file_keeps_the_loading_screen_until_errorCatcher_shows_the_error()
+    public void A_broken_file_shows_the_loading_error_on_the_loading_screen()
     {
         string dir = Models(("Cuisine.dae", "<COLLADA><library_geometries>"));
         Open("loadFrom2020DesignDAE", Path.Combine(dir, "Cuisine.dae"));
@@ -295,10 +314,6 @@ public class ImportTests
         var model = UnityEngine.Object.FindObjectOfType<S_ZENRILIO_IVR_IMPORT_3D_MODEL>();
         Assert.False(model.projectIsImported);
         Assert.True(GameObject.Find("Loading3DM"));
-        Assert.StartsWith("Chargement en cours", model.loadingM3DLoadingScreenTxt.text);
-
-        HostClicks.Click("errorCatcher:errorCatcher.goIntoError");
-        PlayerLoop.Advance(0.1f);
         Assert.StartsWith("Erreur lors du chargement du fichier", model.loadingM3DLoadingScreenTxt.text);
     }
 
