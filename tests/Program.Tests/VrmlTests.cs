@@ -205,10 +205,12 @@ Transform { children [
     [Fact]
     public void Transform_with_shapes_material_and_light_gives_a_tree_that_shares_DEF_USE_nodes()
     {
-        var root = Import(Kitchen + "\nSpotLight { cutOffAngle 0.5 }");
+        var root = Import(Kitchen + "\nSpotLight { cutOffAngle 0.5 direction 0 -1 0 }");
         Assert.NotNull(root);
-        // VRML's cut-off is half the cone, Unity's spot angle the whole of it.
-        Assert.Equal(2f * 0.5f * Mathf.Rad2Deg, root.transform.Find("Lights/SpotLight").GetComponent<Light>().spotAngle, 3);
+        // VRML's cut-off is half the cone, Unity's spot angle the whole of it; the spot shines along its direction.
+        var spot = root.transform.Find("Lights/SpotLight").GetComponent<Light>();
+        Assert.Equal(2f * 0.5f * Mathf.Rad2Deg, spot.spotAngle, 3);
+        Near(Vector3.down, spot.transform.forward);
         var light = root.transform.Find("Lights/PointLight").GetComponent<Light>();
         Assert.Equal(LightType.Point, light.type);
         Assert.Equal(new Color(1f, 0.5f, 0f), light.color);

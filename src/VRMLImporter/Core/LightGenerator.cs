@@ -101,6 +101,11 @@ namespace VRMLImporter.Core
                         var color = field as Graph3D.Vrml.Fields.SFColor;
                         light.color = new Color(color.Red, color.Green, color.Blue);
                         continue;
+                    case "direction":
+                        var direction = field as Graph3D.Vrml.Fields.SFVec3f;
+                        // Same Z flip; the light shines along the object's forward axis.
+                        go.transform.rotation = Quaternion.LookRotation(new Vector3(direction.X, direction.Y, -direction.Z));
+                        continue;
                     case "intensity":
                         light.intensity = (field as Graph3D.Vrml.Fields.SFFloat).Value;
                         continue;
