@@ -294,33 +294,25 @@ public class LicenceTests : IDisposable
     [Fact]
     public void V30_the_installer_is_downloaded_to_streaming_assets_and_starting_it_fails_here()
     {
-        Directory.CreateDirectory(Path.Combine(data, "downloads.example", "ivr5"));
-        File.WriteAllText(Path.Combine(data, "downloads.example", "ivr5", "ivr5_download_and_install.bat"), "echo installing\r\n");
         // The button is on the message that the version check shows when a newer version exists.
         Directory.CreateDirectory(Path.Combine(data, "licensing.example", "ivr5"));
         File.WriteAllText(Path.Combine(data, "licensing.example", "ivr5", "ivr5_lastversion.txt"), "6.1.0");
         StartViewer(Serve());
         Engine.Find<S_ZENRILIO_IVR_LICENCE_CHECK>("LicenceCheck").StartCoroutine("checkInstantVRVersionRoutine");
         Wait(() => GameObject.Find("UpdateButton") != null);
-        Engine.Find<Button>("UpdateButton").OnPointerClick(null);
-        Wait(() => Logged("System.ComponentModel.Win32Exception"));
-        Assert.Equal("echo installing\r\n", File.ReadAllText(Path.Combine(root, "Data", "StreamingAssets", "ivr5_download_and_install.bat")));
-        Assert.False(PlayerLoop.QuitRequested);
-    }
-
-    [Fact]
-    public void V30_an_installer_missing_on_the_server_is_neither_written_nor_started()
-    {
-        Directory.CreateDirectory(Path.Combine(data, "licensing.example", "ivr5"));
-        File.WriteAllText(Path.Combine(data, "licensing.example", "ivr5", "ivr5_lastversion.txt"), "6.1.0");
-        StartViewer(Serve());
-        Engine.Find<S_ZENRILIO_IVR_LICENCE_CHECK>("LicenceCheck").StartCoroutine("checkInstantVRVersionRoutine");
-        Wait(() => GameObject.Find("UpdateButton") != null);
+        string bat = Path.Combine(root, "Data", "StreamingAssets", "ivr5_download_and_install.bat");
+        // An installer missing on the server is neither written nor started.
         Engine.Find<Button>("UpdateButton").OnPointerClick(null);
         Wait(() => Logged("Downloading bat file failed : 404"));
         PlayerLoop.Advance(0.1f);
-        Assert.False(File.Exists(Path.Combine(root, "Data", "StreamingAssets", "ivr5_download_and_install.bat")));
+        Assert.False(File.Exists(bat));
         Assert.False(Logged("System.ComponentModel.Win32Exception"));
+
+        Directory.CreateDirectory(Path.Combine(data, "downloads.example", "ivr5"));
+        File.WriteAllText(Path.Combine(data, "downloads.example", "ivr5", "ivr5_download_and_install.bat"), "echo installing\r\n");
+        Engine.Find<Button>("UpdateButton").OnPointerClick(null);
+        Wait(() => Logged("System.ComponentModel.Win32Exception"));
+        Assert.Equal("echo installing\r\n", File.ReadAllText(bat));
         Assert.False(PlayerLoop.QuitRequested);
     }
 }

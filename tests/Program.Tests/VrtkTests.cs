@@ -17,6 +17,12 @@ public class VrtkTests
         select.VRTK_StraightPointerRenderer = controller.AddComponent<VRTK_StraightPointerRenderer>();
         var pointer = controller.AddComponent<VRTK_Pointer>();
         pointer.pointerRenderer = select.VRTK_StraightPointerRenderer;
+        // A press while the renderer is off, so that the pointer has no cursor, selects nothing.
+        select.VRTK_StraightPointerRenderer.enabled = false;
+        PlayerLoop.Step(0.02f);
+        events.OnTriggerPressed(new ControllerInteractionEventArgs { buttonPressure = 1f });
+        Assert.Null(select.selectedObject);
+        select.VRTK_StraightPointerRenderer.enabled = true;
         pointer.Toggle(true);
         select.outlineMaterial = new Material(Shader.Find("Standard"));
         var chair = GameObject.CreatePrimitive(PrimitiveType.Cube);
@@ -31,22 +37,5 @@ public class VrtkTests
         Assert.Same(chair, select.selectedObject);
         Assert.Equal("Chair_HighlightModel", select.selectedObjectHighlight.name);
         Assert.Same(chair.transform, select.selectedObjectHighlight.transform.parent);
-    }
-
-    [Fact]
-    public void Trigger_press_while_the_pointer_has_no_cursor_selects_nothing()
-    {
-        Engine.Fresh();
-        var controller = new GameObject("RightController");
-        var events = controller.AddComponent<VRTK_ControllerEvents>();
-        controller.AddComponent<VRTK_InteractGrab>();
-        controller.AddComponent<VRTK_InteractUse>();
-        var select = controller.AddComponent<S_ZENRILIO_SELECT_OBJECT_WITH_POINTER>();
-        select.VRTK_StraightPointerRenderer = controller.AddComponent<VRTK_StraightPointerRenderer>();
-        select.VRTK_StraightPointerRenderer.enabled = false;
-        PlayerLoop.Step(0.02f);
-
-        events.OnTriggerPressed(new ControllerInteractionEventArgs { buttonPressure = 1f });
-        Assert.Null(select.selectedObject);
     }
 }
