@@ -25,12 +25,6 @@ public class S_ZENRILIO_DB_MANAGER : MonoBehaviour
 
     }
 
-    private static string escapeUrlValue(string value)
-    {
-        // A null value becomes an empty parameter.
-        return value == null ? "" : System.Uri.EscapeDataString(value);
-    }
-
     // add imported project in database
     public void DBaddImportedProject(string importedModelDateTime, string projectName, string projectExtension)
     {
@@ -40,7 +34,7 @@ public class S_ZENRILIO_DB_MANAGER : MonoBehaviour
 
     IEnumerator DBaddImportedProjectRoutine(string importedModelDateTime, string projectName, string projectExtension)
     {
-        string requestURL = "http://www.projects-service.example/service/service-addproject.php?date=" + escapeUrlValue(importedModelDateTime) + "&client=" + escapeUrlValue(S_ZENRILIO_IVR_CFG.client) + "&licenceKeyName=" + escapeUrlValue(S_ZENRILIO_IVR_CFG.licenceKeyName) + "&projectName=" + escapeUrlValue(projectName) + "&projectExtension=" + escapeUrlValue(projectExtension);
+        string requestURL = "http://www.projects-service.example/service/service-addproject.php?date=" + S_ZENRILIO_STATS.escapeUrlValue(importedModelDateTime) + "&client=" + S_ZENRILIO_STATS.escapeUrlValue(S_ZENRILIO_IVR_CFG.client) + "&licenceKeyName=" + S_ZENRILIO_STATS.escapeUrlValue(S_ZENRILIO_IVR_CFG.licenceKeyName) + "&projectName=" + S_ZENRILIO_STATS.escapeUrlValue(projectName) + "&projectExtension=" + S_ZENRILIO_STATS.escapeUrlValue(projectExtension);
         Debug.Log("requestURL = " + requestURL);
 
         WWW webRequest = new WWW(requestURL);
@@ -61,7 +55,7 @@ public class S_ZENRILIO_DB_MANAGER : MonoBehaviour
     public void DBupdateProjectTime(string importedModelDateTime, string projectName, string projectTime)
     {
         // Sends the same identifying fields as the add request, plus projectTime.
-        string requestURL = "http://www.projects-service.example/service/service-updateprojecttime.php?date=" + escapeUrlValue(importedModelDateTime) + "&client=" + escapeUrlValue(S_ZENRILIO_IVR_CFG.client) + "&licenceKeyName=" + escapeUrlValue(S_ZENRILIO_IVR_CFG.licenceKeyName) + "&projectName=" + escapeUrlValue(projectName) + "&projectTime=" + projectTime;
+        string requestURL = "http://www.projects-service.example/service/service-updateprojecttime.php?date=" + S_ZENRILIO_STATS.escapeUrlValue(importedModelDateTime) + "&client=" + S_ZENRILIO_STATS.escapeUrlValue(S_ZENRILIO_IVR_CFG.client) + "&licenceKeyName=" + S_ZENRILIO_STATS.escapeUrlValue(S_ZENRILIO_IVR_CFG.licenceKeyName) + "&projectName=" + S_ZENRILIO_STATS.escapeUrlValue(projectName) + "&projectTime=" + projectTime;
         Debug.Log("requestURL = " + requestURL);
 
         WWW webRequest = new WWW(requestURL);

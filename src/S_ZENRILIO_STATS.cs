@@ -121,7 +121,7 @@ public class S_ZENRILIO_STATS : MonoBehaviour
         }
     }
 
-    private static string escapeUrlValue(string value)
+    internal static string escapeUrlValue(string value)
     {
         // A null value becomes an empty parameter.
         return value == null ? "" : Uri.EscapeDataString(value);

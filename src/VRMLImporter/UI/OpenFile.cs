@@ -65,8 +65,7 @@ namespace VRMLImporter.UI
             // A path that does not exist (typed in the field) falls back to the desktop default.
             if (!directory.Exists)
             {
-                Directory.CreateDirectory(Path.Combine(directorySample,global::Helpers.Config.ImportDirectory));
-                directory = new DirectoryInfo(Path.Combine(directorySample,global::Helpers.Config.ImportDirectory));
+                directory = Directory.CreateDirectory(Path.Combine(directorySample,global::Helpers.Config.ImportDirectory));
             }
 
             _pathField.text = directory.FullName;
