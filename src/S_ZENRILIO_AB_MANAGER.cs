@@ -187,7 +187,7 @@ public class S_ZENRILIO_AB_MANAGER : MonoBehaviour
                 string localAbVersion = "";
                 string serveurAbVersion = "";
 
-                WWW www = new WWW(AbPath + ".version");
+                WWW www = new WWW(new System.Uri(AbPath + ".version").AbsoluteUri);
                 yield return www;
                 localAbVersion = www.text;
 
@@ -361,7 +361,7 @@ public class S_ZENRILIO_AB_MANAGER : MonoBehaviour
                 string localAbVersion = "";
                 string serveurAbVersion = "";
 
-                WWW www = new WWW(AbPath + ".version");
+                WWW www = new WWW(new System.Uri(AbPath + ".version").AbsoluteUri);
                 yield return www;
                 localAbVersion = www.text;
 

@@ -44,7 +44,7 @@ public class S_ZENRILIO_AB_UPDATER : MonoBehaviour
                 string localAbVersion = "";
                 string serveurAbVersion = "";
 
-                WWW wwwLocalVersion = new WWW(localAbPath + ".version");
+                WWW wwwLocalVersion = new WWW(new System.Uri(localAbPath + ".version").AbsoluteUri);
                 yield return wwwLocalVersion;
 
                 localAbVersion = wwwLocalVersion.text;
