@@ -213,8 +213,11 @@ public class ImportTests
         UnityEngine.Object.FindObjectOfType<S_ZENRILIO_IVR_IMPORT_3D_MODEL>().InvokeRepeating("checkWrlToObjConvertionStatus", 2f, 5f);
         File.WriteAllText(Path.Combine(dir, "Projet.obj"), Obj.Replace("Cuisine", "Projet"));
         File.WriteAllText(Path.Combine(dir, "Projet.mtl"), Mtl);
-        PlayerLoop.Advance(14f);
-        Assert.Single(Resources.FindObjectsOfTypeAll<GameObject>(), g => g.name == "Projet_Optimized");
+        Func<int> imports = () => Resources.FindObjectsOfTypeAll<GameObject>().Count(g => g.name == "Projet_Optimized");
+        Assert.True(PlayerLoop.StepUntil(() => imports() > 0, 20f));
+        // Two more polls would start a second import.
+        PlayerLoop.StepUntil(() => imports() > 1, 12f);
+        Assert.Equal(1, imports());
     }
 
     [Fact]
