@@ -54,19 +54,19 @@ public class S_ZENRILIO_PLACE_GHOST_OPENINGS : MonoBehaviour
 
         // The object list is taken before placing, so models spawned below are not visited in this
         // pass.
-        foreach (GameObject ball in GameObject.FindObjectsOfType<GameObject>())
+        foreach (GameObject sceneObject in GameObject.FindObjectsOfType<GameObject>())
         {
-            if (ball.transform.IsChildOf(root.transform))
+            if (sceneObject.transform.IsChildOf(root.transform))
             {
                 for (int i = 0; i < allAssetInfosLoadedInAllAssetBundles.Count; i++)
                 {
                     // Spawned models carry this suffix and are never matched themselves.
-                    if (ball.transform.name.Contains("Hologram_Opening"))
+                    if (sceneObject.transform.name.Contains("Hologram_Opening"))
                     {
                         Debug.Log("The object is a hologram opening - do nothing");
                     }
 
-                    else if (ball.transform.name.Contains("Réfrigérateur"))
+                    else if (sceneObject.transform.name.Contains("Réfrigérateur"))
                     {
 
                     }
@@ -76,7 +76,7 @@ public class S_ZENRILIO_PLACE_GHOST_OPENINGS : MonoBehaviour
 
                         // Only the first space-separated token counts, with quotes removed and "/"
                         // turned into "-", so "Door/L 12" becomes "Door-L".
-                        string objectName = ball.name.Split(" "[0])[0];
+                        string objectName = sceneObject.name.Split(" "[0])[0];
                         objectName = objectName.Replace("\"", "");
                         string assetName = allAssetInfosLoadedInAllAssetBundles[i].AssetName.Replace(".prefab", "");
                         if (objectName.Contains("/"))
@@ -91,7 +91,7 @@ public class S_ZENRILIO_PLACE_GHOST_OPENINGS : MonoBehaviour
                         if (objectName.ToLower() == assetName.ToLower())
                         {
 
-                            Component[] mfs = ball.GetComponentsInChildren(typeof(MeshFilter));
+                            Component[] mfs = sceneObject.GetComponentsInChildren(typeof(MeshFilter));
                             int numberOfTriangles = 0;
                             foreach (MeshFilter mf in mfs)
                             {
@@ -103,15 +103,15 @@ public class S_ZENRILIO_PLACE_GHOST_OPENINGS : MonoBehaviour
                             // model.
                             if (numberOfTriangles < 3000)
                             {
-                                Debug.Log("object" + ball.name + " found !! Number of triangles : " + numberOfTriangles);
-                                GameObject go = Instantiate(allAssetInfosLoadedInAllAssetBundles[i].AssetBundleName.LoadAsset<GameObject>(allAssetInfosLoadedInAllAssetBundles[i].AssetPath), ball.transform.position, ball.transform.rotation);
+                                Debug.Log("object" + sceneObject.name + " found !! Number of triangles : " + numberOfTriangles);
+                                GameObject go = Instantiate(allAssetInfosLoadedInAllAssetBundles[i].AssetBundleName.LoadAsset<GameObject>(allAssetInfosLoadedInAllAssetBundles[i].AssetPath), sceneObject.transform.position, sceneObject.transform.rotation);
                                 // Parented to the matched object so the model follows it.
-                                go.transform.parent = ball.transform;
+                                go.transform.parent = sceneObject.transform;
                                 go.transform.name += "_Hologram_Opening";
                             }
                             else
                             {
-                                Debug.Log("The object" + ball.name + " has too much triangles in it (" + numberOfTriangles + "), it must be a decoration object so we don't place the hologram opening.");
+                                Debug.Log("The object" + sceneObject.name + " has too much triangles in it (" + numberOfTriangles + "), it must be a decoration object so we don't place the hologram opening.");
                             }
 
 
