@@ -492,7 +492,7 @@ public class S_ZENRILIO_UI_INTERACTIONS : MonoBehaviour
             DestroyImmediate(selectedObjectHighlight);
         }
 
-        GameObject myOutlineModel = Instantiate(go) as GameObject;
+        GameObject myOutlineModel = Instantiate(go);
 
         myOutlineModel.name = go.name + "_HighlightModel";
         myOutlineModel.transform.position = go.transform.position;
