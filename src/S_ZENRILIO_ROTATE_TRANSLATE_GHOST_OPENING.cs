@@ -119,10 +119,10 @@ public class S_ZENRILIO_ROTATE_TRANSLATE_GHOST_OPENING : VRTK_InteractableObject
         set_mat_invisible();
         // check runs every 0.1 s from 0.1 s on, not every frame.
         InvokeRepeating("check", 0.1f,0.1f);
-        GameObject playerVrMenuNavmesh = GameObject.Find("P_ZENRILIO_PLAYER_VR_MENU_NONAVMESH");
+        GameObject playerVrMenuNoNavmesh = GameObject.Find("P_ZENRILIO_PLAYER_VR_MENU_NONAVMESH");
         ScreenUI = GameObject.Find("ScreenUI");
         // Throws in Start if the menu object is absent from the scene.
-        S_ZENRILIO_UI_INTERACTIONS = playerVrMenuNavmesh.transform.GetChild(0).GetComponent<S_ZENRILIO_UI_INTERACTIONS>();
+        S_ZENRILIO_UI_INTERACTIONS = playerVrMenuNoNavmesh.transform.GetChild(0).GetComponent<S_ZENRILIO_UI_INTERACTIONS>();
         this.GetComponent<BoxCollider>().isTrigger = true;
     }
 
