@@ -201,10 +201,10 @@ public class S_ZENRILIO_MEASURE_MANAGER : MonoBehaviour
 
         // Tiles the line texture ten times per unit of length, e.g. a 1.5 unit line repeats it 15
         // times.
-        float offset = Vector3.Distance(p1, p2) * 10;
+        float tiling = Vector3.Distance(p1, p2) * 10;
         // Reading materials makes a per-line copy of the material, so scaling does not change
         // measureLineMat.
-        lineRendererCreated.materials[0].mainTextureScale = new Vector2(offset, 1);
+        lineRendererCreated.materials[0].mainTextureScale = new Vector2(tiling, 1);
 
         lineCreated = line;
 
