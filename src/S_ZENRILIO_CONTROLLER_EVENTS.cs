@@ -8,7 +8,7 @@ using VRTK.GrabAttachMechanics;
 /// </summary>
 public class S_ZENRILIO_CONTROLLER_EVENTS : MonoBehaviour
 {
-	private GameObject newLineCollider;
+	private GameObject pointerOrigin;
 	private GameObject objectFocus;
 	private GameObject objectAttached;
 	private VRTK_ControllerTooltips controllerToolTips;
@@ -65,10 +65,10 @@ public class S_ZENRILIO_CONTROLLER_EVENTS : MonoBehaviour
 	{
 		// VRTK creates this object at runtime, so it is searched for each frame until found, then
 		// reparented while keeping its world pose.
-		if (newLineCollider == null && GameObject.Find("[VRTK][AUTOGEN][RightController][BasePointerRenderer_Origin_Smoothed]"))
+		if (pointerOrigin == null && GameObject.Find("[VRTK][AUTOGEN][RightController][BasePointerRenderer_Origin_Smoothed]"))
 		{
-			newLineCollider = GameObject.Find("[VRTK][AUTOGEN][RightController][BasePointerRenderer_Origin_Smoothed]");
-			newLineCollider.transform.SetParent(transform, true);
+			pointerOrigin = GameObject.Find("[VRTK][AUTOGEN][RightController][BasePointerRenderer_Origin_Smoothed]");
+			pointerOrigin.transform.SetParent(transform, true);
 		}
 
 		// objectAttached is filled only once per grab, so this block runs on the first frame a
