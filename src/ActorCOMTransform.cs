@@ -11,11 +11,11 @@ public class ActorCOMTransform : MonoBehaviour
 		if (actor != null && actor.isLoaded)
 		{
 			// Get COM position in world space:
-			Vector3 mass;
+			Vector3 com;
 			// The centre of mass is in solver space, so it goes through the solver's transform
 			// before the offset.
-			actor.GetMass(out mass);
-			transform.position = actor.solver.transform.TransformPoint(mass) + offset;
+			actor.GetMass(out com);
+			transform.position = actor.solver.transform.TransformPoint(com) + offset;
 		}
 	}
 	
