@@ -19,10 +19,10 @@ public class S_ZENRILIO_DISABLE_QUIT_BUTTON : MonoBehaviour
 
     public void disableQuitButtonFor3Seconds()
     {
-        StartCoroutine(ExampleCoroutine());
+        StartCoroutine(disableQuitButtonRoutine());
     }
 
-    IEnumerator ExampleCoroutine()
+    IEnumerator disableQuitButtonRoutine()
     {
         // If this object is deactivated during the wait, the coroutine stops and the button stays
         // hidden.

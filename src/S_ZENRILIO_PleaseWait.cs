@@ -12,11 +12,11 @@ public class S_ZENRILIO_PleaseWait : MonoBehaviour
     {
         // Wait screen states: nothing shown for 5 s, then the normal message, then from 30 s after
         // start the problem message.
-        StartCoroutine(ExampleCoroutine());
+        StartCoroutine(showWaitMessagesRoutine());
     }
 
     //Co-routine
-    IEnumerator ExampleCoroutine()
+    IEnumerator showWaitMessagesRoutine()
     {
         pleaseWaitNormal.SetActive(false);
         pleaseWaitProblem.SetActive(false);

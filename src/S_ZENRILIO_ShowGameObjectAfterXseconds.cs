@@ -10,10 +10,10 @@ public class S_ZENRILIO_ShowGameObjectAfterXseconds : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        StartCoroutine(ExampleCoroutine());
+        StartCoroutine(showTargetAfterDelayRoutine());
     }
 
-    IEnumerator ExampleCoroutine()
+    IEnumerator showTargetAfterDelayRoutine()
     {
         // Hidden at start so the object appears only after the delay in seconds.
         target.SetActive(false);
