@@ -8,8 +8,7 @@ public class S_ZENRILIO_FontColorHover : MonoBehaviour, IPointerEnterHandler, IP
 
     public void OnPointerEnter(PointerEventData eventData)
     {
-        var newCol = new Color32(21, 170, 227, 255);
-        theText.color = newCol;
+        theText.color = new Color32(21, 170, 227, 255);
     }
 
     public void OnPointerExit(PointerEventData eventData)
