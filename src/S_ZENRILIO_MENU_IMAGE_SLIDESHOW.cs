@@ -19,7 +19,7 @@ public class S_ZENRILIO_MENU_IMAGE_SLIDESHOW : MonoBehaviour
     public int totalNumberOfImages; 
     public int currentImageIndex;
     public float timeBetweenImages;
-    int currentImageArray;
+    int loadedImageCount;
     public float scaleSpeed;
     public string imageList;
     public string[] localCustomBackgroundImagesList;
@@ -55,7 +55,7 @@ public class S_ZENRILIO_MENU_IMAGE_SLIDESHOW : MonoBehaviour
         // Capacity is fixed at 99 while building and trimmed at the end to the number of pictures
         // loaded.
         imageArray = new Transform[99];
-        currentImageArray = 0;
+        loadedImageCount = 0;
 
         string savePath = Application.persistentDataPath + "/" + "backgroundImages" + "/";
         int numImages = Directory.GetFiles(Application.persistentDataPath + "/" + "backgroundImages" + "/", "*.jpg").Length;
@@ -92,12 +92,12 @@ public class S_ZENRILIO_MENU_IMAGE_SLIDESHOW : MonoBehaviour
                 go.GetComponent<RectTransform>().sizeDelta = transform.GetComponent<RectTransform>().rect.size;
                 go.GetComponent<RectTransform>().transform.SetParent(transform);
                 go.GetComponent<RectTransform>().transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
-                imageArray[currentImageArray] = go.transform;
-                currentImageArray++;
+                imageArray[loadedImageCount] = go.transform;
+                loadedImageCount++;
             
         }
         // For example, 5 jpg files leave imageArray with length 5.
-        Array.Resize(ref imageArray, currentImageArray);
+        Array.Resize(ref imageArray, loadedImageCount);
         currentImageIndex = 0;
         imageArray[0].GetComponent<Image>().color = new Color(1.0f, 1.0f, 1.0f, 1.0f);
     }
