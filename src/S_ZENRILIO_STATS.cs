@@ -15,7 +15,7 @@ using SimpleSQL;
 /// </summary>
 public class S_ZENRILIO_STATS : MonoBehaviour
 {
-    List<Projects_stats_list> weaponList = new List<Projects_stats_list>();
+    List<Projects_stats_list> projectsList = new List<Projects_stats_list>();
     public SimpleSQLManager dbManager;
     public GameObject projectInfoUIPrefab;
     public GameObject contentUI;
@@ -37,13 +37,13 @@ public class S_ZENRILIO_STATS : MonoBehaviour
 
     public void updateStatsUIResult()
     {
-        weaponList.Clear();
+        projectsList.Clear();
         // Sync reads this list, so it only covers rows loaded by the last refresh.
-        weaponList = dbManager.Query<Projects_stats_list>("SELECT W.date, W.client, W.licenceKeyName, W.projectName, W.projectExtension, W.projectTime, W.clientSatisfaction, W.projectConcepteur, W.Synced FROM projects W ORDER BY W.date DESC");
+        projectsList = dbManager.Query<Projects_stats_list>("SELECT W.date, W.client, W.licenceKeyName, W.projectName, W.projectExtension, W.projectTime, W.clientSatisfaction, W.projectConcepteur, W.Synced FROM projects W ORDER BY W.date DESC");
         foreach (Transform child in contentUI.transform)
             Destroy(child.gameObject);
 
-        foreach (Projects_stats_list projectsItem in weaponList)
+        foreach (Projects_stats_list projectsItem in projectsList)
         {
             GameObject go = Instantiate(projectInfoUIPrefab);
             go.transform.SetParent(contentUI.transform);
@@ -51,21 +51,21 @@ public class S_ZENRILIO_STATS : MonoBehaviour
         }
 
         // Update Size Content
-        contentUI.transform.GetComponent<RectTransform>().sizeDelta = new Vector2(0, weaponList.Count*35);
+        contentUI.transform.GetComponent<RectTransform>().sizeDelta = new Vector2(0, projectsList.Count*35);
     }
 
     public void insertNewProject(string name, string projectExtension)
     {
         currentProjectName = name;
         // This start time, to the second, is the only key the later updates use to find the row.
-        string datez = System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
-        currentProjectDate = datez;
+        string projectDate = System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+        currentProjectDate = projectDate;
         currentProjectTime = 5;
         projectIsRunning = true;
         string query = "INSERT INTO projects (date, client, licenceKeyName, projectName, projectExtension, projectTime, clientSatisfaction, projectConcepteur, Synced) VALUES (?, ?, ?, ?, ?, ?, ?, ?, ?)";
         dbManager.BeginTransaction();
         // New rows start with tag "0", designer as the text "null" and Synced as the text "false".
-        dbManager.Execute(query, datez, S_ZENRILIO_IVR_CFG.client, S_ZENRILIO_IVR_CFG.licenceKeyName, currentProjectName, projectExtension, currentProjectTime, "0", "null" , "false");
+        dbManager.Execute(query, projectDate, S_ZENRILIO_IVR_CFG.client, S_ZENRILIO_IVR_CFG.licenceKeyName, currentProjectName, projectExtension, currentProjectTime, "0", "null" , "false");
         dbManager.Commit();
         updateStatsUIResult();
         // A zero delay runs the first tick at once. With a 30-second interval, projectTime goes 5,
@@ -112,7 +112,7 @@ public class S_ZENRILIO_STATS : MonoBehaviour
     }
 
     public void syncedProjectToRemoteDatabase() {
-        foreach (Projects_stats_list projectsItem in weaponList)
+        foreach (Projects_stats_list projectsItem in projectsList)
         {
                 if(projectsItem.Synced == "false") {
                     // Each unsynced row gets its own request, and these requests run side by side.
