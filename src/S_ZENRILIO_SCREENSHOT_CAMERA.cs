@@ -17,13 +17,13 @@ public class S_ZENRILIO_SCREENSHOT_CAMERA : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        StartCoroutine(Example());
+        StartCoroutine(captureChildCameras());
     }
 
     /// <summary>
     /// Waits 1 s so the scene can load, then captures each active child camera once, 1 s apart.
     /// </summary>
-    IEnumerator Example()
+    IEnumerator captureChildCameras()
     {
         yield return new WaitForSeconds(1);	
         foreach (Transform child in transform){ // going through all children to get all of their cameras
