@@ -86,8 +86,8 @@ public class S_ZENDARIX_APPAREIL_PHOTO : MonoBehaviour {
 
 		var Bytes = imageOverview.EncodeToJPG();
 
-		string filename = fileName(Convert.ToInt32(imageOverview.width),
-			Convert.ToInt32(imageOverview.height));
+		string filename = fileName(imageOverview.width,
+			imageOverview.height);
 		// Only the encoded bytes are written, so the full-size texture is destroyed.
 		Destroy(imageOverview);
 

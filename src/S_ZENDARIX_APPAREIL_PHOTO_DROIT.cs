@@ -87,8 +87,8 @@ public class S_ZENDARIX_APPAREIL_PHOTO_DROIT : MonoBehaviour {
 
 		var Bytes = imageOverview.EncodeToJPG();
 
-		string filename = fileName(Convert.ToInt32(imageOverview.width),
-			Convert.ToInt32(imageOverview.height));
+		string filename = fileName(imageOverview.width,
+			imageOverview.height);
 		// Only the encoded bytes are written, so the full-size texture is destroyed.
 		Destroy(imageOverview);
 		// This camera writes under dataPath/screenshots/<project name>/, not persistentDataPath.
