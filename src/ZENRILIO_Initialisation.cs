@@ -84,19 +84,19 @@ public class ZENRILIO_Initialisation : MonoBehaviour
         InvokeRepeating("checkDevices", 0.1f, 3f);
 
         // The config file sits next to the data folder, one level above Application.dataPath.
-        var configFileDirectory = Directory.GetParent(Application.dataPath) + "/initMode.txt";
+        var initModeFilePath = Directory.GetParent(Application.dataPath) + "/initMode.txt";
 
         //check if txt file exists
-        if (!File.Exists(configFileDirectory))
+        if (!File.Exists(initModeFilePath))
         {
             // On first run the file is created with "1", so the Vive Pro sequence is the default.
-            File.WriteAllText(configFileDirectory, "1");
-            initMode = File.ReadAllText(configFileDirectory);
+            File.WriteAllText(initModeFilePath, "1");
+            initMode = File.ReadAllText(initModeFilePath);
             Debug.Log("initMode.txt created with value 1");
         }
         else
         {
-            initMode = File.ReadAllText(configFileDirectory).Trim();
+            initMode = File.ReadAllText(initModeFilePath).Trim();
             Debug.Log("initMode.txt exists with value: " + initMode);
         }
 
