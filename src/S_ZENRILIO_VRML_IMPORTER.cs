@@ -877,7 +877,7 @@ public class S_ZENRILIO_VRML_IMPORTER : MonoBehaviour
                                 Color targetColor;
 
                                 // Purple
-                                targetColor = (Color32)new Color32(129, 18, 156, 255);
+                                targetColor = new Color32(129, 18, 156, 255);
                                 if (CheckTextureForColor(texture, targetColor, tolerance))
                                 {
                                     Debug.Log("The color was found in the texture! Applying ColorTransparencyShader");
@@ -887,7 +887,7 @@ public class S_ZENRILIO_VRML_IMPORTER : MonoBehaviour
                                     go.GetComponent<Renderer>().sharedMaterial.SetFloat("_EdgeSmoothness", 0.1f);
                                 }
                                 // Blue
-                                targetColor = (Color32)new Color32(32, 75, 239, 255);
+                                targetColor = new Color32(32, 75, 239, 255);
                                 if (CheckTextureForColor(texture, targetColor, tolerance))
                                 {
                                     Debug.Log("The color was found in the texture! Applying ColorTransparencyShader");
@@ -897,7 +897,7 @@ public class S_ZENRILIO_VRML_IMPORTER : MonoBehaviour
                                     go.GetComponent<Renderer>().sharedMaterial.SetFloat("_EdgeSmoothness", 0.1f);
                                 }
                                 // Slate blue
-                                targetColor = (Color32)new Color32(58, 67, 92, 255);
+                                targetColor = new Color32(58, 67, 92, 255);
                                 if (CheckTextureForColor(texture, targetColor, tolerance))
                                 {
                                     Debug.Log("The color was found in the texture! Applying ColorTransparencyShader");
