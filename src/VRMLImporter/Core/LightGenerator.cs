@@ -41,7 +41,6 @@ namespace VRMLImporter.Core
             // Fields the parser left null are skipped, so the Light keeps Unity's default for that
             // property.
             var exposedFields = node.GetExposeField();
-            List<string> importantFields = new List<string>();
             foreach (var key in exposedFields.Keys)
             {
                 var field = exposedFields[key];
@@ -83,7 +82,6 @@ namespace VRMLImporter.Core
             var light = go.AddComponent<Light>();
             light.type = UnityEngine.LightType.Spot;
             var exposedFields = node.GetExposeField();
-            List<string> importantFields = new List<string>();
             foreach (var key in exposedFields.Keys)
             {
                 var field = exposedFields[key];

@@ -6,7 +6,6 @@ namespace VRMLImporter.Core
     {
         public void AddComponents(GameObject item, Material material, Vector3[] vertices, int[] triangles, Vector2[] uvs, Vector3[] normals)
         {
-            Material mat = material;
             MeshFilter mf = item.AddComponent<MeshFilter>();
             MeshRenderer mr = item.AddComponent<MeshRenderer>();
             mf.mesh.Clear();
@@ -27,7 +26,7 @@ namespace VRMLImporter.Core
             {
                 mf.mesh.RecalculateNormals();
             }
-            mr.material = mat;
+            mr.material = material;
         }
     }
 }

@@ -318,7 +318,7 @@ namespace VRMLImporter.Core
             }
             foreach (int item in coordIndex)
             {
-                if ((int)item == -1)
+                if (item == -1)
                 {
                     for (int i = 0; i < points.Count; i++)
                     {
@@ -338,7 +338,7 @@ namespace VRMLImporter.Core
                     points.Clear();
                     continue;
                 }
-                points.Add((int)item);
+                points.Add(item);
             }
             if (node.Ccw)
             {
