@@ -157,21 +157,21 @@ namespace VRMLImporter.Core
             {
                 // A shape with no appearance gets a fresh Specular material that is never cached
                 // or shared.
-                return new Material(Shader.Find("Specular"));
+                return new Material(Shader.Find(Config.SpecularMaterial));
             }
             MaterialNode materialNode = node.Material;
             Material material = materialNode.GetMaterial();
             material.name = node.Name;
             float shininess = materialNode.Shininess;
             // Shininess is clamped to at least 0.01.
-            if (materialNode.Shininess < 0.01f)
-                shininess = 0.01f;
-            material.SetFloat("_Shininess",
+            if (materialNode.Shininess < Config.DefaultShininess)
+                shininess = Config.DefaultShininess;
+            material.SetFloat(Config.Shininess,
                 shininess);
 
             Color color = materialNode.SpecularColor.GetColor();
 
-            material.SetColor("_SpecColor", color);
+            material.SetColor(Config.SpecularColor, color);
 
             if (node.Texture is ImageTextureNode itn)
             {
@@ -191,7 +191,7 @@ namespace VRMLImporter.Core
                         // ARGB32 textures switch to a cutout shader so their alpha acts as a mask.
                         if (texture.format == TextureFormat.ARGB32)
                         {
-                            material.shader = Shader.Find("Transparent/Cutout/Specular");
+                            material.shader = Shader.Find(Config.CutoutShader);
                         }
                         material.mainTexture = texture;
                     }
@@ -250,8 +250,8 @@ namespace VRMLImporter.Core
         private bool CompareMaterials(Material material1, Material material2)
         {
             if (material1.color == material2.color &&
-                material1.GetColor("_SpecColor") == material2.GetColor("_SpecColor") &&
-                material1.GetFloat("_Shininess") == material2.GetFloat("_Shininess") &&
+                material1.GetColor(Config.SpecularColor) == material2.GetColor(Config.SpecularColor) &&
+                material1.GetFloat(Config.Shininess) == material2.GetFloat(Config.Shininess) &&
                 CompareTextures(material1.mainTexture as Texture2D, material2.mainTexture as Texture2D))
             {
                 return true;
