@@ -37,14 +37,14 @@ namespace Helpers
         /// <summary>
         /// Reads only the X, Y and Z components of the rotation.
         /// </summary>
-        public static Vector3 GetVector3WithZReverse(this SFRotation sFVec3F)
+        public static Vector3 GetVector3WithZReverse(this SFRotation sFRotation)
         {
-            return new Vector3(sFVec3F.X,sFVec3F.Y,-sFVec3F.Z);
+            return new Vector3(sFRotation.X,sFRotation.Y,-sFRotation.Z);
         }
         
-        public static Vector3 GetVector3(SFRotation sFVec3F)
+        public static Vector3 GetVector3(SFRotation sFRotation)
         {
-            return new Vector3(sFVec3F.X,sFVec3F.Y,sFVec3F.Z);
+            return new Vector3(sFRotation.X,sFRotation.Y,sFRotation.Z);
         }
         
         public static Vector2 GetVector2(SFVec2f sFVec2F)
@@ -79,8 +79,7 @@ namespace Helpers
 
             foreach (var item in coordinateNode.Point.Values)
             {
-                var value = GetVector3WithZReverse(item);
-                vertexes.Add(value);
+                vertexes.Add(GetVector3WithZReverse(item));
             }
 
             return vertexes;
@@ -96,14 +95,11 @@ namespace Helpers
 
             if (texCoordNode != null)
             {
-                var sfVec2F = new Vector2();
-                
                 foreach (var item in texCoordIndexes)
                 {
                     if (item != -1)
                     {
-                        sfVec2F = Helper.GetVector2(texCoordNode.Point[item]);
-                        uvs.Add(sfVec2F);
+                        uvs.Add(Helper.GetVector2(texCoordNode.Point[item]));
                     }
                 }
             }
@@ -120,14 +116,11 @@ namespace Helpers
 
             if (normalNode != null)
             {
-                var sfVec3F = new Vector3();
-                
                 foreach (var item in normalIndex)
                 {
                     if (item != -1)
                     {
-                        sfVec3F = Helper.GetVector3WithZReverse(normalNode.Vector[item]);
-                        normals.Add(sfVec3F);
+                        normals.Add(Helper.GetVector3WithZReverse(normalNode.Vector[item]));
                     }
                 }
             }
