@@ -66,11 +66,11 @@ namespace VRMLImporter.Core
                 _currentVrmlScene = null;
                 Parsing = false;
                 Debug.LogError("Broken file");
-                GameObject manager = GameObject.Find("S_ZENRILIO_VRML_IMPORTER");
-                if(manager!= null)
+                GameObject importer = GameObject.Find("S_ZENRILIO_VRML_IMPORTER");
+                if(importer!= null)
                 {
-                    manager.GetComponent<S_ZENRILIO_VRML_IMPORTER>().isLoading = false;
-                    manager.GetComponent<S_ZENRILIO_VRML_IMPORTER>().loadingTimeTxt.text = "Erreur lors du chargement du fichier. Causes possibles : fichier mal enregistré - ou - Nom du fichier ou du dossier contenant des caractères spéciaux (accents, ...). Veuillez vérifier et si le problème persiste nous contacter.";
+                    importer.GetComponent<S_ZENRILIO_VRML_IMPORTER>().isLoading = false;
+                    importer.GetComponent<S_ZENRILIO_VRML_IMPORTER>().loadingTimeTxt.text = "Erreur lors du chargement du fichier. Causes possibles : fichier mal enregistré - ou - Nom du fichier ou du dossier contenant des caractères spéciaux (accents, ...). Veuillez vérifier et si le problème persiste nous contacter.";
                 }
                        
             }

@@ -18,10 +18,10 @@ namespace VRMLImporter.Core
             return await LoadScene(path);
         }
 
-        private async Task<VrmlScene> LoadScene(string name)
+        private async Task<VrmlScene> LoadScene(string path)
         {
             Vrml97Tokenizer tokenizer;
-            using (FileStream stream = File.Open(name, FileMode.Open, FileAccess.Read, FileShare.Read))
+            using (FileStream stream = File.Open(path, FileMode.Open, FileAccess.Read, FileShare.Read))
             {
                 tokenizer = new Vrml97Tokenizer(stream);
                 // Create and use the parser

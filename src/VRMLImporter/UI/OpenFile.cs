@@ -49,9 +49,9 @@ namespace VRMLImporter.UI
 
         public void UpdateDirectory()
         {
-            var directorySample = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
+            var desktopPath = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
 
-            var directory = new DirectoryInfo(Path.Combine(directorySample,global::Helpers.Config.ImportDirectory));
+            var directory = new DirectoryInfo(Path.Combine(desktopPath,global::Helpers.Config.ImportDirectory));
             
             // The table is cleared only once a path has been set, so the first listing relies on
             // the view starting empty.
@@ -65,25 +65,25 @@ namespace VRMLImporter.UI
             // A path that does not exist (typed in the field) falls back to the desktop default.
             if (!directory.Exists)
             {
-                directory = Directory.CreateDirectory(Path.Combine(directorySample,global::Helpers.Config.ImportDirectory));
+                directory = Directory.CreateDirectory(Path.Combine(desktopPath,global::Helpers.Config.ImportDirectory));
             }
 
             _pathField.text = directory.FullName;
             importPath = _pathField.text;
 
-            foreach (var folders in directory.GetDirectories())
+            foreach (var folder in directory.GetDirectories())
             {
-                var _file = Instantiate(_directoryPrefab, _filesScrollView.content, false);
-                _file.GetComponent<DirectoryButton>().DirectoryName.text = folders.Name;
+                var directoryButton = Instantiate(_directoryPrefab, _filesScrollView.content, false);
+                directoryButton.GetComponent<DirectoryButton>().DirectoryName.text = folder.Name;
             }
 
-            foreach (var items in directory.GetFiles())
+            foreach (var file in directory.GetFiles())
             {
                 // Only ".wrl" and ".WRL" are listed; mixed case such as ".Wrl" is not.
-                if(items.Extension == ".wrl"|| items.Extension == ".WRL")
+                if(file.Extension == ".wrl"|| file.Extension == ".WRL")
                 {
-                    var _file = Instantiate(_filePrefab, _filesScrollView.content, false);
-                    _file.GetComponent<ImportItemButton>().FileName.text = items.Name;
+                    var fileButton = Instantiate(_filePrefab, _filesScrollView.content, false);
+                    fileButton.GetComponent<ImportItemButton>().FileName.text = file.Name;
                 }
             }
         }
