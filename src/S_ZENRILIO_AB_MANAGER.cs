@@ -145,12 +145,11 @@ public class S_ZENRILIO_AB_MANAGER : MonoBehaviour
         {
             AssetBundleRequest request2 = tempBundle.LoadAllAssetsAsync();
             yield return request2;
-            AssetBundle b = tempBundle;
 
-            if (b != null)
+            if (tempBundle != null)
             {
                 Debug.Log("Chargement du bundle " + bundlePath + " réussi");
-                loadedAssetBundles[assetBundleCount] = b;
+                loadedAssetBundles[assetBundleCount] = tempBundle;
                 assetBundleCount++;
 
                 if (assetBundleCount == assetBundleCountInFolder)
@@ -187,13 +186,13 @@ public class S_ZENRILIO_AB_MANAGER : MonoBehaviour
                 string localAbVersion = "";
                 string serveurAbVersion = "";
 
-                WWW www = new WWW(new System.Uri(AbPath + ".version").AbsoluteUri);
-                yield return www;
-                localAbVersion = www.text;
+                WWW wwwLocalVersion = new WWW(new System.Uri(AbPath + ".version").AbsoluteUri);
+                yield return wwwLocalVersion;
+                localAbVersion = wwwLocalVersion.text;
 
-                WWW www2 = new WWW(serveurAbPath + AbName + ".version");
-                yield return www2;
-                serveurAbVersion = www2.text;
+                WWW wwwServeurVersion = new WWW(serveurAbPath + AbName + ".version");
+                yield return wwwServeurVersion;
+                serveurAbVersion = wwwServeurVersion.text;
 
                 if (localAbVersion == serveurAbVersion)
                 {
@@ -361,13 +360,13 @@ public class S_ZENRILIO_AB_MANAGER : MonoBehaviour
                 string localAbVersion = "";
                 string serveurAbVersion = "";
 
-                WWW www = new WWW(new System.Uri(AbPath + ".version").AbsoluteUri);
-                yield return www;
-                localAbVersion = www.text;
+                WWW wwwLocalVersion = new WWW(new System.Uri(AbPath + ".version").AbsoluteUri);
+                yield return wwwLocalVersion;
+                localAbVersion = wwwLocalVersion.text;
 
-                WWW www2 = new WWW(serveurAbPath + AbName + ".version");
-                yield return www2;
-                serveurAbVersion = www2.text;
+                WWW wwwServeurVersion = new WWW(serveurAbPath + AbName + ".version");
+                yield return wwwServeurVersion;
+                serveurAbVersion = wwwServeurVersion.text;
 
                 if (localAbVersion == serveurAbVersion)
                 {
@@ -382,40 +381,40 @@ public class S_ZENRILIO_AB_MANAGER : MonoBehaviour
                     AbStatus = "La version de l'assetbundle " + AbName + " est différente en local (" + localAbVersion + ") que sur le serveur (" + serveurAbVersion + ")";
 
                     //Download and replace
-                    WWW www3 = new WWW(serveurAbPath + AbName);
+                    WWW wwwBundle = new WWW(serveurAbPath + AbName);
 
-                    while (!www3.isDone)
+                    while (!wwwBundle.isDone)
                     {
-                        Debug.Log("www3 : " + www3.progress);
-                        AbStatus = "www3 : " + www3.progress;
+                        Debug.Log("www3 : " + wwwBundle.progress);
+                        AbStatus = "www3 : " + wwwBundle.progress;
                         yield return null;
                     }
 
-                    if (string.IsNullOrEmpty(www3.error))
+                    if (string.IsNullOrEmpty(wwwBundle.error))
                     {
-                        WWW www4 = new WWW(serveurAbPath + AbName + ".manifest");
+                        WWW wwwManifest = new WWW(serveurAbPath + AbName + ".manifest");
 
-                        while (!www4.isDone)
+                        while (!wwwManifest.isDone)
                         {
-                            Debug.Log("www4 : " + www4.progress);
-                            AbStatus = "www4 : " + www4.progress;
+                            Debug.Log("www4 : " + wwwManifest.progress);
+                            AbStatus = "www4 : " + wwwManifest.progress;
                             yield return null;
                         }
 
-                        if (string.IsNullOrEmpty(www4.error))
+                        if (string.IsNullOrEmpty(wwwManifest.error))
                         {
                             //Save AB
                             AssetBundle.UnloadAllAssetBundles(true);
                             File.Delete(Application.persistentDataPath + "/ab/" + AbName);
-                            File.WriteAllBytes(Application.persistentDataPath + "/ab/" + AbName, www3.bytes);
+                            File.WriteAllBytes(Application.persistentDataPath + "/ab/" + AbName, wwwBundle.bytes);
 
                             //Save AB Manifest
                             File.Delete(Application.persistentDataPath + "/ab/" + AbName + ".manifest");
-                            File.WriteAllBytes(Application.persistentDataPath + "/ab/" + AbName + ".manifest", www4.bytes);
+                            File.WriteAllBytes(Application.persistentDataPath + "/ab/" + AbName + ".manifest", wwwManifest.bytes);
 
                             //Save AB Version
                             File.Delete(Application.persistentDataPath + "/ab/" + AbName + ".version");
-                            File.WriteAllBytes(Application.persistentDataPath + "/ab/" + AbName + ".version", www2.bytes);
+                            File.WriteAllBytes(Application.persistentDataPath + "/ab/" + AbName + ".version", wwwServeurVersion.bytes);
                         }
                     }
                 }
@@ -568,12 +567,12 @@ public class S_ZENRILIO_AB_MANAGER : MonoBehaviour
         Debug.Log("loading asset name : " + assetName);
         AssetBundleRequest requestAsset = ab.LoadAssetAsync(assetName, typeof(GameObject));
         yield return requestAsset;
-        var newComponent = requestAsset.asset as GameObject;
+        var requestGameObject = requestAsset.asset as GameObject;
 
-        if (newComponent != null)
+        if (requestGameObject != null)
         {
             Debug.Log("Instantiate object name : " + requestAsset);
-            Instantiate(newComponent, assetPosition, Quaternion.Euler(assetRotation), importedModelToOptimize.GetComponent<S_ZENRILIO_IVR_IMPORT_3D_MODEL>().importedModelOptimizedObjects.transform);
+            Instantiate(requestGameObject, assetPosition, Quaternion.Euler(assetRotation), importedModelToOptimize.GetComponent<S_ZENRILIO_IVR_IMPORT_3D_MODEL>().importedModelOptimizedObjects.transform);
         }
         else
         {
