@@ -136,9 +136,9 @@ public class S_ZENDARIX_ASSETBUNDLE_MANAGER : MonoBehaviour {
 						// times 0.0254, e.g. 100 becomes 2.54. The bundle material itself keeps
 						// its tiling.
 						if (gameObj.transform.root.name.StartsWith("ImportedModelContainer")) {
-							Vector2 sca1 = goodMat.mainTextureScale;
+							Vector2 matScale = goodMat.mainTextureScale;
 							Material newMat1 = Instantiate(goodMat);
-							newMat1.mainTextureScale = new Vector2(sca1.x * 0.0254f, sca1.y * 0.0254f);
+							newMat1.mainTextureScale = new Vector2(matScale.x * 0.0254f, matScale.y * 0.0254f);
 							gameObj.GetComponent<Renderer>().material = newMat1;
 						}
 					}
@@ -157,9 +157,9 @@ public class S_ZENDARIX_ASSETBUNDLE_MANAGER : MonoBehaviour {
 						goodMat.shader = newShader;
 						gameObj.GetComponent<Renderer>().material = goodMat;
 						if (gameObj.transform.root.name.StartsWith("ImportedModelContainer")) {
-							Vector2 sca = goodMat.mainTextureScale;
+							Vector2 matScale = goodMat.mainTextureScale;
 							Material newMat = Instantiate(goodMat);
-							newMat.mainTextureScale = new Vector2(sca.x * 0.0254f, sca.y * 0.0254f);
+							newMat.mainTextureScale = new Vector2(matScale.x * 0.0254f, matScale.y * 0.0254f);
 							gameObj.GetComponent<Renderer>().material = newMat;
 						}
 					}
