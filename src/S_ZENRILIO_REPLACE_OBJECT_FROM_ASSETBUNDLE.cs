@@ -130,7 +130,7 @@ public class S_ZENRILIO_REPLACE_OBJECT_FROM_ASSETBUNDLE : MonoBehaviour
         if (requestGameObject != null)
         {
             Debug.Log("Instantiate object name : " + requestAsset);
-            GameObject objectToInstantiateInScene = Instantiate(requestGameObject, assetPosition, Quaternion.Euler(assetRotation), replacedObjectContainer.transform) as GameObject;
+            GameObject objectToInstantiateInScene = Instantiate(requestGameObject, assetPosition, Quaternion.Euler(assetRotation), replacedObjectContainer.transform);
             // A 180 degree turn on X is added on top of the source rotation.
             objectToInstantiateInScene.transform.eulerAngles = new Vector3(objectToInstantiateInScene.transform.eulerAngles.x + 180.0f, objectToInstantiateInScene.transform.eulerAngles.y, objectToInstantiateInScene.transform.eulerAngles.z);
         } else
