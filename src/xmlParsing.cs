@@ -10,7 +10,7 @@ using UnityEngine;
 /// </summary>
 public class XMLParsing : MonoBehaviour {
 
-    private struct Player
+    private struct MaterialViewData
     {
         public int Id;
         public string name;
@@ -29,7 +29,7 @@ public class XMLParsing : MonoBehaviour {
     XmlDocument xmlDoc;
     WWW www;
 
-    List<Player> Players;
+    List<MaterialViewData> MaterialViews;
 
     int[] progress = new int[1];
     int[] progress2 = new int[1];
@@ -48,26 +48,26 @@ public class XMLParsing : MonoBehaviour {
 
     void Awake()
     {
-        Players = new List<Player>();
+        MaterialViews = new List<MaterialViewData>();
        
     }
 
     void Start()
     {
        
-        foreach (string directory in Directory.GetFiles("C:/ProgramData/20-20 Technologies/Custom materials/Racine"))
+        foreach (string archive in Directory.GetFiles("C:/ProgramData/20-20 Technologies/Custom materials/Racine"))
         {
 
-            Debug.Log(directory);
+            Debug.Log(archive);
           
 
             t = Time.realtimeSinceStartup;
              // The output folder is the archive path without ".zip"; loadXML expects material.xml
              // at the root of that folder.
-             zres = lzip.decompress_File(directory, directory.Replace(".zip", ""), progress, null, progress2);
+             zres = lzip.decompress_File(archive, archive.Replace(".zip", ""), progress, null, progress2);
             plog("decompress: " + zres.ToString());
 
-            loadXML(directory.Replace(".zip", "") + "/material.xml");
+            loadXML(archive.Replace(".zip", "") + "/material.xml");
         }
 
     }
@@ -105,7 +105,7 @@ public class XMLParsing : MonoBehaviour {
             //look through each Xml Node
             foreach (XmlElement node in xmlDoc.SelectNodes("MaterialViewData"))
             {
-                Player p = new Player();
+                MaterialViewData p = new MaterialViewData();
 
                 // SelectSingleNode returns null when an element is missing, and reading InnerText
                 // then throws.
@@ -164,7 +164,7 @@ public class XMLParsing : MonoBehaviour {
         //look through each Xml Node
         foreach (XmlElement node in xmlDoc.SelectNodes("MaterialViewData"))
         {
-            Player p = new Player();
+            MaterialViewData p = new MaterialViewData();
 
             p.code = node.SelectSingleNode("Code").InnerText;
             p.scale = node.SelectSingleNode("Scale").InnerText;
