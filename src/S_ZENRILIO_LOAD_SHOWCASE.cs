@@ -85,9 +85,9 @@ public class S_ZENRILIO_LOAD_SHOWCASE : MonoBehaviour
 
             
             timer += Time.deltaTime;
-            // This is seconds wrapped at 60, not minutes; e.g. timer 75.3 displays "15.30 s".
-            float minutes = timer % 60f;
-            loading_Text.text = "Chargement en cours (1/2) " + minutes.ToString("F2") + " s";
+            // Seconds wrapped at 60; e.g. timer 75.3 displays "15.30 s".
+            float seconds = timer % 60f;
+            loading_Text.text = "Chargement en cours (1/2) " + seconds.ToString("F2") + " s";
 
             yield return null; // Attends la fin du chargement
 
@@ -125,8 +125,8 @@ public class S_ZENRILIO_LOAD_SHOWCASE : MonoBehaviour
            
             
             timer += Time.deltaTime;
-            float minutes = timer % 60f;
-            loading_Text.text = "Chargement en cours (2/2) " + minutes.ToString("F2") + " s";
+            float seconds = timer % 60f;
+            loading_Text.text = "Chargement en cours (2/2) " + seconds.ToString("F2") + " s";
 
             yield return null; // Attends la fin du chargement
         }
