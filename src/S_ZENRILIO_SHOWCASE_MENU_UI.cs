@@ -24,9 +24,9 @@ public class S_ZENRILIO_SHOWCASE_MENU_UI : MonoBehaviour {
             Directory.CreateDirectory(Application.persistentDataPath + "/showcase/");
         }
 
-        var fileInfo = new DirectoryInfo(Application.persistentDataPath + "/showcase/");
+        var directoryInfo = new DirectoryInfo(Application.persistentDataPath + "/showcase/");
         // Counts every file, so a folder with only manifests still shows the button.
-        if (fileInfo.GetFiles("*.*").Length != 0) {
+        if (directoryInfo.GetFiles("*.*").Length != 0) {
             showcase_menu_button.SetActive(true);
         } else {
             showcase_menu_button.SetActive(false);
@@ -40,8 +40,8 @@ public class S_ZENRILIO_SHOWCASE_MENU_UI : MonoBehaviour {
             Destroy(child.gameObject);
         }
 
-        var fileInfo2 = new DirectoryInfo(Application.persistentDataPath + "/showcase/");
-        FileInfo[] Files = fileInfo2.GetFiles("*.*");
+        var directoryInfo = new DirectoryInfo(Application.persistentDataPath + "/showcase/");
+        FileInfo[] Files = directoryInfo.GetFiles("*.*");
 
         foreach (FileInfo file in Files) {
             // Only files with no extension pass; the name filter drops the platform bundle, which
