@@ -806,10 +806,10 @@ public class S_ZENRILIO_BROWSE_ASSETBUNDLE : MonoBehaviour
 
                                 GameObject prefabMaterialPreview = fileToInstantiate.GetComponentInChildren<Renderer>().gameObject;
 
-                                Vector2 sortDiameter = scrollviewContent.GetComponent<GridLayoutGroup>().cellSize; //Uniform material!
+                                Vector2 cellSize = scrollviewContent.GetComponent<GridLayoutGroup>().cellSize; //Uniform material!
                                 // The preview object is scaled along x and z from the cell width.
                                 // With the 70 by 70 cell set above, the scale is (7, 1, 7).
-                                prefabMaterialPreview.GetComponent<RectTransform>().localScale = new Vector3(sortDiameter.x / 10, 1, sortDiameter.x / 10);
+                                prefabMaterialPreview.GetComponent<RectTransform>().localScale = new Vector3(cellSize.x / 10, 1, cellSize.x / 10);
 
 
                                 //change le style du bouton en fonction de l'environemnet UI ou VR
