@@ -94,20 +94,20 @@ public class S_ZENRILIO_TEST_CHECK_MATERIAL_CORRESPONDANCE : MonoBehaviour
     /// </summary>
     bool CompareTexture(Texture2D first, Texture2D second)
     {
-        var bytes1 = first.GetPixels();
-        var bytes2 = second.GetPixels();
-        if (bytes1.Length != bytes2.Length)
+        var pixels1 = first.GetPixels();
+        var pixels2 = second.GetPixels();
+        if (pixels1.Length != pixels2.Length)
         {
-            Debug.Log("The lengh is different : " + bytes1.Length + " vs "+ bytes2.Length);
+            Debug.Log("The lengh is different : " + pixels1.Length + " vs "+ pixels2.Length);
             return false;
         }
-        for (int i = 0; i < bytes1.Length; i++)
+        for (int i = 0; i < pixels1.Length; i++)
         {
             // All three channels must exceed 0.15 to reject. For example, a difference of 0.2 in
             // red only still counts as equal.
-            if (Mathf.Abs(bytes1[i].r - bytes2[i].r) > 0.15f     &&     Mathf.Abs(bytes1[i].g - bytes2[i].g) > 0.15f     &&    Mathf.Abs(bytes1[i].b - bytes2[i].b) > 0.15f     )
+            if (Mathf.Abs(pixels1[i].r - pixels2[i].r) > 0.15f     &&     Mathf.Abs(pixels1[i].g - pixels2[i].g) > 0.15f     &&    Mathf.Abs(pixels1[i].b - pixels2[i].b) > 0.15f     )
             {
-                Debug.Log("The value is different within threshold : " + bytes1[i] + " vs " + bytes2[i]);
+                Debug.Log("The value is different within threshold : " + pixels1[i] + " vs " + pixels2[i]);
                 return false;
             }
         }
