@@ -6,10 +6,10 @@ public class S_ZENDARIX_SET_INACTIVE_AFTER_A_DELAY : MonoBehaviour
 {
 	private void Start()
 	{
-		StartCoroutine(Example());
+		StartCoroutine(setInactiveAfterDelay());
 	}
 
-	IEnumerator Example()
+	IEnumerator setInactiveAfterDelay()
 	{
 		// Deactivates this GameObject ten seconds after Start, once only.
 		yield return new WaitForSeconds(10);
