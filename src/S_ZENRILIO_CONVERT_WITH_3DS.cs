@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.IO;
 using System.Diagnostics;
-using kpp = System.IO.Path;
 
 /// <summary>
 /// On start, this writes a MAXScript file that imports a .wrl and exports a .dae, then launches 3ds
