@@ -209,8 +209,8 @@ public class S_ZENRILIO_IVR_IMPORT_3D_MODEL : MonoBehaviour {
 
 		// Any running pt64 process is killed before a new conversion starts. Processes that exit
 		// during the scan throw InvalidOperationException, which is logged and skipped.
-		Process[] pname = Process.GetProcesses();
-		foreach (Process theprocess in pname ){
+		Process[] processes = Process.GetProcesses();
+		foreach (Process theprocess in processes ){
 			try{
 				if(theprocess.HasExited == false && theprocess.ProcessName == "pt64"){
 					Debug.Log ("Found polytrans and closing it");
@@ -316,23 +316,21 @@ public class S_ZENRILIO_IVR_IMPORT_3D_MODEL : MonoBehaviour {
 			StreamWriter writer = new StreamWriter(wrlscriptpath, true);
 			// The MAXScript imports the WRL, exports a DAE beside it, and quits 3ds Max without
 			// prompts.
-			string content2 = "ImportFile \"" + imported3DMFilePath.Replace ("\\", "/") + "\" #noPrompt";
-			writer.WriteLine (content2);
-			string content3 = "ExportFile \"" + imported3DMFilePath.Replace(".wrl", ".dae").Replace("\\", "/") + "\" #noPrompt";
-			writer.WriteLine (content3);
+			writer.WriteLine ("ImportFile \"" + imported3DMFilePath.Replace ("\\", "/") + "\" #noPrompt");
+			writer.WriteLine ("ExportFile \"" + imported3DMFilePath.Replace(".wrl", ".dae").Replace("\\", "/") + "\" #noPrompt");
 			writer.WriteLine ("quitMAX #noPrompt");
 			writer.Close();
 
 			string args = "-q -silent -mip -u MAXScript \"" + wrlscriptpath + "\"";
 
-			Process polytrans = new Process(){
+			Process max3ds = new Process(){
 				StartInfo = {
 					FileName = S_ZENRILIO_IVR_CFG.pathTo3ds,
 					Arguments = args
 				}
 			};
-			Debug.Log (polytrans.StartInfo);
-			polytrans.Start();
+			Debug.Log (max3ds.StartInfo);
+			max3ds.Start();
 
 			loadingM3DLoadingScreenTxtDetails.text = "Préparation du fichier en cours (1/3)";
 
@@ -347,13 +345,13 @@ public class S_ZENRILIO_IVR_IMPORT_3D_MODEL : MonoBehaviour {
 					} else {
 						File.Delete (imported3DMFilePath.Replace(".wrl", ".dae"));
 						string args = "-q -silent -mip -s -u MAXScript \"" + wrlscriptpath + "\"";
-						Process polytrans = new Process(){
+						Process max3ds = new Process(){
 							StartInfo = {
 								FileName = S_ZENRILIO_IVR_CFG.pathTo3ds,
 								Arguments = args
 							}
 						};
-						polytrans.Start();
+						max3ds.Start();
 
 						loadingM3DLoadingScreenTxtDetails.text = "Préparation du fichier en cours (1/3)";
 
@@ -361,13 +359,13 @@ public class S_ZENRILIO_IVR_IMPORT_3D_MODEL : MonoBehaviour {
 					}
 				} else {
 					string args = "-q -silent -mip -s -u MAXScript \"" + wrlscriptpath + "\"";
-					Process polytrans = new Process(){
+					Process max3ds = new Process(){
 						StartInfo = {
 							FileName = S_ZENRILIO_IVR_CFG.pathTo3ds,
 							Arguments = args
 						}
 					};
-					polytrans.Start();
+					max3ds.Start();
 
 					loadingM3DLoadingScreenTxtDetails.text = "Préparation du fichier en cours (1/3)";
 
@@ -381,8 +379,8 @@ public class S_ZENRILIO_IVR_IMPORT_3D_MODEL : MonoBehaviour {
 
 	public void checkWrlToDaeConvertionStatus() {
 
-		Process[] pname = Process.GetProcesses();
-		foreach (Process theprocess in pname ){
+		Process[] processes = Process.GetProcesses();
+		foreach (Process theprocess in processes ){
 			try{
 				if(theprocess.HasExited == false && theprocess.ProcessName == "3dsmax"){
 					loadingM3DLoadingScreenTxtDetails.text = "Préparation du fichier en cours (2/3)";
@@ -410,8 +408,8 @@ public class S_ZENRILIO_IVR_IMPORT_3D_MODEL : MonoBehaviour {
 	}
 
 	public void checkWrlToObjConvertionStatus() {
-		Process[] pname = Process.GetProcesses();
-		foreach (Process theprocess in pname ){
+		Process[] processes = Process.GetProcesses();
+		foreach (Process theprocess in processes ){
 			try{
 				if(theprocess.HasExited == false && theprocess.ProcessName == "pt64"){
 					loadingM3DLoadingScreenTxtDetails.text = "Préparation du fichier en cours (2/3)";
