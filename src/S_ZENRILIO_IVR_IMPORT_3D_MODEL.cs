@@ -848,9 +848,9 @@ public class S_ZENRILIO_IVR_IMPORT_3D_MODEL : MonoBehaviour {
 		// stay consistent.
 		File.WriteAllText(destinationOBJ, objtxt, System.Text.Encoding.ASCII);
 
-		string objtxt2 = File.ReadAllText (destinationOBJ);
-		objtxt2 = objtxt2.Replace ("?", "j");
-		File.WriteAllText (destinationOBJ, objtxt2, System.Text.Encoding.ASCII);
+		string asciiObjText = File.ReadAllText (destinationOBJ);
+		asciiObjText = asciiObjText.Replace ("?", "j");
+		File.WriteAllText (destinationOBJ, asciiObjText, System.Text.Encoding.ASCII);
 
 
 		// The MTL must sit beside the OBJ under the same name. A missing MTL throws here, before
@@ -858,9 +858,9 @@ public class S_ZENRILIO_IVR_IMPORT_3D_MODEL : MonoBehaviour {
 		string mtltxt = File.ReadAllText (mtlOrigin);
 		File.WriteAllText (destinationMTL, mtltxt, System.Text.Encoding.ASCII);
 
-		string mtltxt2 = File.ReadAllText (destinationMTL);
-		mtltxt2 = mtltxt2.Replace ("?", "j");
-		File.WriteAllText (destinationMTL, mtltxt2, System.Text.Encoding.ASCII);
+		string asciiMtlText = File.ReadAllText (destinationMTL);
+		asciiMtlText = asciiMtlText.Replace ("?", "j");
+		File.WriteAllText (destinationMTL, asciiMtlText, System.Text.Encoding.ASCII);
 
 
 
@@ -1301,9 +1301,9 @@ public class S_ZENRILIO_IVR_IMPORT_3D_MODEL : MonoBehaviour {
 		}
 
 		// Only the inverted copy is thinned out. The original model keeps every mesh.
-		var meshgo = importedModelOptimizedInverted.GetComponentsInChildren(typeof(MeshFilter));
+		var meshFilters = importedModelOptimizedInverted.GetComponentsInChildren(typeof(MeshFilter));
 
-		foreach (MeshFilter individualMesh in meshgo){
+		foreach (MeshFilter individualMesh in meshFilters){
 			// The triangle count is the index count divided by 3. For example, 60000 indices give
 			// 20000 triangles, which is not above the default threshold of 20000, so that mesh
 			// stays visible in the inverted copy.
@@ -1444,9 +1444,9 @@ public class S_ZENRILIO_IVR_IMPORT_3D_MODEL : MonoBehaviour {
 						//If mat with texture
 						if (matToCheckAgainst.mainTexture != null) {
 							if (sceneGameObject.GetComponent<Renderer> ().sharedMaterial.HasProperty("_Color") && sceneGameObject.GetComponent<Renderer> ().sharedMaterial.mainTexture != null) {
-								Texture2D texture1 = sceneGameObject.GetComponent<Renderer> ().sharedMaterial.mainTexture as Texture2D;
-								Texture2D textureToSmash = matToCheckAgainst.mainTexture as Texture2D;
-								if (CompareTexture (texture1, textureToSmash) == true) {
+								Texture2D sceneTexture = sceneGameObject.GetComponent<Renderer> ().sharedMaterial.mainTexture as Texture2D;
+								Texture2D windowTexture = matToCheckAgainst.mainTexture as Texture2D;
+								if (CompareTexture (sceneTexture, windowTexture) == true) {
 									sceneGameObject.GetComponent<Renderer> ().sharedMaterial = transparentWindowMat;
 								}
 							}
@@ -1687,7 +1687,7 @@ public class S_ZENRILIO_IVR_IMPORT_3D_MODEL : MonoBehaviour {
 											textureScaleHeight = float.Parse (scaleValues [3]);
 										}
 
-										Texture2D modeledequartier = null;
+										Texture2D loadedTexture = null;
 										byte[] fileData;
 
 
@@ -1698,17 +1698,17 @@ public class S_ZENRILIO_IVR_IMPORT_3D_MODEL : MonoBehaviour {
 
 										// The 1000x1000 size is only a starting point. LoadImage
 										// resizes the texture to match the file.
-										modeledequartier = new Texture2D (1000, 1000, TextureFormat.DXT1, true);
-										modeledequartier.LoadImage (fileData);
-										Texture2D ModeledequartierTextureModif = Instantiate (modeledequartier);
+										loadedTexture = new Texture2D (1000, 1000, TextureFormat.DXT1, true);
+										loadedTexture.LoadImage (fileData);
+										Texture2D userTexture = Instantiate (loadedTexture);
 										// Yielding once per texture spreads the loading over
 										// frames, so the loading screen keeps updating.
-										yield return ModeledequartierTextureModif;
+										yield return userTexture;
 										// A texture is assigned only when the file name held a
 										// size, so an image without one leaves the material as it
 										// was.
-										if (ModeledequartierTextureModif != null && scaleValues.Length == 4) {
-											sceneGameObject.GetComponent<Renderer> ().sharedMaterial.mainTexture = ModeledequartierTextureModif;
+										if (userTexture != null && scaleValues.Length == 4) {
+											sceneGameObject.GetComponent<Renderer> ().sharedMaterial.mainTexture = userTexture;
 											sceneGameObject.GetComponent<Renderer> ().sharedMaterial.color = Color.white;
 											// The tile size comes from the underscore-separated
 											// file name. For "a_b_600_300.jpg" the scale is
