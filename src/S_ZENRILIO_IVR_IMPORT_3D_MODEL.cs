@@ -1589,7 +1589,7 @@ public class S_ZENRILIO_IVR_IMPORT_3D_MODEL : MonoBehaviour {
 							sceneGameObject.GetComponent<Renderer> ().sharedMaterial.DisableKeyword ("_ALPHATEST_ON");
 							sceneGameObject.GetComponent<Renderer> ().sharedMaterial.DisableKeyword ("_ALPHABLEND_ON");
 							sceneGameObject.GetComponent<Renderer> ().sharedMaterial.EnableKeyword ("_ALPHAPREMULTIPLY_ON");
-							sceneGameObject.GetComponent<Renderer> ().sharedMaterial.renderQueue = 3000;
+							sceneGameObject.GetComponent<Renderer> ().sharedMaterial.renderQueue = (int)UnityEngine.Rendering.RenderQueue.Transparent;
 							sceneGameObject.GetComponent<Renderer> ().sharedMaterial.SetFloat ("_Glossiness", 0.9f);
 
 							// Alpha below 0.8 is raised by 0.1. For example, 0.5 becomes 0.6, so
