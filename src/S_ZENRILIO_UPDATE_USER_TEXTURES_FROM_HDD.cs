@@ -122,7 +122,7 @@ public class S_ZENRILIO_UPDATE_USER_TEXTURES_FROM_HDD : MonoBehaviour
 
                            
 
-                            Texture2D tex2 = Instantiate(tex) as Texture2D;
+                            Texture2D tex2 = Instantiate(tex);
 
                            // Every texture is forced to 1024 by 1024 whatever its source aspect.
                            TextureScale.Bilinear(tex2, 1024, 1024);
