@@ -13,19 +13,19 @@ namespace TriLib.Samples
 			{
 				try
 				{
-					AssetLoaderOptions @default = AssetLoaderOptions.CreateInstance();
+					AssetLoaderOptions assetLoaderOptions = AssetLoaderOptions.CreateInstance();
 					// Rotates the imported model 90° about X and 180° about Y as it loads.
-					@default.RotationAngles = new Vector3?(new Vector3(90f, 180f, 0f));
-					@default.AutoPlayAnimations = true;
+					assetLoaderOptions.RotationAngles = new Vector3(90f, 180f, 0f);
+					assetLoaderOptions.AutoPlayAnimations = true;
 					// The path is built from Application.dataPath, so the model file must exist in
 					// the project folder.
-					GameObject gameObject = assetLoader.LoadFromFile(Application.dataPath + "/TriLib/TriLib/Samples/Models/Bouncing.fbx", @default, null);
+					GameObject gameObject = assetLoader.LoadFromFile(Application.dataPath + "/TriLib/TriLib/Samples/Models/Bouncing.fbx", assetLoaderOptions, null);
 					gameObject.transform.position = new Vector3(128f, 0f, 0f);
 				}
-				catch (Exception arg)
+				catch (Exception exception)
 				{
 					// Load failures are only logged, so nothing is added to the scene.
-					Debug.LogError(arg);
+					Debug.LogError(exception);
 				}
 			}
 		}
