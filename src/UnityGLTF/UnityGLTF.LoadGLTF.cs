@@ -70,10 +70,10 @@ namespace UnityGLTF
 		{
 			// The name is taken only when the slash is not the first character, and it is replaced
 			// from the URL once the download completes.
-			int num = this.filePath.LastIndexOf("/");
-			if (num > 0)
+			int lastSlashIndex = this.filePath.LastIndexOf("/");
+			if (lastSlashIndex > 0)
 			{
-				this.fileName = this.filePath.Remove(0, num + 1);
+				this.fileName = this.filePath.Remove(0, lastSlashIndex + 1);
 			}
 			WWW wwwobj = new WWW(this.fileUrl);
 			while (!wwwobj.isDone)
@@ -169,10 +169,10 @@ namespace UnityGLTF
 					}
 					// Expects this object to have at least two children, with the second having a
 					// child. GetChild throws otherwise.
-					GameObject gameObject = base.transform.GetChild(1).transform.GetChild(0).gameObject;
-					if (gameObject != null)
+					GameObject sceneRoot = base.transform.GetChild(1).transform.GetChild(0).gameObject;
+					if (sceneRoot != null)
 					{
-						gameObject.AddComponent<AddScaleScript>();
+						sceneRoot.AddComponent<AddScaleScript>();
 					}
 				}
 			}
