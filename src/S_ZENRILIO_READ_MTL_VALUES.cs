@@ -59,15 +59,15 @@ public class S_ZENRILIO_READ_MTL_VALUES : MonoBehaviour
 
 
         var mtlfile = Path;
-        var getPath = mtlfile;
+        var mtlFolder = mtlfile;
         // Only a backslash counts as a separator, so MtlPath stays the full file path when the
         // path uses forward slashes.
-        int LastIndexSlash = getPath.LastIndexOf(@"\");
+        int LastIndexSlash = mtlFolder.LastIndexOf(@"\");
         if (LastIndexSlash > 0)
         {
-            getPath = getPath.Substring(0, LastIndexSlash);
+            mtlFolder = mtlFolder.Substring(0, LastIndexSlash);
         }
-        MtlPath = getPath;
+        MtlPath = mtlFolder;
 
         if (File.Exists(mtlfile))
         {

@@ -61,15 +61,15 @@ public class S_ZENRILIO_READ_MTL_VALUES_SKP : MonoBehaviour
 
 
         var mtlfile = Path;
-        var getPath = mtlfile;
+        var mtlFolder = mtlfile;
         // Only a backslash counts as a separator, so MtlPath stays the full file path when the
         // path uses forward slashes. Bump map paths are built from MtlPath later.
-        int LastIndexSlash = getPath.LastIndexOf(@"\");
+        int LastIndexSlash = mtlFolder.LastIndexOf(@"\");
         if (LastIndexSlash > 0)
         {
-            getPath = getPath.Substring(0, LastIndexSlash);
+            mtlFolder = mtlFolder.Substring(0, LastIndexSlash);
         }
-        MtlPath = getPath;
+        MtlPath = mtlFolder;
 
         if (File.Exists(mtlfile))
         {
