@@ -30,7 +30,7 @@ namespace TriLib.Samples
 				// screen.
 				if (GUILayout.Button(FileUtils.GetShortFilename(item), new GUILayoutOption[]
 				{
-					GUILayout.Width((float)Screen.width * 0.25f)
+					GUILayout.Width(Screen.width * 0.25f)
 				}))
 				{
 					using (AssetLoader assetLoader = new AssetLoader())
