@@ -1,4 +1,4 @@
-// The engine's part for the resource bundles (V13-V16): the bundle browser on the desktop screen, the showcase menu and
+// The engine's part for the resource bundles: the bundle browser on the desktop screen, the showcase menu and
 // loader, the additive scene loader and the bundle updater scene, built as the editor would have saved them. The bundle
 // manager itself is made by ViewerImport.
 using System.Globalization;

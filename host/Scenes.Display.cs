@@ -1,4 +1,4 @@
-// The engine's part for display, environment, screensaver, survey and 2020 custom materials (V26, V27, V29, V34): cameras, lights, sky, probes, panels, built as the editor would have saved them.
+// The engine's part for display, environment, screensaver, survey and 2020 custom materials: cameras, lights, sky, probes, panels, built as the editor would have saved them.
 using System;
 using UnityEngine;
 using UnityEngine.Rendering.PostProcessing;

@@ -1,4 +1,4 @@
-// The engine's part for doors and furniture, ghost openings, player placement and the headset status scenes (V21-V23, V25),
+// The engine's part for doors and furniture, ghost openings, player placement and the headset status scenes,
 // built as the editor would have saved them.
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -1,4 +1,4 @@
-// The engine's part for the glTF projects (V9, V10): the cloud project list with its load-button prefab, the glTF / normal
+// The engine's part for the glTF projects: the cloud project list with its load-button prefab, the glTF / normal
 // scale switch with the controllers' pointers and the objects that follow it, built as the editor would have saved them.
 using TMPro;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// The engine's part for the model import (V5-V7, V11, V12): the menu with its file-dialog handlers, the objects that the
+// The engine's part for the model import: the menu with its file-dialog handlers, the objects that the
 // importer finds by name, the view options and the shipped StreamingAssets, built as the editor would have saved them.
 using System.IO;
 using Michsky.UI.ModernUIPack;

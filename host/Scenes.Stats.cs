@@ -1,4 +1,4 @@
-// The engine's part for the project statistics (V17): the stats object with its database, the server reports and the
+// The engine's part for the project statistics: the stats object with its database, the server reports and the
 // stats panels of the viewer scene, built as the editor would have saved them.
 using System;
 using UnityEngine;

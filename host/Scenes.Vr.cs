@@ -1,4 +1,4 @@
-// The engine's part for the headset (V20, V24): the VRTK rig with its two controllers, the tablet's menus, the measuring
+// The engine's part for the headset: the VRTK rig with its two controllers, the tablet's menus, the measuring
 // tool and the PC menu that find them, built as the editor would have saved them. No headset or controller is present
 // until a run or a test feeds XR positions (HostVrUser below plays that user from --call).
 using System;

@@ -1,4 +1,4 @@
-// The engine's part for the VRML importer (V8, V33): the importer object and what it finds by name, and the package's
+// The engine's part for the VRML importer: the importer object and what it finds by name, and the package's
 // own file list, built as the editor would have saved them.
 using System.Linq;
 using System.Reflection;

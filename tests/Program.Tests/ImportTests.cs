@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>The import jobs from the menu of the host's viewer scene, on small model files made here; the file dialog
+/// <summary>The model imports from the menu of the host's viewer scene, on small model files made here; the file dialog
 /// reads its path from standard input.</summary>
 public class ImportTests
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The loop rules that the jobs rest on.</summary>
+/// <summary>The player loop rules that the scripts rest on.</summary>
 public class LoopTests
 {
     class Probe : MonoBehaviour

@@ -11,7 +11,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>V17 project statistics in the viewer scene, its reports going to a tiny server in the test.</summary>
+/// <summary>The project statistics in the viewer scene, its reports going to a tiny server in the test.</summary>
 public class StatsTests : IDisposable
 {
     readonly TcpListener listener = new TcpListener(IPAddress.Loopback, 0);

@@ -6,7 +6,7 @@ using VRTK;
 using VRTK.GrabAttachMechanics;
 using Xunit;
 
-/// <summary>Measuring (V20) and the controllers and VR menus (V24), run through the host's viewer scene; the test turns
+/// <summary>Measuring and the controllers and VR menus, run through the host's viewer scene; the test turns
 /// the controllers on (XR positions) and raises their events as the user would.</summary>
 public class VrTests
 {
@@ -29,7 +29,7 @@ public class VrTests
     }
 
     [Fact]
-    public void V20_two_points_through_the_pointer_make_a_line_with_its_distance_and_a_second_measure_keeps_the_first()
+    public void two_points_through_the_pointer_make_a_line_with_its_distance_and_a_second_measure_keeps_the_first()
     {
         Viewer("LeftHand", "RightHand");
         var straight = Right.GetComponent<VRTK_StraightPointerRenderer>();
@@ -95,7 +95,7 @@ public class VrTests
     }
 
     [Fact]
-    public void V24_both_controllers_give_the_expert_mode_with_its_tooltips_and_menus_and_the_PC_menu_lists_the_other_scenes()
+    public void both_controllers_give_the_expert_mode_with_its_tooltips_and_menus_and_the_PC_menu_lists_the_other_scenes()
     {
         Viewer("LeftHand", "RightHand");
         Assert.True(MenuPc.expertMode);
