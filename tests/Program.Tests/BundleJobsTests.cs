@@ -87,7 +87,7 @@ public class BundleJobsTests : IDisposable
 </COLLADA>";
 
     [Fact]
-    public void the_bundles_load_and_optimize_an_imported_model_and_stay_when_the_servers_are_unreachable()
+    public void The_bundles_load_and_optimize_an_imported_model_and_stay_when_the_servers_are_unreachable()
     {
         Bundle(Ab, "mat_bois", "3", Materials);
         Bundle(Ab, "obj_meubles", "2", Objects);
@@ -167,7 +167,7 @@ public class BundleJobsTests : IDisposable
     }
 
     [Fact]
-    public void the_updater_downloads_the_newer_bundle_keeps_the_one_of_equal_version_and_restarts_the_viewer()
+    public void The_updater_downloads_the_newer_bundle_keeps_the_one_of_equal_version_and_restarts_the_viewer()
     {
         byte[] newer = Zip(("assets/materials/Noyer.mat", Mat("0.4, 0.25, 0.1")));
         Bundle(Ab, "mat_bois", "3", Materials);
@@ -215,7 +215,7 @@ public class BundleJobsTests : IDisposable
     }
 
     [Fact]
-    public void the_browser_pages_the_bundles_folders_applies_a_material_to_the_picked_objects_and_spawns_an_object()
+    public void The_browser_pages_the_bundles_folders_applies_a_material_to_the_picked_objects_and_spawns_an_object()
     {
         const string materials = "assets/ivr_assetbundles/tablet/materials/";
         var entries = Enumerable.Range(0, 10).Select(i => (materials + "bois/Bois" + i + ".mat", Mat("0." + i + ", 0.3, 0.2"))).ToList();
@@ -310,7 +310,7 @@ public class BundleJobsTests : IDisposable
         + "\"components\": [{\"type\": \"MeshRenderer\"}, {\"type\": \"BoxCollider\", \"fields\": {\"size\": [6, 0.1, 4]}}]}]}]}";
 
     [Fact]
-    public void a_showcase_bundle_is_listed_and_loaded_with_its_scene_and_the_additive_manager_loads_its_scene()
+    public void A_showcase_bundle_is_listed_and_loaded_with_its_scene_and_the_additive_manager_loads_its_scene()
     {
         Bundle(Path.Combine(Application.persistentDataPath, "showcase"), "Appartement", null, Zip(("assets/showcase/Appartement.scene", Showroom)));
         Bundle(Ab, "scn_showroom", null, Zip(("testscene.scene", Showroom.Replace("\"Root\"", "\"loadSceneAdditiveRoot\""))));

@@ -35,7 +35,7 @@ public class DisplayTests
     static string Text(string name) { return Engine.Find<Text>(name).text; }
 
     [Fact]
-    public void quality_levels_follow_the_config_and_the_toggles_and_the_sky_follows_its_sliders()
+    public void Quality_levels_follow_the_config_and_the_toggles_and_the_sky_follows_its_sliders()
     {
         string root = Viewer("[Graphics]\nQualityLevel = 1\nao = False\n[License]\nclient = Cuisines Martin\n");
         var cameras = new[] { GameObject.Find("SimulatorCamera"), GameObject.Find("HeadsetCamera") };
@@ -70,7 +70,7 @@ public class DisplayTests
     }
 
     [Fact]
-    public void light_panorama_view_and_probes_follow_their_controls()
+    public void Light_panorama_view_and_probes_follow_their_controls()
     {
         Viewer("");
         PlayerLoop.Step(0.02f);
@@ -120,7 +120,7 @@ public class DisplayTests
     }
 
     [Fact]
-    public void auto_level_steps_up_at_a_high_frame_rate_and_down_at_a_low_one()
+    public void Auto_level_steps_up_at_a_high_frame_rate_and_down_at_a_low_one()
     {
         Viewer("[Graphics]\nQualityLevel = 4\n");
         var manager = Engine.Find<S_ZENRILIO_VISUAL_QUALITY_MANAGER>("QualityPanel");
@@ -137,7 +137,7 @@ public class DisplayTests
     }
 
     [Fact]
-    public void idle_viewer_warns_then_plays_the_video_until_the_mouse_moves()
+    public void Idle_viewer_warns_then_plays_the_video_until_the_mouse_moves()
     {
         Viewer("[Screensaver]\nscreensaverDelay = 30\nscreensaverType = Video\nscreensaverVideoUrl = http://videos.example/veille.mp4\n");
         PlayerLoop.Advance(19f);
@@ -156,7 +156,7 @@ public class DisplayTests
     }
 
     [Fact]
-    public void a_key_resets_the_idle_time_and_the_menu_reloads_once_the_delay_is_reached()
+    public void A_key_resets_the_idle_time_and_the_menu_reloads_once_the_delay_is_reached()
     {
         Viewer("[Screensaver]\nscreensaverDelay = 30\nscreensaverType = Menu\n");
         var idle = Engine.Find<S_ZENRILIO_DETECT_INACTIVITY>("Screensaver");
@@ -202,7 +202,7 @@ public class DisplayTests
     }
 
     [Fact]
-    public void the_survey_button_opens_the_configured_survey_in_the_browser()
+    public void The_survey_button_opens_the_configured_survey_in_the_browser()
     {
         var requests = new List<string>();
         var listener = Serve("<h1>Votre avis</h1>", requests);
@@ -228,7 +228,7 @@ public class DisplayTests
     }
 
     [Fact]
-    public void offline_or_switched_off_the_survey_stays_closed()
+    public void Offline_or_switched_off_the_survey_stays_closed()
     {
         foreach (var (state, reachability) in new[] { ("True", NetworkReachability.NotReachable), ("False", NetworkReachability.ReachableViaLocalAreaNetwork) })
         {
@@ -245,7 +245,7 @@ public class DisplayTests
     }
 
     [Fact]
-    public void custom_material_archives_are_unpacked_and_their_textures_moved_to_the_user_textures()
+    public void Custom_material_archives_are_unpacked_and_their_textures_moved_to_the_user_textures()
     {
         string dir = Path.Combine(Path.GetTempPath(), "viewer-tests", Guid.NewGuid().ToString("N"));
         string racine = Path.Combine(dir, "C:/ProgramData/20-20 Technologies/Custom materials/Racine");

@@ -52,7 +52,7 @@ Transform { translation 0 1 1 children Anchor { description ""FENETRE-1V Salon""
     }
 
     [Fact]
-    public void an_imported_model_puts_the_player_at_its_marker_and_a_click_on_the_map_sets_the_start_point()
+    public void An_imported_model_puts_the_player_at_its_marker_and_a_click_on_the_map_sets_the_start_point()
     {
         // Without a login the statistics panel is skipped and the start point is asked at once.
         string root = Engine.Fresh();
@@ -106,7 +106,7 @@ Transform { translation 0 1 1 children Anchor { description ""FENETRE-1V Salon""
     }
 
     [Fact]
-    public void a_use_opens_the_cabinet_door_over_the_frames_and_shows_its_contents_a_second_one_closes_it_and_the_lamp_switches()
+    public void A_use_opens_the_cabinet_door_over_the_frames_and_shows_its_contents_a_second_one_closes_it_and_the_lamp_switches()
     {
         Controllers();
         var door = Engine.Find<S_ZENRILIO_ROTATE_TRANSLATE>("Porte");
@@ -147,7 +147,7 @@ Transform { translation 0 1 1 children Anchor { description ""FENETRE-1V Salon""
     }
 
     [Fact]
-    public void an_open_door_cant_be_worked_while_its_drawer_is_open_and_no_use_while_the_pipette_is_on()
+    public void An_open_door_cant_be_worked_while_its_drawer_is_open_and_no_use_while_the_pipette_is_on()
     {
         Controllers();
         var door = Engine.Find<S_ZENRILIO_ROTATE_TRANSLATE>("Porte");
@@ -205,7 +205,7 @@ Transform { translation 0 1 1 children Anchor { description ""FENETRE-1V Salon""
     static string Material(string name) { return SceneObject(name).GetComponent<Renderer>().sharedMaterial.name; }
 
     [Fact]
-    public void after_a_wrl_import_the_bundles_ghost_openings_sit_under_their_objects_a_use_or_the_button_opens_them_and_a_twin_hides()
+    public void After_a_wrl_import_the_bundles_ghost_openings_sit_under_their_objects_a_use_or_the_button_opens_them_and_a_twin_hides()
     {
         string root = Engine.Fresh();
         GhostBundle(root);
@@ -270,7 +270,7 @@ Transform { translation 0 1 1 children Anchor { description ""FENETRE-1V Salon""
     }
 
     [Fact]
-    public void a_furniture_animation_settles_on_its_last_frame_once_past_98_percent_and_a_use_meanwhile_is_ignored()
+    public void A_furniture_animation_settles_on_its_last_frame_once_past_98_percent_and_a_use_meanwhile_is_ignored()
     {
         Engine.Fresh("viewer");
         var sideboard = Engine.Find<S_ZENRILIO_MEUBLE_ANIMATION>("Buffet");
@@ -296,7 +296,7 @@ Transform { translation 0 1 1 children Anchor { description ""FENETRE-1V Salon""
     }
 
     [Fact]
-    public void the_teleport_ring_hides_under_the_beam_the_player_turns_about_the_eyes_rises_with_the_slider_and_the_menu_and_light_follow()
+    public void The_teleport_ring_hides_under_the_beam_the_player_turns_about_the_eyes_rises_with_the_slider_and_the_menu_and_light_follow()
     {
         // With the right controller alone it teleports: its ring hides while the beam's cursor shows.
         Engine.Fresh("viewer");
@@ -344,7 +344,7 @@ Transform { translation 0 1 1 children Anchor { description ""FENETRE-1V Salon""
     }
 
     [Fact]
-    public void the_menu_turns_the_short_way_when_the_eye_turns_past_north()
+    public void The_menu_turns_the_short_way_when_the_eye_turns_past_north()
     {
         Engine.Fresh("viewer");
         PlayerLoop.Advance(0.1f);
@@ -354,7 +354,7 @@ Transform { translation 0 1 1 children Anchor { description ""FENETRE-1V Salon""
     }
 
     [Fact]
-    public void the_headset_check_shows_no_device_its_buttons_load_the_scenes_and_the_initialisation_stops_where_this_machine_does()
+    public void The_headset_check_shows_no_device_its_buttons_load_the_scenes_and_the_initialisation_stops_where_this_machine_does()
     {
         Engine.Fresh("viewer");
         Click("HeadsetCheckButton");
@@ -404,7 +404,7 @@ Transform { translation 0 1 1 children Anchor { description ""FENETRE-1V Salon""
         Assert.Equal(("Instant-VR", 1920, true), (SceneManager.GetActiveScene().name, Screen.width, Screen.fullScreen));
     }
     [Fact]
-    public void a_headset_that_appears_is_detected_and_the_initialisation_goes_on_to_the_right_controller_then_to_ready()
+    public void A_headset_that_appears_is_detected_and_the_initialisation_goes_on_to_the_right_controller_then_to_ready()
     {
         Engine.Fresh("viewer");
         SceneManager.LoadScene("Instant-VR_HeadsetInitialisation");

@@ -102,7 +102,7 @@ public class LicenceTests : IDisposable
     }
 
     [Fact]
-    public void without_a_key_the_canvas_shows_and_the_server_refuses_the_entered_key()
+    public void Without_a_key_the_canvas_shows_and_the_server_refuses_the_entered_key()
     {
         StartViewer(Serve());
         var entry = Engine.Find<S_ZENRILIO_NEW_LICENCE_KEY>("NewLicenceKey");
@@ -125,7 +125,7 @@ public class LicenceTests : IDisposable
     [Theory]
     [InlineData("", "Cette clé de licence n'existe pas")]
     [InlineData(null, null)]
-    public void an_empty_answer_is_no_such_key_and_an_unreachable_server_is_logged(string answer, string shown)
+    public void An_empty_answer_is_no_such_key_and_an_unreachable_server_is_logged(string answer, string shown)
     {
         StartViewer(answer == null ? Unreachable() : Answer(answer));
         var entry = Engine.Find<S_ZENRILIO_NEW_LICENCE_KEY>("NewLicenceKey");
@@ -145,7 +145,7 @@ public class LicenceTests : IDisposable
     }
 
     [Fact]
-    public void the_hardware_id_cannot_be_read_here_so_each_reader_quits_and_nothing_passes()
+    public void The_hardware_id_cannot_be_read_here_so_each_reader_quits_and_nothing_passes()
     {
         StartViewer(Unreachable());
         var entry = Engine.Find<S_ZENRILIO_NEW_LICENCE_KEY>("NewLicenceKey");
@@ -173,7 +173,7 @@ public class LicenceTests : IDisposable
     [InlineData("refused", "LicenceError", "licence pas attribuée à cet ordinateur", "InvalidLicence")]
     [InlineData("unreachable", "InternetError", "Load request error: Cannot connect to destination host", "NoInternetConnexion")]
     [InlineData("empty", "InternetError", "autre scenario non valide", "InvalidLicence")]
-    public void the_stored_key_is_refused_or_offline_and_never_passes(string server, string checkShows, string logged, string managerShows)
+    public void The_stored_key_is_refused_or_offline_and_never_passes(string server, string checkShows, string logged, string managerShows)
     {
         File.WriteAllText(Path.Combine(root, "Persistent", "config.cfg"), "[License]\nlicenceKey = IVR-TEST-0001\n");
         StartViewer(server == "refused" ? Serve() : server == "empty" ? Answer("") : Unreachable());
@@ -186,7 +186,7 @@ public class LicenceTests : IDisposable
     }
 
     [Fact]
-    public void licence_info_shows_the_config_values()
+    public void Licence_info_shows_the_config_values()
     {
         File.WriteAllText(Path.Combine(root, "Persistent", "config.cfg"),
             "[License]\nlicenceKey = IVR-TEST-0001\nlicenceKeyName = Salle d'exposition\nclient = Cuisines Martin\nlocation = Lyon\n");
@@ -200,7 +200,7 @@ public class LicenceTests : IDisposable
     }
 
     [Fact]
-    public void the_slideshow_shows_the_local_pictures_then_syncs_them_with_the_server_list()
+    public void The_slideshow_shows_the_local_pictures_then_syncs_them_with_the_server_list()
     {
         string local = Path.Combine(root, "Persistent", "backgroundImages"), served = Path.Combine(data, "www.slideshow-server.example", "app", "backgroundImages");
         Picture(Path.Combine(local, "old.jpg"), Color.red);
@@ -242,7 +242,7 @@ public class LicenceTests : IDisposable
     }
 
     [Fact]
-    public void an_unreachable_server_leaves_the_local_pictures()
+    public void An_unreachable_server_leaves_the_local_pictures()
     {
         string picture = Path.Combine(root, "Persistent", "backgroundImages", "kitchen.jpg");
         Picture(picture, Color.green);
@@ -252,7 +252,7 @@ public class LicenceTests : IDisposable
     }
 
     [Fact]
-    public void the_menu_runs_on_while_the_server_is_slow_to_confirm_a_picture()
+    public void The_menu_runs_on_while_the_server_is_slow_to_confirm_a_picture()
     {
         string picture = Path.Combine(root, "Persistent", "backgroundImages", "slow.jpg");
         StartViewer(Answer("slow.jpg", 3000));
@@ -272,7 +272,7 @@ public class LicenceTests : IDisposable
     [Theory]
     [InlineData("6.1.0", "0.3.2.0", true)]
     [InlineData("5.2.9", "0.3.1.0", false)]
-    public void the_licence_screens_report_an_update_when_the_server_has_another_version(string last, string lastManager, bool update)
+    public void The_licence_screens_report_an_update_when_the_server_has_another_version(string last, string lastManager, bool update)
     {
         foreach (var (folder, file, text) in new[] { ("licensing.example/ivr5", "ivr5_lastversion.txt", last), ("vr-licensing.example/updater", "lastversion_0.3.x.x.txt", lastManager) })
         {
@@ -292,7 +292,7 @@ public class LicenceTests : IDisposable
     }
 
     [Fact]
-    public void the_installer_is_downloaded_to_streaming_assets_and_starting_it_fails_here()
+    public void The_installer_is_downloaded_to_streaming_assets_and_starting_it_fails_here()
     {
         // The button is on the message that the version check shows when a newer version exists.
         Directory.CreateDirectory(Path.Combine(data, "licensing.example", "ivr5"));

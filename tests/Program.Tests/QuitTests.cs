@@ -4,7 +4,7 @@ using Xunit;
 public class QuitTests
 {
     [Fact]
-    public void quit_button_shows_message_then_quit_scene_quits()
+    public void Quit_button_shows_message_then_quit_scene_quits()
     {
         Engine.Fresh("viewer");
         var quit = Engine.Find<S_ZENRILIO_QUIT_FUNCTION>("Menu");
@@ -23,7 +23,7 @@ public class QuitTests
     }
 
     [Fact]
-    public void scene_buttons_load_by_name_and_by_index()
+    public void Scene_buttons_load_by_name_and_by_index()
     {
         Engine.Fresh("viewer");
         Engine.Find<S_ZENDARIX_BASIC_FUNCTIONS>("Menu").changeScene("quit_scene");

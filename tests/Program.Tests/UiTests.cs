@@ -13,7 +13,7 @@ public class UiTests
     static Toggle LanguageToggle(string language) { return Engine.Find<Toggle>("Toggle" + language); }
 
     [Fact]
-    public void at_start_the_toggles_follow_the_configured_language()
+    public void At_start_the_toggles_follow_the_configured_language()
     {
         string root = Engine.Fresh();
         File.WriteAllText(Path.Combine(root, "Persistent", "config.cfg"), "[Language]\nlanguage = German\n");
@@ -26,7 +26,7 @@ public class UiTests
     }
 
     [Fact]
-    public void a_toggle_switched_by_the_user_sets_the_language_and_saves_it()
+    public void A_toggle_switched_by_the_user_sets_the_language_and_saves_it()
     {
         string root = Engine.Fresh("viewer");
         PlayerLoop.Advance(3.6f);
@@ -40,7 +40,7 @@ public class UiTests
     }
 
     [Fact]
-    public void translations_answer_known_keys_and_give_unknown_keys_back()
+    public void Translations_answer_known_keys_and_give_unknown_keys_back()
     {
         Engine.Fresh("viewer");
         PlayerLoop.Step(0.02f);
@@ -77,7 +77,7 @@ public class UiTests
     }
 
     [Fact]
-    public void popup_hides_after_its_delay_and_the_zone_adds_messages()
+    public void Popup_hides_after_its_delay_and_the_zone_adds_messages()
     {
         Engine.Fresh("viewer");
         PlayerLoop.Advance(0.1f);
@@ -101,7 +101,7 @@ public class UiTests
     }
 
     [Fact]
-    public void slider_buttons_clamp_or_loop()
+    public void Slider_buttons_clamp_or_loop()
     {
         Engine.Fresh("viewer");
         PlayerLoop.Advance(0.1f);
@@ -121,7 +121,7 @@ public class UiTests
     }
 
     [Fact]
-    public void timed_parts_disable_show_then_hide_show_after_and_please_wait()
+    public void Timed_parts_disable_show_then_hide_show_after_and_please_wait()
     {
         Engine.Fresh("viewer");
         PlayerLoop.Advance(0.1f);
@@ -155,7 +155,7 @@ public class UiTests
     }
 
     [Fact]
-    public void panel_hover_on_off_text_list_height_and_project_name()
+    public void Panel_hover_on_off_text_list_height_and_project_name()
     {
         Engine.Fresh("viewer");
         PlayerLoop.Advance(0.2f);

@@ -9,7 +9,7 @@ using Xunit;
 public class ViewerSettingsTests
 {
     [Fact]
-    public void first_start_writes_defaults_and_keeps_values_set_by_hand()
+    public void First_start_writes_defaults_and_keeps_values_set_by_hand()
     {
         string root = Engine.Fresh("viewer");
         PlayerLoop.Advance(0.1f);
@@ -37,7 +37,7 @@ public class ViewerSettingsTests
     }
 
     [Fact]
-    public void mail_texts_get_the_date_and_offline_counter_lives_in_player_prefs()
+    public void Mail_texts_get_the_date_and_offline_counter_lives_in_player_prefs()
     {
         Engine.Fresh("viewer");
         // The quality level saved at 1 s copies the config's "$date" texts back; the next pass at 1.5 s replaces them again.
@@ -58,7 +58,7 @@ public class ViewerSettingsTests
     }
 
     [Fact]
-    public void delete_config_empties_the_folder_and_the_restart_fails_here()
+    public void Delete_config_empties_the_folder_and_the_restart_fails_here()
     {
         string root = Engine.Fresh("viewer");
         PlayerLoop.Advance(0.1f);
@@ -69,7 +69,7 @@ public class ViewerSettingsTests
     }
 
     [Fact]
-    public void settings_object_survives_scene_loads_and_is_brought_back_when_missing()
+    public void Settings_object_survives_scene_loads_and_is_brought_back_when_missing()
     {
         Engine.Fresh();
         SceneManager.RegisterScene("Instant-VR", Scenes.Viewer);

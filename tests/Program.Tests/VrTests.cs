@@ -29,7 +29,7 @@ public class VrTests
     }
 
     [Fact]
-    public void two_points_through_the_pointer_make_a_line_with_its_distance_and_a_second_measure_keeps_the_first()
+    public void Two_points_through_the_pointer_make_a_line_with_its_distance_and_a_second_measure_keeps_the_first()
     {
         Viewer("LeftHand", "RightHand");
         var straight = Right.GetComponent<VRTK_StraightPointerRenderer>();
@@ -95,7 +95,7 @@ public class VrTests
     }
 
     [Fact]
-    public void both_controllers_give_the_expert_mode_with_its_tooltips_and_menus_and_the_PC_menu_lists_the_other_scenes()
+    public void Both_controllers_give_the_expert_mode_with_its_tooltips_and_menus_and_the_PC_menu_lists_the_other_scenes()
     {
         Viewer("LeftHand", "RightHand");
         Assert.True(MenuPc.expertMode);

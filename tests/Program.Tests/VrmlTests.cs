@@ -64,7 +64,7 @@ DEF Cabinet Transform {
     }
 
     [Fact]
-    public void openVrml_imports_the_chosen_wrl_into_the_viewer()
+    public void OpenVrml_imports_the_chosen_wrl_into_the_viewer()
     {
         // A glazing whose PNG texture has alpha: the texture loads as ARGB32, so the cutout shader and then its Standard mode.
         var importer = Viewer("Cuisine.wrl", Kitchen + @"
@@ -165,7 +165,7 @@ Transform { children [
     }
 
     [Fact]
-    public void file_list_shows_folders_and_wrl_files_goes_into_a_folder_and_imports_the_chosen_file()
+    public void File_list_shows_folders_and_wrl_files_goes_into_a_folder_and_imports_the_chosen_file()
     {
         // The host's home is the root folder: the list starts in the sample folder of its desktop.
         OpenFile.importPath = "";
