@@ -58,13 +58,13 @@ public class S_ZENRILIO_BROWSE_ASSETBUNDLE : MonoBehaviour
     {
         public string AssetPath;
         public string AssetName;
-        public AssetBundle AssetBundleName;
+        public AssetBundle AssetBundle;
 
-        public AllAssetInfosLoadedInAllAssetBundles(string assetPath, string assetName, AssetBundle assetBundleName)
+        public AllAssetInfosLoadedInAllAssetBundles(string assetPath, string assetName, AssetBundle assetBundle)
         {
             AssetPath = assetPath;
             AssetName = assetName;
-            AssetBundleName = assetBundleName;
+            AssetBundle = assetBundle;
         }
     }
     public List<AllAssetInfosLoadedInAllAssetBundles> allAssetInfosLoadedInAllAssetBundles = new List<AllAssetInfosLoadedInAllAssetBundles>();
@@ -436,14 +436,14 @@ public class S_ZENRILIO_BROWSE_ASSETBUNDLE : MonoBehaviour
         createUI();
     }
 
-    private void instantiatePrefab(string path, AssetBundle assetBundleName)
+    private void instantiatePrefab(string path, AssetBundle assetBundle)
     {
         // Only one object can be auto-grabbed at a time. Until the current one is released, the
         // user gets a popup message in its place.
         if (!S_ZENRILIO_CONTROLLER_EVENTS.controllerHaveGotAnObjectAutoGrabbed)
         {
-            Debug.Log("Trying to load asset at path " + path + " in assetBundle : " + assetBundleName.name);
-            var prefab = assetBundleName.LoadAsset<GameObject>(path);
+            Debug.Log("Trying to load asset at path " + path + " in assetBundle : " + assetBundle.name);
+            var prefab = assetBundle.LoadAsset<GameObject>(path);
             if (prefab != null)
             {
                 //crée un asset instantiated Container s'il en existe pas déjà
@@ -470,7 +470,7 @@ public class S_ZENRILIO_BROWSE_ASSETBUNDLE : MonoBehaviour
                 S_ZENRILIO_UI_INTERACTIONS.myUiInteractions.rightController.GetComponent<VRTK_ObjectAutoGrab>().enabled = true;
 
 
-                Debug.Log("Prefab" + path + " found in assetBundle: " + assetBundleName.name);
+                Debug.Log("Prefab" + path + " found in assetBundle: " + assetBundle.name);
                 // Parenting is the last step, so every spawned object ends up under one shared
                 // container that is created on first use.
                 instantiatedPrefab.transform.parent = instantiatedObjectsContainer.transform;
@@ -482,10 +482,10 @@ public class S_ZENRILIO_BROWSE_ASSETBUNDLE : MonoBehaviour
         }
     }
 
-    private void changeMaterial(string path, AssetBundle assetBundleName)
+    private void changeMaterial(string path, AssetBundle assetBundle)
     {
-        Debug.Log("Trying to load material at path " + path + " in assetBundle : " + assetBundleName.name);
-        var newMaterial = assetBundleName.LoadAsset<Material>(path);
+        Debug.Log("Trying to load material at path " + path + " in assetBundle : " + assetBundle.name);
+        var newMaterial = assetBundle.LoadAsset<Material>(path);
         if (newMaterial != null && goToChangeMaterial && goToChangeMaterial.GetComponent<Renderer>())
         {
             // The old material name is read before the swap. It is used to find every other object
@@ -497,7 +497,7 @@ public class S_ZENRILIO_BROWSE_ASSETBUNDLE : MonoBehaviour
             // The shared material is set, so every renderer that already uses the old material
             // instance changes as well.
             goToChangeMaterial.GetComponent<Renderer>().sharedMaterial = newMaterial;
-            Debug.Log("Material" + path + " found in assetBundle: " + assetBundleName.name + " and applied on object : " + goToChangeMaterial.name);
+            Debug.Log("Material" + path + " found in assetBundle: " + assetBundle.name + " and applied on object : " + goToChangeMaterial.name);
 
             //mettre le nouveau matériel en texture sur le color picker
             S_ZENRILIO_UI_INTERACTIONS.myUiInteractions.matObjSelected.material = newMaterial;
@@ -741,7 +741,7 @@ public class S_ZENRILIO_BROWSE_ASSETBUNDLE : MonoBehaviour
                         fileToInstantiate.transform.Find("Text").GetComponent<Text>().text = allAssetInfosLoadedInAllAssetBundles[i].AssetName.Replace(".mat", "");
                         var button = fileToInstantiate.GetComponent<Button>();
                         string assetPath = allAssetInfosLoadedInAllAssetBundles[i].AssetPath;
-                        AssetBundle assetBundleName = allAssetInfosLoadedInAllAssetBundles[i].AssetBundleName;
+                        AssetBundle assetBundle = allAssetInfosLoadedInAllAssetBundles[i].AssetBundle;
 
                         if (browserMode == "prefab")
                         {
@@ -753,7 +753,7 @@ public class S_ZENRILIO_BROWSE_ASSETBUNDLE : MonoBehaviour
                             // The preview sprite is looked up at the asset path cut at the first
                             // '.', plus "_preview.png". A dot earlier in the path cuts the name
                             // too early and no sprite is found.
-                            Sprite previewSprite = allAssetInfosLoadedInAllAssetBundles[i].AssetBundleName.LoadAsset<Sprite>(prefabPath[0] + "_preview.png");
+                            Sprite previewSprite = allAssetInfosLoadedInAllAssetBundles[i].AssetBundle.LoadAsset<Sprite>(prefabPath[0] + "_preview.png");
                             if (previewSprite)
                             {
                                 fileToInstantiate.GetComponent<Image>().sprite = previewSprite;
@@ -772,13 +772,13 @@ public class S_ZENRILIO_BROWSE_ASSETBUNDLE : MonoBehaviour
                             }
 
                             //crée le bouton pour instancier le prefab
-                            button.onClick.AddListener(() => instantiatePrefab(assetPath, assetBundleName));
+                            button.onClick.AddListener(() => instantiatePrefab(assetPath, assetBundle));
                         }
                         else if (browserMode == "material")
                         {
                             //change material preview
 
-                            Material material = allAssetInfosLoadedInAllAssetBundles[i].AssetBundleName.LoadAsset<Material>(allAssetInfosLoadedInAllAssetBundles[i].AssetPath);
+                            Material material = allAssetInfosLoadedInAllAssetBundles[i].AssetBundle.LoadAsset<Material>(allAssetInfosLoadedInAllAssetBundles[i].AssetPath);
                             if (material)
                             {
 
@@ -846,7 +846,7 @@ public class S_ZENRILIO_BROWSE_ASSETBUNDLE : MonoBehaviour
                             fileCount++;
 
                             //crée le bouton pour changer de material
-                            button.onClick.AddListener(() => changeMaterial(assetPath, assetBundleName));
+                            button.onClick.AddListener(() => changeMaterial(assetPath, assetBundle));
                         }
 
                     }

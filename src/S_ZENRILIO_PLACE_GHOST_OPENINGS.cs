@@ -104,7 +104,7 @@ public class S_ZENRILIO_PLACE_GHOST_OPENINGS : MonoBehaviour
                             if (numberOfTriangles < 3000)
                             {
                                 Debug.Log("object" + sceneObject.name + " found !! Number of triangles : " + numberOfTriangles);
-                                GameObject go = Instantiate(allAssetInfosLoadedInAllAssetBundles[i].AssetBundleName.LoadAsset<GameObject>(allAssetInfosLoadedInAllAssetBundles[i].AssetPath), sceneObject.transform.position, sceneObject.transform.rotation);
+                                GameObject go = Instantiate(allAssetInfosLoadedInAllAssetBundles[i].AssetBundle.LoadAsset<GameObject>(allAssetInfosLoadedInAllAssetBundles[i].AssetPath), sceneObject.transform.position, sceneObject.transform.rotation);
                                 // Parented to the matched object so the model follows it.
                                 go.transform.parent = sceneObject.transform;
                                 go.transform.name += "_Hologram_Opening";
@@ -129,13 +129,13 @@ public class S_ZENRILIO_PLACE_GHOST_OPENINGS : MonoBehaviour
     {
         public string AssetPath;
         public string AssetName;
-        public AssetBundle AssetBundleName;
+        public AssetBundle AssetBundle;
 
-        public AllAssetInfosLoadedInAllAssetBundles(string assetPath, string assetName, AssetBundle assetBundleName)
+        public AllAssetInfosLoadedInAllAssetBundles(string assetPath, string assetName, AssetBundle assetBundle)
         {
             this.AssetPath = assetPath;
             this.AssetName = assetName;
-            this.AssetBundleName = assetBundleName;
+            this.AssetBundle = assetBundle;
         }
     }
 
