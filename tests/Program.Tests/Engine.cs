@@ -19,6 +19,8 @@ public static class Engine
         // A new process: the settings object's "first instance" flag starts false.
         typeof(S_ZENRILIO_IVR_CFG).GetField("created", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
         S_ZENRILIO_IVR_CFG.cfg = new SharpConfig.Configuration();
+        // A new process: the offline mode, which an earlier licence check may have set, starts false.
+        S_ZENRILIO_IVR_STATICS._OFFLIGNE_MODE = false;
         I2.Loc.LocalizationManager.CurrentLanguage = "French";
         // Tests begin behind the licence check, which can't pass here.
         Scenes.BehindLicence = true;
