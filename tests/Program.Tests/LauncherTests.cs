@@ -17,7 +17,7 @@ public class LauncherTests
     }
 
     [Fact]
-    public void L1_sequence_follows_processes_and_status_file()
+    public void The_sequence_follows_processes_and_status_file()
     {
         string root = Engine.Fresh("launcher");
         var init = Engine.Find<ZENRILIO_Initialisation>("ZENRILIO_Initialisation");
@@ -59,7 +59,7 @@ public class LauncherTests
     [Theory]
     [InlineData("2\n", true)]
     [InlineData("3", false)]
-    public void L1_the_mode_file_starts_its_sequence_or_none(string mode, bool started)
+    public void The_mode_file_starts_its_sequence_or_none(string mode, bool started)
     {
         string root = Path.Combine(Path.GetTempPath(), "viewer-tests", Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(root);
